@@ -1,0 +1,25 @@
+using ElneRo.ApiGenerator;
+
+namespace APIClass
+{
+    /// <summary>
+    /// Response shape for claiming every finished achievement mission at once; field names must
+    /// match the server's keys.
+    /// </summary>
+    public class Mission_Achievement_Claim_All
+    {
+        
+        public class Receive_List :  ApiResponseData
+        {
+            public int reward_type; 
+            public string reward_id; 
+            public int quantity; 
+            public int reward_lv; 
+        }
+        /// <summary>
+        /// One entry per reward granted; may be empty when nothing was claimable.
+        /// </summary>
+        public Receive_List[] receive_list;
+        
+    }
+}

@@ -1,0 +1,24 @@
+using ElneRo.ApiGenerator;
+
+namespace APIClass
+{
+    /// <summary>
+    /// Rewards granted by a story.
+    /// </summary>
+    public class Story_Receive_Reward
+    {
+        
+        public class Receive_List :  ApiResponseData
+        {
+            public int reward_type; 
+            public string reward_id; 
+            public int quantity; 
+            public int reward_lv; 
+        }
+        /// <summary>
+        /// One entry per reward granted; may be empty when nothing was claimable.
+        /// </summary>
+        public Receive_List[] receive_list;
+        
+    }
+}

@@ -1,0 +1,47 @@
+using UnityEngine;
+
+namespace ENUM
+{
+    public enum StageStatus
+    {
+        UnFinished = 0,
+        Finished,
+        Locked,
+    }
+
+    public enum StageRank
+    {
+        /// <summary>
+        /// Values run from sss = 0 to c = 5.
+        /// </summary>
+        sss = 0,
+        ss,
+        s,
+        a,
+        b,
+        c,
+    }
+
+    public enum StageType
+    {
+        None = 0,
+        Main,
+        Elite,
+        /// <summary>
+        /// Values 3 to 5 are skipped, so Exp through Prologue are 7 to 11.
+        /// </summary>
+        Coin = 6,
+        Exp,
+        Challenge,
+        Arena,
+        Cave,
+        Prologue,
+    }
+
+    public enum StageFrameType
+    {
+        ItemFrame = 0,
+        BossFrame,
+        NoFrame,
+    }
+}
