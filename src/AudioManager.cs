@@ -192,7 +192,7 @@ public class AudioManager : ElneRo.MonoBehaviourSingleton<AudioManager>
     }
 
     //배경음 바꾸기 (맵에서 맵이동할 때 사용)
-    public void PlayBGMSmooth(string id, bool isLoop, bool lowerVolume = false)
+    public void PlayBGMSmooth(string id, bool isLoop = true, bool lowerVolume = false)
     {
         // Fades the current track to 0 over 0.5s, unloads it, then fades the new one in; if the
         // same id is already playing, nothing changes.

@@ -7,7 +7,6 @@ using DG.Tweening;
 using Spine.Unity;
 using Spine;
 
-using ElneRo.Data;
 
 using CodeStage.AntiCheat.ObscuredTypes;
 

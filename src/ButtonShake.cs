@@ -1,3 +1,4 @@
+using ElneRo;
 using UnityEngine;
 
 public class ButtonShake : MonoBehaviour {

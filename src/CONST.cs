@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using DG.Tweening;
 using UnityEngine;
-using Xft;
 using UnityEngine.Video;
 using ElneRo;
 
@@ -333,4 +332,25 @@ public class CONST
             { ENUM.GamePanelType.Collection, new string[]   {"Collection_Main"}} ,
             { ENUM.GamePanelType.EventStage, new string[]   {"EventStage_Main", "Equip_Top"}} ,
     };
+
+    /// <summary>
+    /// Error codes GameAPI reports for a request that failed on the client's side, and the
+    /// status the server sends when the app must be updated.
+    /// </summary>
+    public enum SERVER_ERROR_CODE
+    {
+        NO_NETWORK = GameAPI.ERROR_CODE_NETWORK_NOT_REACHABLE,
+        REQUEST_TIMEOUT = GameAPI.ERROR_CODE_TIME_OUT,
+        SERVER_REJECT_REQUEST = GameAPI.ERROR_CODE_SERVER_ERROR,
+        JSON_PARSE_ERROR = GameAPI.ERROR_CODE_INCORRECTFORMAT,
+        CLIENT_VERSION_UPDATE = GameAPI.ERROR_CODE_NEED_UPDATE_APP,
+    }
+
+    /// <summary>
+    /// Status of a server under maintenance (HTTP 503), which the title screen handles itself.
+    /// </summary>
+    public enum MAINTENANCE_CODE
+    {
+        Title_Maintenance = 503,
+    }
 }

@@ -1,5 +1,4 @@
 using ElneRo;
-using Com.Proto;
 using DG.Tweening;
 using System;
 using System.Collections;
@@ -9,7 +8,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using TalneTro;
 
 /// <summary>
 /// Daily cave screen. Everything shown is rebuilt from GameAPI's cached Cave_Current data and the

@@ -94,7 +94,7 @@ public class ChoiceEventStage_OneSlot : MonoBehaviour, IReset
 
                 // If the event screen is already open it switches in place rather than opening a
                 // second instance.
-                if (MonoBehaviourSingleton<GamePanelManager>.Instance.CurrentPanel.type == ENUM.GamePanelType.EventStage)
+                if (MonoBehaviourSingleton<PanelManager>.Instance.CurrentPanel.type == ENUM.GamePanelType.EventStage)
                 {
                     MonoBehaviourSingleton<PanelManager>.Instance.GetPanelScript<EventStage_Main>(ENUM.GamePanelType.EventStage, ENUM.PanelType.Main)
                         .GoToDifferentEventStage(eventStageTypeKey);

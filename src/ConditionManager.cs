@@ -73,7 +73,7 @@ public class ConditionManager : MonoBehaviourSingleton<ConditionManager>
                         return false;
 
                     if (!ai.IsPlayer && 
-                        MonoBehaviourSingleton<GameplayManager>.Instance.StageData.type == Table.Stage.Type.ARENA && 
+                        (int)MonoBehaviourSingleton<GameplayManager>.Instance.StageData.type == (int)ENUM.StageType.Arena && 
                         MonoBehaviourSingleton<GameplayManager>.Instance.ArenaEnergy < effectData.skill_cost)
                         return false;
                     break;
@@ -100,7 +100,7 @@ public class ConditionManager : MonoBehaviourSingleton<ConditionManager>
             case SkillManager.SkillCastType.AttackChance:
                 return CheckSkillChance(effect_value);
             case SkillManager.SkillCastType.Special:
-                if (!ai.IsPlayer && MonoBehaviourSingleton<GameplayManager>.Instance.StageData.type == Table.Stage.Type.ARENA)
+                if (!ai.IsPlayer && (int)MonoBehaviourSingleton<GameplayManager>.Instance.StageData.type == (int)ENUM.StageType.Arena)
                 {
                     // For enemies in arena and charm-master dungeon stages, this check also
                     // performs the cast. It spends arena energy or calls Casting, and it starts
@@ -109,7 +109,7 @@ public class ConditionManager : MonoBehaviourSingleton<ConditionManager>
                     StartEffectCD(ai, effectData, effect_id);
                     return true;
                 }
-                else if (!ai.IsPlayer && MonoBehaviourSingleton<GameplayManager>.Instance.StageData.type == Table.Stage.Type.DUNGEON_CHARM_MASTER)
+                else if (!ai.IsPlayer && (int)MonoBehaviourSingleton<GameplayManager>.Instance.StageData.type == (int)ENUM.StageType.Challenge)
                 {
                     MonoBehaviourSingleton<GameplayManager>.Instance.Casting(ai);
                     StartEffectCD(ai, effectData, effect_id);

@@ -1090,7 +1090,7 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
             else
             {
                 string stageId = monthDatas.area_box_data.GetData(boxKey).conditions;
-                if (MonoBehaviourSingleton<GamePanelManager>.Instance.CurrentPanel.type == GamePanelType.Stage)
+                if (MonoBehaviourSingleton<PanelManager>.Instance.CurrentPanel.type == GamePanelType.Stage)
                 {
                     foreach (var key in stageDatas.stage_data.data_Dict.Keys)
                     {

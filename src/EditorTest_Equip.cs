@@ -132,7 +132,7 @@ public class EditorTest_Equip : MonoBehaviour
         APIClass.Master_Data_Seldom.Equip_Data data = DataManager.Instance.GetEquipData(id);
 
         //計算裝備強化後的數值
-        ENUM.StatType valueType = (ENUM.StatType)data.value_type;
+        ENUM.StatType valueType = (ENUM.StatType)(int)data.value_type;
 
         Text statText = Utility.GetComponent<Text>(equip_Obj, "Stat/Stat_Text");
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ElneRo;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using APIClass.Master_Data_Char;
+using static APIClass.Master_Data_Char;
 using ElneRo;
 
 /// <summary>

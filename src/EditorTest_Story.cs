@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using APIClass.Master_Data_Month;
+using static APIClass.Master_Data_Month;
 using ElneRo;
 
 /// <summary>

@@ -15,7 +15,7 @@ public class EquipStatManager : ElneRo.MonoBehaviourSingleton<EquipStatManager>
         APIClass.Master_Data_Seldom.Equip_Quality_Data qualityData = DataManager.Instance.GetEquipQualityData(qualityLV);
         // The stat type comes from the equipment's value_type; its enum name plus "_grow" names
         // the field read from each data record.
-        var mdata_type = (ENUM.StatType)data.value_type;
+        var mdata_type = (ENUM.StatType)(int)data.value_type;
         // Passing none accepts whatever stat the equipment has; any other type that does not match
         // returns 0.
         if (mdata_type == type || type == ENUM.StatType.none)
@@ -45,7 +45,7 @@ public class EquipStatManager : ElneRo.MonoBehaviourSingleton<EquipStatManager>
         APIClass.Master_Data_Seldom.Equip_Data data = DataManager.Instance.GetEquipData(id);
         APIClass.Master_Data_Seldom.Equip_Rarity_Data rarityData = DataManager.Instance.GetEquipRarityData(starLV);
         APIClass.Master_Data_Seldom.Equip_Quality_Data qualityData = DataManager.Instance.GetEquipQualityData(qualityLV);
-        var mdata_type = (ENUM.StatType)data.value_type;
+        var mdata_type = (ENUM.StatType)(int)data.value_type;
         if (mdata_type == type || type == ENUM.StatType.none)
         {
             string s_type = mdata_type.ToString();
@@ -69,7 +69,7 @@ public class EquipStatManager : ElneRo.MonoBehaviourSingleton<EquipStatManager>
         APIClass.Master_Data_Seldom.Equip_Data data = DataManager.Instance.GetEquipData(id);
         APIClass.Master_Data_Seldom.Equip_Rarity_Data rarityData = DataManager.Instance.GetEquipRarityData(starLV);
         APIClass.Master_Data_Seldom.Equip_Quality_Data qualityData = DataManager.Instance.GetEquipQualityData(qualityLV);
-        var mdata_type = (ENUM.StatType)data.value_type;
+        var mdata_type = (ENUM.StatType)(int)data.value_type;
         if (mdata_type == type || type == ENUM.StatType.none)
         {
             string s_type = mdata_type.ToString();

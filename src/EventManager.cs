@@ -1188,7 +1188,7 @@ public class EventManager : MonoBehaviourSingleton<EventManager> {
 
         yield return new WaitUntil(() =>
         {
-            return !GamePanelManager.Instance.InTransition;
+            return !PanelManager.Instance.InTransition;
         });
 
         yield return new WaitUntil(() =>

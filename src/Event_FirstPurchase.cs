@@ -526,7 +526,7 @@ public class Event_FirstPurchase : MonoBehaviour, IReset, IInitial
         {
             // The panel is removed from the past-panel history before the sync call, so going back
             // cannot reopen a finished event.
-            GamePanelManager.Instance.RemovePastPanel(ENUM.GamePanelType.FirstPurchase);
+            PanelManager.Instance.RemovePastPanel(ENUM.GamePanelType.FirstPurchase);
             //同步event的狀態
             GameAPI.Instance.Event_First_Transaction((isSuccess, errorCode, userData) =>
             {

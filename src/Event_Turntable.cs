@@ -88,7 +88,7 @@ public class Event_Turntable : MonoBehaviour, IReset, IInitial
             spine_Skeleton.gameObject.SetActive(true);
         });
         // Adds -360 degrees every 5 seconds and loops forever, which gives a steady spin.
-        taiChiBall_Transform.DORotate(new Vector3(0, 0, -360), 5, RotateMode.LocalAxisAdd).SetEase(Ease.Linear).SetLoops(-1);
+        taiChiBall_Transform.DORotate(new Vector3(0, 0, -360), 5, DG.Tweening.RotateMode.LocalAxisAdd).SetEase(Ease.Linear).SetLoops(-1);
         // The first ChangeIndex call after Initial leaves the draw order alone.
         isFirstRotate = true;
 
@@ -153,7 +153,7 @@ public class Event_Turntable : MonoBehaviour, IReset, IInitial
             lightBall_Obj.SetActive(true);
             playing_Particle.Play();
         })
-        .Append(roulette_Obj.transform.DORotate(new Vector3(0, 0, toAngle + rotateangle[ans[nowIndex]]), Duration, RotateMode.LocalAxisAdd).SetEase(Ease.OutCubic))
+        .Append(roulette_Obj.transform.DORotate(new Vector3(0, 0, toAngle + rotateangle[ans[nowIndex]]), Duration, DG.Tweening.RotateMode.LocalAxisAdd).SetEase(Ease.OutCubic))
         .AppendCallback(() =>
         {
             // Moves the highlight onto the slot that was won. rewards must be indexed like the

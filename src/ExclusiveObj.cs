@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using ElneRo;
 using ENUM;
-using Tinder;
 using APIClass;
 
 /// <summary>

@@ -133,7 +133,7 @@ public class FieldExploration_Main : GamePanel
         // history once, on return.
         if (removeExploreChoiceDifficultyPanel)
         {
-            MonoBehaviourSingleton<GamePanelManager>.Instance.RemovePastPanel(ENUM.GamePanelType.ExploreChoiceDifficulty); // 移除
+            MonoBehaviourSingleton<PanelManager>.Instance.RemovePastPanel(ENUM.GamePanelType.ExploreChoiceDifficulty); // 移除
             removeExploreChoiceDifficultyPanel = false;
         }
 

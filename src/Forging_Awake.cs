@@ -5,7 +5,6 @@ using DG.Tweening;
 using UnityEngine.Events;
 using CodeStage.AntiCheat.ObscuredTypes;
 using ElneRo;
-using GameDefine;
 
 /// <summary>
 /// Star-up panel of the forging screen: shows fragment and gold cost for the next star rank, sends

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using ElneRo;
 using CodeStage.AntiCheat.ObscuredTypes;
-using GameDefine;
 
 /// <summary>
 /// Character info panel of the forging screen: name in quality colour, stars, level, experience,

@@ -1,7 +1,6 @@
 using ElneRo;
 using UnityEngine;
 using UnityEngine.UI;
-using SDK;
 using UnityEngine.Events;
 
 /// <summary>

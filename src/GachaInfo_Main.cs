@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
 using ElneRo;
-using SDK;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
@@ -87,7 +86,7 @@ public class GachaInfo_Main : GamePanel
     protected override void OnIn()
     {
         // Removes the earlier GachaInfo entry from the panel history so revisits do not stack.
-        MonoBehaviourSingleton<GamePanelManager>.Instance.RemovePastPanel(ENUM.GamePanelType.GachaInfo);
+        MonoBehaviourSingleton<PanelManager>.Instance.RemovePastPanel(ENUM.GamePanelType.GachaInfo);
         CreateCharIcons();
     }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Ionic.Zlib;
 using ElneRo;
 using UnityEngine.Networking;
-using MiniJSON;
 
 using APIClass;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using ElneRo;
-using MiniJSON;
 
 public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI> {
 	/// <summary>

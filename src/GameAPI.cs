@@ -320,7 +320,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>
         {
             Utility.DebugLog("OnError delegate is null, Please remember to register it with === RegisterErrorMessage(OnError action) ===");
         }
-        string msg = data != null && data.Count > 0 ? Json.Serialize(data) : string.Empty;
+        string msg = data != null && data.Count > 0 ? MiniJSON.Json.Serialize(data) : string.Empty;
         Utility.DebugLog("<color=orange>Calling API : </color>" + action);
         if (!string.IsNullOrEmpty(msg))
         {
@@ -446,7 +446,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>
         Dictionary<string, object> result = new Dictionary<string, object>();
         try
         {
-            result = (Dictionary<string, object>)Json.Deserialize(jsonStr);
+            result = (Dictionary<string, object>)MiniJSON.Json.Deserialize(jsonStr);
             if (string.IsNullOrEmpty(jsonStr) || result == null)
             {
                 string emptyMessage = "Json parse failed, the data is empty";

@@ -1,13 +1,11 @@
 using DG.Tweening;
 using DG.Tweening.Core;
-using NPSDK;
 using ElneRo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using ENUM = ElneRo.ENUM;
 
 /// <summary>
 /// Lobby top bar. It shows player stats and currencies, opens shops and event panels, and keeps red

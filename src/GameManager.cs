@@ -30,7 +30,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 	/// Input is locked while an API call is in progress, during a panel transition unless an event
 	/// is playing, during the 0.5 s back-button cooldown, or while locked by hand.
 	/// </summary>
-	public bool IsButtonLocked { get { return GameAPI.Instance.IsQuerying || (GamePanelManager.Instance.InTransition && !EventManager.Instance.IsPlaying) || m_BackButtonLocked ? true : m_ButtonLocked; } }
+	public bool IsButtonLocked { get { return GameAPI.Instance.IsQuerying || (PanelManager.Instance.InTransition && !EventManager.Instance.IsPlaying) || m_BackButtonLocked ? true : m_ButtonLocked; } }
 	public string FromSceneName { get { return m_FromSceneName; } }
 	public ENUM.GamePanelType TargetPanelType { get { return m_TargetPanelType; } }
 	public UnityAction SceneAction { get { return m_SceneAction; } }
@@ -331,7 +331,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 		
 		// A title maintenance code on the title panel shows no popup. Only the caller's action
 		// runs.
-		if (GamePanelManager.Instance.CurrentPanel != null && GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.Title &&
+		if (PanelManager.Instance.CurrentPanel != null && PanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.Title &&
 			error_code == (int)CONST.MAINTENANCE_CODE.Title_Maintenance)
 		{
 			type = SERVER_ERROR_ACTION_TYPE.NONE;
@@ -473,8 +473,8 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 				switch (SceneManager.GetActiveScene().name)
 				{
 					case "Menu":
-						if (GamePanelManager.Instance.CurrentPopPanelType == ENUM.PopPanelType.None || //沒有打開的Popup Panel
-							GamePanelManager.Instance.CurrentPopPanelType == ENUM.PopPanelType.Loading)  //打開的Popup Panel是Loading Panel
+						if (PanelManager.Instance.CurrentPopPanelType == ENUM.PopPanelType.None || //沒有打開的Popup Panel
+							PanelManager.Instance.CurrentPopPanelType == ENUM.PopPanelType.Loading)  //打開的Popup Panel是Loading Panel
 						{
 							PanelManager.Instance.ShowPreviousPanel();
 						}
@@ -490,15 +490,15 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 							else
 							{
 								//關閉打開的Popup Panel
-								PanelManager.Instance.ClosePopPanel(GamePanelManager.Instance.CurrentPopPanelType);
+								PanelManager.Instance.ClosePopPanel(PanelManager.Instance.CurrentPopPanelType);
 							}
 						}
 
 						break;
 					case "Title":
 
-						if (GamePanelManager.Instance.CurrentPopPanelType == ENUM.PopPanelType.None || //沒有打開的Popup Panel
-							GamePanelManager.Instance.CurrentPopPanelType == ENUM.PopPanelType.Loading)  //打開的Popup Panel是Loading Panel
+						if (PanelManager.Instance.CurrentPopPanelType == ENUM.PopPanelType.None || //沒有打開的Popup Panel
+							PanelManager.Instance.CurrentPopPanelType == ENUM.PopPanelType.Loading)  //打開的Popup Panel是Loading Panel
 						{
 							//開啟離開遊戲Popup面板
 							PanelManager.Instance.SetIsExitPop(true);
@@ -514,7 +514,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 							else
 							{
 								//關閉打開的Popup Panel
-								PanelManager.Instance.ClosePopPanel(GamePanelManager.Instance.CurrentPopPanelType);
+								PanelManager.Instance.ClosePopPanel(PanelManager.Instance.CurrentPopPanelType);
 							}
 						}
 
@@ -666,13 +666,13 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
         {
             if(isSuccess)
             {
-				if (GamePanelManager.Instance.CurrentPanel != null)
+				if (PanelManager.Instance.CurrentPanel != null)
 				{
-					if (GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.GameLobby)
+					if (PanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.GameLobby)
 					{
                         PanelManager.Instance.GetPanelScript<GameLobby_Top>(ENUM.GamePanelType.GameLobby, ENUM.PanelType.Top).RefreshQuartzLabel();
 					}
-					else if (GamePanelManager.Instance.CurrentPanel.type != ENUM.GamePanelType.Loading)
+					else if (PanelManager.Instance.CurrentPanel.type != ENUM.GamePanelType.Loading)
 					{
                         PanelManager.Instance.GetPanelScript<Member_Top>(ENUM.GamePanelType.Equip, ENUM.PanelType.Top).RefreshQuartzLabel();
 					}
@@ -695,17 +695,17 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 		{
 			if(isSuccess)
 			{
-				if (GamePanelManager.Instance.CurrentPanel != null)
+				if (PanelManager.Instance.CurrentPanel != null)
 				{
-					if (GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.GameLobby)
+					if (PanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.GameLobby)
 					{
 						PanelManager.Instance.GetPanelScript<GameLobby_Top>(ENUM.GamePanelType.GameLobby, ENUM.PanelType.Top).RefreshGoldLabel();
 						PanelManager.Instance.GetPanelScript<GameLobby_Top>(ENUM.GamePanelType.GameLobby, ENUM.PanelType.Top).RefreshStaminaLabel();
                        PanelManager.Instance.GetPanelScript<GameLobby_Top>(ENUM.GamePanelType.GameLobby, ENUM.PanelType.Top).RefreshNickNameLabel();
                        PanelManager.Instance.GetPanelScript<GameLobby_Top>(ENUM.GamePanelType.GameLobby, ENUM.PanelType.Top).RefreshLevelLabel();
 					}
-					else if (GamePanelManager.Instance.CurrentPanel.type != ENUM.GamePanelType.Gameplay
-					   && GamePanelManager.Instance.CurrentPanel.type != ENUM.GamePanelType.Loading)
+					else if (PanelManager.Instance.CurrentPanel.type != ENUM.GamePanelType.Gameplay
+					   && PanelManager.Instance.CurrentPanel.type != ENUM.GamePanelType.Loading)
 					{
                         PanelManager.Instance.GetPanelScript<Member_Top>(ENUM.GamePanelType.Equip, ENUM.PanelType.Top).RefreshGoldLabel();
                         PanelManager.Instance.GetPanelScript<Member_Top>(ENUM.GamePanelType.Equip, ENUM.PanelType.Top).RefreshStaminaLabel();
@@ -737,7 +737,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 		Dictionary<string, object> tmpDic = new Dictionary<string, object>();
 		// The raw dictionary is used only to test which keys are present. The typed copy from line
 		// 700 supplies the values.
-		tmpDic = (Dictionary<string, object>)ElneRo.Json.Deserialize(jsonStr);
+		tmpDic = (Dictionary<string, object>)MiniJSON.Json.Deserialize(jsonStr);
 
 		if (!tmpDic.ContainsKey(CONST.Refresh_Notification_Key))
 			return;
@@ -1010,6 +1010,16 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 		}
 	}
 
+	/// <summary>
+	/// Sound effect ids played through AudioManager.PlayEffect.
+	/// </summary>
+	public static class AudioEffects
+	{
+		public const string sys_ui_bo = "sys_ui_bo";
+		public const string sys_ui_con02 = "sys_ui_con02";
+		public const string sys_ui_su02 = "sys_ui_su02";
+	}
+
 	private enum SERVER_ERROR_ACTION_TYPE
 	{
 		NONE = 0,
@@ -1056,7 +1066,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 				for (int i = 0; i < GameAPI.Instance.GetMaster_Data_Daily().stage_drop_data.GetData(dropId).drop_list.Length; ++i)
 				{
 					var dropData = GameAPI.Instance.GetMaster_Data_Daily().stage_drop_data.GetData(dropId).drop_list[i];
-					itemInfoArray[i] = new CLASS.ItemInfo(dropData.item_id, (ENUM.ItemOneSlotType)dropData.type, dropData.count, 0);
+					itemInfoArray[i] = new CLASS.ItemInfo(dropData.item_id, (ENUM.ItemOneSlotType)(int)dropData.type, dropData.count, 0);
 				}
 				ShowCommonObtain(itemInfoArray, true);
 				

@@ -6,11 +6,9 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 using ElneRo;
-using JalsaTro;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 using ENUM;
-using BETest;
 public class GameplayTestManager : MonoBehaviourSingleton<GameplayTestManager>
 {
     private PartyTest      m_PartyTest = null;

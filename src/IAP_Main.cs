@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using ElneRo;
-using ElneRo.UI;
 using System.Collections.Generic;
 using DG.Tweening;
 
@@ -489,7 +488,7 @@ public class IAP_Main : GamePanel
 	void PaySuccessAction()
 	{
 		// remove popup
-		MonoBehaviourSingleton<GamePanelManager>.Instance.RemovePastPanel(ENUM.GamePanelType.FirstPurchase);
+		MonoBehaviourSingleton<PanelManager>.Instance.RemovePastPanel(ENUM.GamePanelType.FirstPurchase);
 
 		// levelup
 		if (isLevelUp)

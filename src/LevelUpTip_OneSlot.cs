@@ -1,4 +1,3 @@
-using NPSDK;
 using ElneRo;
 using UnityEngine;
 using UnityEngine.UI;

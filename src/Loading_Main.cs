@@ -265,7 +265,7 @@ public class Loading_Main : GamePanel
 
         // Only PK stages fetch guardian and user info, and then refresh Player_Me, before
         // preloading. Other stage types go straight to the action.
-        if (GameplayManager.Instance.StageData.type == StageType.PK)
+        if ((int)GameplayManager.Instance.StageData.type == (int)StageType.PK)
         {
             SetQueue(
                 (

@@ -1,10 +1,9 @@
 using DG.Tweening;
 using System.Collections;
 using UnityEngine;
-using ElneRo.ApiGenerator;
+using static ElneRo.ApiGenerator;
 using CodeStage.AntiCheat.ObscuredTypes;
 using System.Collections.Generic;
-using ElneRo.Data;
 using System;
 using UnityEngine.SceneManagement;
 using ElneRo;

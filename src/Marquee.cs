@@ -56,7 +56,7 @@ public class Marquee : MonoBehaviour
             {
                 if (isSuccess)
                 {
-                    if (MonoBehaviourSingleton<GamePanelManager>.Instance.CurrentPanel.type != ENUM.GamePanelType.GameLobby)
+                    if (MonoBehaviourSingleton<PanelManager>.Instance.CurrentPanel.type != ENUM.GamePanelType.GameLobby)
                     {
                         return;
                     }

@@ -170,11 +170,11 @@ public class Member_Bot : GamePanel
     {
         // Only one branch runs, picked by the current panel; on any other panel only the highlight
         // changes.
-        if (GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.Equip)
+        if (PanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.Equip)
         {
             PanelManager.Instance.GetPanelScript<Equip_Main>(ENUM.GamePanelType.Equip, ENUM.PanelType.Main).ShowCharEquipInfo(id);
         }
-        else if (GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.Forging)
+        else if (PanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.Forging)
         {
             PanelManager.Instance.GetPanelScript<Forging_Main>(ENUM.GamePanelType.Forging, ENUM.PanelType.Main).SetCharactertInfo(id);
             PanelManager.Instance.GetPanelScript<Forging_Main>(ENUM.GamePanelType.Forging, ENUM.PanelType.Main).charInfo.SetCharInfo();
@@ -182,15 +182,15 @@ public class Member_Bot : GamePanel
             PanelManager.Instance.GetPanelScript<Forging_Main>(ENUM.GamePanelType.Forging, ENUM.PanelType.Main).SetCharacterTexture();
             PanelManager.Instance.GetPanelScript<Forging_Main>(ENUM.GamePanelType.Forging, ENUM.PanelType.Main).SetPageType(PanelManager.Instance.GetPanelScript<Forging_Main>(ENUM.GamePanelType.Forging, ENUM.PanelType.Main).nowPage);
         }
-        else if (GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.Practice)
+        else if (PanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.Practice)
         {
             PanelManager.Instance.SetPanelInfo(ENUM.GamePanelType.Practice, ENUM.PanelType.Main, new object[] { id });
         }
-        else if (GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.Soul)
+        else if (PanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.Soul)
         {
             PanelManager.Instance.GetPanelScript<Soul_Main>(ENUM.GamePanelType.Soul, ENUM.PanelType.Main).SetMainCharacterInfo(Utility.LoadInt(id));
         }
-        else if (GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.SoulWeapon)
+        else if (PanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.SoulWeapon)
         {
             // Refresh only when a different character is picked, then reselect the focused weapon
             // if one exists.
@@ -332,7 +332,7 @@ public class Member_Bot : GamePanel
         int nowUnitLevel = (int)GameAPI.Instance.GetPlayer_Unit().unit_data.GetData(unit_ID).lv;
         // The dot rule depends on the panel currently open, so the same roster shows different
         // dots on each screen.
-        if (GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.Equip)
+        if (PanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.Equip)
         {
             //裝備
             #region 裝備
@@ -484,7 +484,7 @@ public class Member_Bot : GamePanel
             #endregion
 
         }
-        else if (GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.Forging)
+        else if (PanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.Forging)
         {
             #region 角色
             int nowUnitQualityLevel = (int)GameAPI.Instance.GetPlayer_Unit().unit_data.GetData(unit_ID).quality_lv;
@@ -584,7 +584,7 @@ public class Member_Bot : GamePanel
             }
             #endregion
         }
-        else if (GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.Practice)
+        else if (PanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.Practice)
         {//修練
             int maxLevel = (int)GameAPI.Instance.GetMaster_Data_Sometimes().game_settings_table_data.practice_level_max;//修煉 等級上限
             int playerLingling = DataManager.Instance.GetPlayerItem(CONST.SOUL_MINE_ITME_KEY);
@@ -609,7 +609,7 @@ public class Member_Bot : GamePanel
                 }
             }
         }
-        else if (GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.Soul)
+        else if (PanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.Soul)
         {
             List<string> id_list = new List<string>();
             foreach (string key in GameAPI.Instance.GetMaster_Data_Char().soul_elc_data.GetData(unit_ID).soul_data.data_Dict.Keys)
@@ -658,7 +658,7 @@ public class Member_Bot : GamePanel
                 }
             }
         }
-        else if (GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.SoulWeapon)
+        else if (PanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.SoulWeapon)
         {
 
         }

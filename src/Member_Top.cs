@@ -46,8 +46,8 @@ public class Member_Top : GamePanel
     MonoBehaviourSingleton<GameManager>.Instance.onStamina = new GameManager.StaminaDelegate(this.OnStamina);
     // Both requests pass no callback, so the labels are not refreshed from here when the responses
     // arrive.
-    MonoBehaviourSingleton<GameManager>.Instance.Player_Query_Quartz((HTTP.ResponseDelegate) null);
-    MonoBehaviourSingleton<GameManager>.Instance.Player_Me((HTTP.ResponseDelegate) null);
+    MonoBehaviourSingleton<GameManager>.Instance.Player_Query_Quartz((UnityAction) null);
+    MonoBehaviourSingleton<GameManager>.Instance.Player_Me((UnityAction) null);
     // The title is picked before base.In so the right sprite shows as the panel appears.
     this.CheckTitleWrod(1);
     base.In();
@@ -159,7 +159,7 @@ public class Member_Top : GamePanel
   public void CheckTitleWrod(int type = 1)
   {
     // Panel types with no case keep whatever title sprite was set before.
-    switch (MonoBehaviourSingleton<GamePanelManager>.Instance.CurrentPanel.type)
+    switch (MonoBehaviourSingleton<PanelManager>.Instance.CurrentPanel.type)
     {
       case ENUM.GamePanelType.Arena:
         this.title_Image.sprite = MonoBehaviourSingleton<SpriteManager>.Instance.LoadSprite("title_battle");

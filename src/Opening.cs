@@ -1,11 +1,11 @@
 using System.Collections;
 using System.Collections.Generic;
+using ElneRo;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
-using IngameData;
 
 public class Opening : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using APIClass;
 
-using DataTable;
 using ENUM;
 using ElneRo;
 using UnityEngine;

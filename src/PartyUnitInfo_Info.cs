@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using ElneRo;
-using DataTable;
 using APIClass;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
@@ -138,7 +137,7 @@ public class PartyUnitInfo_Info : MonoBehaviour
 
             // The career type decides whether the attack line shows physical or magical attack,
             // and whether icon 1 or icon 2 goes into type_Image[2].
-            if (MonoBehaviourSingleton<DataManager>.Instance.GetCharCareerType(unitID) == CareerType.Physical)
+            if (MonoBehaviourSingleton<DataManager>.Instance.GetCharCareerType(unitID) == CharCareerType.PHYSICAL)
             {
                 atkTitle = "036000034";
                 atk = MonoBehaviourSingleton<CharacterStatManager>.Instance.PhysicalAtk(data);
@@ -168,7 +167,7 @@ public class PartyUnitInfo_Info : MonoBehaviour
             // Unowned units show raw master base values. Flat stats are truncated to int, for
             // example 123.9 shows as 123.
             APIClass.Master_Data_Char.Character_Data data = MonoBehaviourSingleton<DataManager>.Instance.GetCharacterData(unitID);
-            if (MonoBehaviourSingleton<DataManager>.Instance.GetCharCareerType(unitID) == CareerType.Physical)
+            if (MonoBehaviourSingleton<DataManager>.Instance.GetCharCareerType(unitID) == CharCareerType.PHYSICAL)
             {
                 atkTitle = "036000034";
                 atk = (int)(float)data.p_atk;

@@ -194,7 +194,7 @@ public class PartyUnitSelect_Main : GamePanel
     {
         // data = null default 
         // data = [ int ] party_unit index 
-        if (MonoBehaviourSingleton<GamePanelManager>.Instance.CurrentPanel.type == ENUM.GamePanelType.Party)
+        if (MonoBehaviourSingleton<PanelManager>.Instance.CurrentPanel.type == ENUM.GamePanelType.Party)
         {
             unit_index = Utility.LoadInt(_data[0]);
             uncollected_Obj.SetActive(false);

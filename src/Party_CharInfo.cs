@@ -81,7 +81,7 @@ public class Party_CharInfo : MonoBehaviour
         // Every career type other than PHYSICAL falls into the magical branch.
         switch (DataManager.Instance.GetCharCareerType(m_ID))
         {
-            case ENUM.CareerType.PHYSICAL:
+            case ENUM.CharCareerType.PHYSICAL:
                  {
                     attack_Text.text = Localization.GetString("036000034") + CharacterStatManager.Instance.PhysicalAtk(data);
                     // Icon suffixes run 0 power, 1 physical attack, 2 magical attack, 3 HP, 4

@@ -306,7 +306,7 @@ public class Popup_ArenaChallengeReward : GamePanel
         foreach (APIClass.Master_Data_Daily.Drop_List drop_data in GameAPI.Instance.GetMaster_Data_Daily().stage_drop_data.GetData(rankData.reward_id).drop_list)
         {
             GameObject keepRankRewardItemObjClone = PoolManager.Instance.SpawnInList(KEEP_RANK_REWARD_OBJ_TAG, keepRankRewardItemObj, m_KeepRankRewardObjList);
-            keepRankRewardItemObjClone.GetComponent<Item_OneSlot2>().SetInfo(drop_data.item_id, drop_data.count, (ENUM.ItemOneSlotType)drop_data.type, null);
+            keepRankRewardItemObjClone.GetComponent<Item_OneSlot2>().SetInfo(drop_data.item_id, drop_data.count, (ENUM.ItemOneSlotType)(int)drop_data.type, null);
             keepRankRewardItemObjClone.SetActive(true);
         }
     }

@@ -2,6 +2,7 @@ using DG.Tweening;
 using System.Collections;
 using System.Collections.Generic;
 using Facebook.Unity;
+using ElneRo;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -69,7 +70,7 @@ public class Popup_BattleWin : GamePanel
         
         charLiveMapDic = (Dictionary<string, bool>)_data[0];
         clearStageTime = _data[1].LoadInt();
-        ENUM.StageType t = (ENUM.StageType)ElneRo.MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Data_Daily().stage_data.GetData(ElneRo.MonoBehaviourSingleton<DataManager>.Instance.GetLastEnteredStageInfo().stageId).type;
+        ENUM.StageType t = (ENUM.StageType)(int)ElneRo.MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Data_Daily().stage_data.GetData(ElneRo.MonoBehaviourSingleton<DataManager>.Instance.GetLastEnteredStageInfo().stageId).type;
         switch (t)
         {
             case ENUM.StageType.Cave:
@@ -104,7 +105,7 @@ public class Popup_BattleWin : GamePanel
             // The stage type is looked up again here to choose between the cave result popup and
             // the stage result popup. The stage result popup also receives the star-condition
             // array.
-            ENUM.StageType t = (ENUM.StageType)ElneRo.MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Data_Daily().stage_data.GetData(ElneRo.MonoBehaviourSingleton<DataManager>.Instance.GetLastEnteredStageInfo().stageId).type;
+            ENUM.StageType t = (ENUM.StageType)(int)ElneRo.MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Data_Daily().stage_data.GetData(ElneRo.MonoBehaviourSingleton<DataManager>.Instance.GetLastEnteredStageInfo().stageId).type;
             switch (t)
             {
                 case ENUM.StageType.Cave:

@@ -75,7 +75,7 @@ public class Popup_BuySkillPoint : GamePanel {
         else
         {
             MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_clo");
-            MonoBehaviourSingleton<GamePanelManager>.Instance.ClosePopup(PopPanelType.BuySkillPoint);
+            MonoBehaviourSingleton<PanelManager>.Instance.ClosePopup(PopPanelType.BuySkillPoint);
         }
     }
 
@@ -90,7 +90,7 @@ public class Popup_BuySkillPoint : GamePanel {
         MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.skill_point = maxSkillPoint;
         MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Vip_Status().vip_status.buy_sp_count++;
         main.charSkillUp.SetInfo();
-        MonoBehaviourSingleton<GamePanelManager>.Instance.ClosePopup(PopPanelType.BuySkillPoint);
+        MonoBehaviourSingleton<PanelManager>.Instance.ClosePopup(PopPanelType.BuySkillPoint);
     }
 
 }

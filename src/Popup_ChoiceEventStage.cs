@@ -89,7 +89,7 @@ public class Popup_ChoiceEventStage : GamePanel
     {
         // Removal only happens while the lobby is the current panel; elsewhere the slot stays
         // spawned and listed, so the empty-list message never appears outside the lobby.
-        if (MonoBehaviourSingleton<GamePanelManager>.Instance.CurrentPanel.type == ENUM.GamePanelType.GameLobby)
+        if (MonoBehaviourSingleton<PanelManager>.Instance.CurrentPanel.type == ENUM.GamePanelType.GameLobby)
         {
             MonoBehaviourSingleton<PoolManager>.Instance.Despawn(CHOICE_EVENT_STAGE_ONESLOT_OBJECT_TAG, oneSlotObj, true);
             // The slot must leave the list as well as the pool, or OnOut would despawn it a second
@@ -118,7 +118,7 @@ public class Popup_ChoiceEventStage : GamePanel
     private void CheckLobbyIconRedPoint()
     {
         // check stage
-        if (MonoBehaviourSingleton<GamePanelManager>.Instance.CurrentPanel.type == ENUM.GamePanelType.GameLobby)
+        if (MonoBehaviourSingleton<PanelManager>.Instance.CurrentPanel.type == ENUM.GamePanelType.GameLobby)
         {
             bool show = false;
             var keys = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Event_Stage().stage_data.data_Dict.Keys;

@@ -5,9 +5,8 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using DG.Tweening;
 using ElneRo;
-using APIClass.Player_Data;
 using CLASS;
-using APIClass.Master_Data_Daily;
+using static APIClass.Master_Data_Daily;
 
 
 /// <summary>

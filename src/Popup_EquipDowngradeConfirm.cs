@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 using ElneRo;
-using ElneRo.DesignPattern;
 
 /// <summary>
 /// 裝備降星提示視窗

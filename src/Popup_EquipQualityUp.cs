@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using ElneRo;
-using ElneRo.DesignPattern;
 using DG.Tweening;
 
 /// <summary>

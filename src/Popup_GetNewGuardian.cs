@@ -1,4 +1,5 @@
 using DG.Tweening;
+using ElneRo;
 using UnityEngine;
 using UnityEngine.UI;
 

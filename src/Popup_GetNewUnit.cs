@@ -243,7 +243,7 @@ public class Popup_GetNewUnit : GamePanel
                 GachaShow_Main.isNewUnitShowEnd = true;
             }
             // The Stage panel rechecks its tips before this popup closes.
-            if(GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.Stage){
+            if(PanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.Stage){
                 PanelManager.Instance.GetPanelScript<Stage_Main>(ENUM.GamePanelType.Stage, ENUM.PanelType.Main).CheckTip();
             }
             PanelManager.Instance.ClosePopPanel(ENUM.PopPanelType.GetNewUnit);

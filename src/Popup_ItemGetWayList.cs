@@ -288,7 +288,7 @@ public class Popup_ItemGetWayList : GamePanel
         if(btn == close_btn)
         {
             AudioManager.Instance.PlayEffect("sys_ui_clo");
-            GamePanelManager.Instance.ClosePopup(PopPanelType.ItemGetWay);
+            PanelManager.Instance.ClosePopup(PopPanelType.ItemGetWay);
         }
     }
 

@@ -168,7 +168,7 @@ public class Popup_LimitBreakSuccess : GamePanel
 
         Utility.GetComponent<Image>(power_obj, "TypeIcon_Image").sprite = SpriteManager.Instance.LoadSprite("member_icon_fightingValue_0");
 
-        if (DataManager.Instance.GetCharCareerType(unitID) == ENUM.HandleType.Strike)
+        if (DataManager.Instance.GetCharCareerType(unitID) == ENUM.CharCareerType.PHYSICAL)
         {
             Utility.GetComponent<Text>(attack_obj, "Title_Text").text = DataManager.Instance.GetValueTypeString(1);
             Utility.GetComponent<Text>(attack_obj, "Value_Text").text = DataManager.Instance.GetValueString(1, CharacterStatManager.Instance.StatValue(stat, ENUM.StatType.p_atk), false);

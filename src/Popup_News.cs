@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using EXT;
 using APIClass;
 using UnityEngine.Networking;
 using System.IO;

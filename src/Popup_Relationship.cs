@@ -2,7 +2,6 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using DG.Tweening;
 using ENUM;
 using ElneRo;
-using ElneRo.JsonClass;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 
 using ENUM;
-using NPKeys;
 using ElneRo;
 using APIClass;
 

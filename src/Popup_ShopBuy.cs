@@ -116,7 +116,7 @@ public class Popup_ShopBuy : GamePanel {
                         targetShopItemScript.CheckSoldOut();
                         // The currency bar is refreshed only when the shop panel is the current
                         // one.
-                        if (GamePanelManager.Instance.CurrentPanel.type == GamePanelType.Shop) {
+                        if (PanelManager.Instance.CurrentPanel.type == GamePanelType.Shop) {
                             PanelManager.Instance.GetPanelScript<Shop_Main>(GamePanelType.Shop, PanelType.Main).RefreshCurrency();
                         }
                     }

@@ -163,7 +163,7 @@ public class Popup_SkillInfo : GamePanel
     {
         // The close sound plays before the popup is closed.
         MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_clo");
-        MonoBehaviourSingleton<GamePanelManager>.Instance.ClosePopup(ENUM.PopPanelType.SkillInfo);
+        MonoBehaviourSingleton<PanelManager>.Instance.ClosePopup(ENUM.PopPanelType.SkillInfo);
     }
 
     #region Serialize Field

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using T3;
 using ElneRo;
 using APIClass;
 using ENUM;

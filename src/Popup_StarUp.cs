@@ -303,7 +303,7 @@ public class Popup_StarUp : GamePanel
         Utility.GetComponent<Image>(power_obj, "TypeIcon_Image").sprite = MonoBehaviourSingleton<SpriteManager>.Instance.LoadSprite("member_icon_fightingValue_0");
 
         // Fighters show physical attack; every other career shows magic attack in the same slot.
-        if (MonoBehaviourSingleton<DataManager>.Instance.GetCharCareerType(unitID) == UnitCareerType.Fighter)
+        if (MonoBehaviourSingleton<DataManager>.Instance.GetCharCareerType(unitID) == CharCareerType.PHYSICAL)
         {
             Utility.GetComponent<Text>(attack_obj, "Title_Text").text = MonoBehaviourSingleton<DataManager>.Instance.GetValueTypeString((int)StatType.p_atk);
             Utility.GetComponent<Text>(attack_obj, "Value_Text").text = MonoBehaviourSingleton<DataManager>.Instance.GetValueString((int)StatType.p_atk, MonoBehaviourSingleton<CharacterStatManager>.Instance.StatValue(createCharData, StatType.p_atk), false);

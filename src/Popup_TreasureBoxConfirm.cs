@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using ElneRo;
-using API;
 using System.Collections.Generic;
 using UnityEngine.UI.Extensions;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using APIClass;
 using ElneRo;
-using ElneRo.Extension;
 using ENUM;
 
 /// <summary>

@@ -2,9 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using ElneRo;
 using UnityEngine.UI;
-using ENUM = DorreTor.ENUM;
-using ENUM_Type = DorreTor.ENUM.Type;
-using CONST = DorreTor.CONST;
 
 /// <summary>
 /// Panel for training one character's attributes. Cost of the next level is (current level + 1)

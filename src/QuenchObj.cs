@@ -1,4 +1,3 @@
-using DataTable;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -36,8 +35,8 @@ public class QuenchObj : MonoBehaviour , ElneRo.IReset
     {
         // Colors and frames are reset on every call because pooled slots may keep the previous
         // soul's tint or frame.
-        SetColor(mSoulItem.gameObject.transform, Color.white);
-        SetColor(mSoulItem.transform.Find("Collider"), new Color(0, 0, 0, 0));
+        Utility.SetColor(mSoulItem.gameObject.transform, Color.white);
+        Utility.SetColor(mSoulItem.transform.Find("Collider"), new Color(0, 0, 0, 0));
         selectFrame_Image.SetActive(false);
         equipedFrame_Image.SetActive(false);
 
@@ -49,8 +48,8 @@ public class QuenchObj : MonoBehaviour , ElneRo.IReset
         // Other statuses only affect the action button.
         if (status == 0)
         {
-            SetColor(mSoulItem.gameObject.transform, Color.gray);
-            SetColor(mSoulItem.gameObject.transform.Find("Collider"), new Color(0, 0, 0, 0));
+            Utility.SetColor(mSoulItem.gameObject.transform, Color.gray);
+            Utility.SetColor(mSoulItem.gameObject.transform.Find("Collider"), new Color(0, 0, 0, 0));
         }
         else if (status == 5)
             equipedFrame_Image.SetActive(true);
@@ -159,7 +158,7 @@ public class QuenchObj : MonoBehaviour , ElneRo.IReset
     {
         if (isSuccess)
         {
-            int _unitID = LoadInt(mobj, 0);
+            int _unitID = Utility.LoadInt(mobj, 0);
             int _nowUnitID = PanelManager.Instance.GetPanelScript<Soul_Main>(GamePanelType.Soul, PanelType.Main).nowFocusCharacter;
             // The slot is cleared for the unit passed back with the request, which is the
             // character the soul was removed from, while the display refresh uses the currently
@@ -185,7 +184,7 @@ public class QuenchObj : MonoBehaviour , ElneRo.IReset
     {
         if (isSuccess)
         {
-            int _unitID = LoadInt(mobj, 0);
+            int _unitID = Utility.LoadInt(mobj, 0);
             int _nowUnitID = PanelManager.Instance.GetPanelScript<Soul_Main>(GamePanelType.Soul, PanelType.Main).nowFocusCharacter;
             // The slot is read from the cached soul entry while it still holds the previous
             // wearer's space, and that slot is cleared before the soul is re-equipped on the

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using ElneRo;
-using API;
 using System.Collections.Generic;
 
 /// <summary>
@@ -35,7 +34,7 @@ public class SelectedFriend_OneSlot : MonoBehaviour, IReset
     {
         get
         {
-            return API.GameAPI.Instance.GetPlayer_Stage_Support().support_data.GetData(friendKey);
+            return GameAPI.Instance.GetPlayer_Stage_Support().support_data.GetData(friendKey);
         }
     }
 

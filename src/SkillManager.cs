@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using ElneRo;
-using ElneRo.ApiGenerator;
+using static ElneRo.ApiGenerator;
 using APIClass;
 using ENUM;
 using ObscuredTypes = CodeStage.AntiCheat.ObscuredTypes;
@@ -32,6 +32,11 @@ public class SkillManager : MonoBehaviourSingleton<SkillManager>
         /// 被動技能
         /// </summary>
         Passive,
+        /// <summary>
+        /// The main skill as ConditionManager names it: only these casts pay their energy or HP
+        /// cost.
+        /// </summary>
+        Active = Main,
     }
 
     /// <summary>
@@ -649,6 +654,46 @@ public class SkillManager : MonoBehaviourSingleton<SkillManager>
         CastSkill(ai, skillData);
     }
     #endregion
+
+    /// <summary>
+    /// 註冊普通技能
+    /// </summary>
+    /// <param name="ai"></param>
+    public void RegisterSkill(BasicAI ai)
+    {
+        // 取得角色的技能
+        Dict<Master_Data_Char.Char_Skill_Data.Skill_List> skillList = GetCharSkill(ai.ID);
+
+        foreach (string key in skillList.data_Dict.Keys)
+        {
+            // Slot 0 is the basic attack, which CheckAttack falls back to when no listed skill
+            // passes its condition.
+            if (key == 0.ToString())
+            {
+                continue;
+            }
+
+            var skillData = GetSkillData(skillList.GetData(key).skill_id);
+            // A skill whose cast condition is Passive has no active part to cast.
+            if ((int)skillData.skill_condition == (int)SkillCastType.Passive)
+            {
+                continue;
+            }
+
+            // 取得其skill level
+            int index = skillList.GetIndexByKey(key);
+            if ((int)ai.SkillLevel[index] > 0)
+            {
+                if (!m_SkillList.ContainsKey(ai))
+                {
+                    m_SkillList.Add(ai, new List<Master_Data_Char.Skill_Data>());
+                }
+
+                // Slot order is cast priority: CheckAttack casts the first skill that passes.
+                m_SkillList[ai].Add(skillData);
+            }
+        }
+    }
 
     /// <summary>
     /// 註冊被動技能

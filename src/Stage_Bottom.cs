@@ -1,4 +1,3 @@
-using API;
 using CodeStage.AntiCheat.ObscuredTypes;
 using DG.Tweening;
 using ElneRo;

@@ -158,7 +158,7 @@ public class Stage_OneSlot : MonoBehaviour, IReset
 					// The hint sits higher when a character or boss icon is shown so it clears
 					// that icon; a value outside 0 to 3 matches no case and keeps the old
 					// position.
-					switch ((STAGE_ICON_TYPE)stageData.boss_fram)
+					switch ((STAGE_ICON_TYPE)(int)stageData.boss_fram)
 					{
 						case STAGE_ICON_TYPE.NONE:
 							hintImageObj.transform.localPosition = new Vector3(0, 120f, 0f); 
@@ -196,7 +196,7 @@ public class Stage_OneSlot : MonoBehaviour, IReset
 				else
 				{
 					hintImageObj.SetActive(true);
-					switch ((STAGE_ICON_TYPE)stageData.boss_fram)
+					switch ((STAGE_ICON_TYPE)(int)stageData.boss_fram)
 					{
 						case STAGE_ICON_TYPE.NONE:
 							hintImageObj.transform.localPosition = new Vector3(0, 120f, 0f);
@@ -336,7 +336,7 @@ public class Stage_OneSlot : MonoBehaviour, IReset
 					// Placement of the SSS label follows the icon type: low and enlarged 1.3 times
 					// with no character head, higher at normal size above a character or boss
 					// icon.
-					switch ((STAGE_ICON_TYPE)stageData.boss_fram)
+					switch ((STAGE_ICON_TYPE)(int)stageData.boss_fram)
 					{
 						case STAGE_ICON_TYPE.NONE:
 						case STAGE_ICON_TYPE.SPECIAL:
@@ -370,7 +370,7 @@ public class Stage_OneSlot : MonoBehaviour, IReset
 				if (playerStageData.stage.GetData(stageKey).sss_reward)
 				{
 					sssTextImageObj.SetActive(true);
-					switch ((STAGE_ICON_TYPE)stageData.boss_fram)
+					switch ((STAGE_ICON_TYPE)(int)stageData.boss_fram)
 					{
 						case STAGE_ICON_TYPE.NONE:
 						case STAGE_ICON_TYPE.SPECIAL:

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using utage;
 using ElneRo;
 using ENUM;
 using UnityEngine.UI;

@@ -454,7 +454,7 @@ public class Title_Main : GamePanel {
 
         masterVersion = serverMasterVersion;
 
-        MonoBehaviourSingleton<GameAPI>.Instance.Master_Data_Sometimes(OnTableVersion,true, CONST.MASTER_VERSION_SOMETIMES, masterVersion);
+        MonoBehaviourSingleton<GameAPI>.Instance.Master_Data_Sometimes(OnTableVersion,true, new object[] { CONST.MASTER_VERSION_SOMETIMES, masterVersion });
     }
 
     /// <summary>
@@ -468,7 +468,7 @@ public class Title_Main : GamePanel {
 
         masterVersion = serverMasterVersion;
 
-        MonoBehaviourSingleton<GameAPI>.Instance.Master_Data_Month(OnTableVersion, true, CONST.MASTER_VERSION_MONTH, masterVersion);
+        MonoBehaviourSingleton<GameAPI>.Instance.Master_Data_Month(OnTableVersion, true, new object[] { CONST.MASTER_VERSION_MONTH, masterVersion });
     }
 
     private IEnumerator GetMasterDataDaily(string masterVersion, string serverMasterVersion) {
@@ -478,7 +478,7 @@ public class Title_Main : GamePanel {
 
         masterVersion = serverMasterVersion;
 
-        MonoBehaviourSingleton<GameAPI>.Instance.Master_Data_Daily(OnTableVersion, true, CONST.MASTER_VERSION_DAILY, masterVersion);
+        MonoBehaviourSingleton<GameAPI>.Instance.Master_Data_Daily(OnTableVersion, true, new object[] { CONST.MASTER_VERSION_DAILY, masterVersion });
     }
 
     private IEnumerator GetMasterDataIdle(string masterVersion, string serverMasterVersion) {
@@ -488,7 +488,7 @@ public class Title_Main : GamePanel {
 
         masterVersion = serverMasterVersion;
 
-        MonoBehaviourSingleton<GameAPI>.Instance.Master_Data_Idle(OnTableVersion, true, CONST.MASTER_VERSION_IDLE, masterVersion);
+        MonoBehaviourSingleton<GameAPI>.Instance.Master_Data_Idle(OnTableVersion, true, new object[] { CONST.MASTER_VERSION_IDLE, masterVersion });
     }
 
     private IEnumerator GetMasterDataChar(string masterVersion, string serverMasterVersion) {
@@ -498,7 +498,7 @@ public class Title_Main : GamePanel {
 
         masterVersion = serverMasterVersion;
 
-        MonoBehaviourSingleton<GameAPI>.Instance.Master_Data_Char(OnTableVersion, true, CONST.MASTER_VERSION_CHAR, masterVersion);
+        MonoBehaviourSingleton<GameAPI>.Instance.Master_Data_Char(OnTableVersion, true, new object[] { CONST.MASTER_VERSION_CHAR, masterVersion });
     }
 
     private IEnumerator GetMasterDataSeldom(string masterVersion, string serverMasterVersion) {
@@ -508,7 +508,7 @@ public class Title_Main : GamePanel {
 
         masterVersion = serverMasterVersion;
 
-        MonoBehaviourSingleton<GameAPI>.Instance.Master_Data_Seldom(OnTableVersion, true, CONST.MASTER_VERSION_SELDOM, masterVersion);
+        MonoBehaviourSingleton<GameAPI>.Instance.Master_Data_Seldom(OnTableVersion, true, new object[] { CONST.MASTER_VERSION_SELDOM, masterVersion });
     }
 
     private IEnumerator GetTransData(string transVersion, string serverTransVersion) {
@@ -521,7 +521,7 @@ public class Title_Main : GamePanel {
 
         transVersion = serverTransVersion;
 
-        MonoBehaviourSingleton<GameAPI>.Instance.Trans_Data(OnTableVersion, true, CONST.TRANS_VERSION, transVersion);
+        MonoBehaviourSingleton<GameAPI>.Instance.Trans_Data(OnTableVersion, true, new object[] { CONST.TRANS_VERSION, transVersion });
     }
 
     /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using ElneRo;
-using ElneRo.ApiGenerator;
+using static ElneRo.ApiGenerator;
 namespace APIClass
 {
 	/// <summary>

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
-using ElneRo.ApiGenerator;
+using static ElneRo.ApiGenerator;
 
 namespace APIClass {
   /// <summary>

@@ -1,5 +1,5 @@
 using CodeStage.AntiCheat.ObscuredTypes;
-using ElneRo.ApiGenerator;
+using static ElneRo.ApiGenerator;
 
 namespace APIClass {
   /// <summary>

@@ -1,6 +1,6 @@
 using System;
 using ElneRo;
-using ElneRo.ApiGenerator;
+using static ElneRo.ApiGenerator;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 namespace APIClass

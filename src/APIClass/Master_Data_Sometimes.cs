@@ -1,6 +1,6 @@
 using CodeStage.AntiCheat.ObscuredTypes;
 using System.Collections.Generic;
-using ElneRo.ApiGenerator;
+using static ElneRo.ApiGenerator;
 namespace APIClass
 {
     public class Master_Data_Sometimes

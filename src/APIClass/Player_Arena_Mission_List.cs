@@ -1,4 +1,4 @@
-using ElneRo.ApiGenerator;
+using static ElneRo.ApiGenerator;
 
 namespace APIClass
 {

@@ -1,4 +1,4 @@
-using ElneRo.ApiGenerator;
+using static ElneRo.ApiGenerator;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 namespace APIClass

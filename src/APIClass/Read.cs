@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Security.Cryptography;
-using LitJson;
 using CodeStage.AntiCheat.ObscuredTypes;
 using ElneRo;
 
@@ -9,7 +8,7 @@ namespace APIClass
     using System.Collections.Generic;
     using CodeStage.AntiCheat.ObscuredTypes;
     using ElneRo;
-    using ElneRo.ApiGenerator;
+    using static ElneRo.ApiGenerator;
 
     #pragma warning disable 414
     /// <summary>

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ElneRo.ApiGenerator;
+using static ElneRo.ApiGenerator;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 namespace APIClass

@@ -62,7 +62,16 @@ namespace ENUM
         Item = 2,
         Currency = 3,
         Exp = 4,
-        Ap = 5
+        Ap = 5,
+        /// <summary>
+        /// Other names of Item used by some reward screens, and Character with the value of
+        /// MAIL_ATTACHMENT_TYPE.Character.
+        /// </summary>
+        REWARD = Item,
+        ITEM = Item,
+        EQUIP = Item,
+        CONVERT_ITEM = Item,
+        Character = 1,
     }
 
     /// <summary>

@@ -9,5 +9,9 @@ namespace ENUM {
 		Cost,//顯示花費
 		Use,//顯示使用者現在猶有數量
 		Equip,//顯示已經裝備
+		/// <summary>
+		/// Leaves the count text as it was.
+		/// </summary>
+		Equipping,
 	}
 }

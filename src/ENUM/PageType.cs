@@ -14,5 +14,9 @@ namespace ENUM
         Guild,
         MessageBoard,
         Review,
+        /// <summary>
+        /// The guild list page, under the name Guild_View gives it where it offers quick join.
+        /// </summary>
+        NewGuild = GuildList,
     }
 }

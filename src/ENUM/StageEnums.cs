@@ -36,6 +36,15 @@ namespace ENUM
         Arena,
         Cave,
         Prologue,
+        /// <summary>
+        /// The arena stage ("pk_001") under its other name, and the event stages in the unused 3.
+        /// </summary>
+        PK = Arena,
+        Event = 3,
+        /// <summary>
+        /// The main story, as the key "1" of Player_Stage.stage_data.
+        /// </summary>
+        Normal = Main,
     }
 
     public enum StageFrameType

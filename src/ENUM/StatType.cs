@@ -46,6 +46,10 @@ namespace ENUM
         /// <summary>
         /// count is 36, equal to the number of members before it, only while it stays last.
         /// </summary>
-        count
+        count,
+        /// <summary>
+        /// The name callers use for none.
+        /// </summary>
+        None = none,
     }
 }

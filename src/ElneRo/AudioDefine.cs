@@ -13,6 +13,12 @@ namespace ElneRo
 	[System.Serializable]
 	public class AudioDefine
 	{
+		/// <summary>
+		/// Sound ids that callers pass to AudioManager by these names.
+		/// </summary>
+		public const string sys_ui_con02 = "sys_ui_con02";
+		public const string lobby_bgm_Loop = "lobby_bgm_Loop";
+
 		[SerializeField]
 		private string _shortName;
 		[SerializeField]

@@ -60,6 +60,8 @@ namespace ElneRo
             }
         }
         
+        public static T GetInstance => Instance;
+
         private static T CreateInstance()
         {
             if (HasInstance)

@@ -1,0 +1,161 @@
+// The Unity player's part for the host and the tests: the scene table, the frames, and the typed
+// commands wait, show, tap, type, key and quit, run against the engine stand-in.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+
+public class Player
+{
+	// Scene table, by script name; the other scenes start empty and the game's own code fills them.
+	public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
+	{
+		{ "GalleTecLogo", new[] { "Logo" } },
+		{ "OpeningMovie", new[] { "Opening" } },
+		{ "Title", new[] { "StartUp" } },
+		{ "LoadingTable", new string[0] },
+		{ "Menu", new string[0] },
+		{ "Gameplay", new string[0] },
+		{ "GameplayPrologue", new string[0] },
+		{ "GameplayTest", new string[0] },
+	};
+
+	public readonly List<string> Missing = new List<string>();
+
+	public Player(string resourcesDir, string dataDir)
+	{
+		EngineLoop.Reset();
+		EngineLoop.Configure(resourcesDir, dataDir);
+		foreach (var scene in Scenes)
+		{
+			var types = new List<Type>();
+			foreach (string script in scene.Value)
+			{
+				Type t = typeof(EngineLoop).Assembly.GetType(script);
+				if (t == null)
+					Missing.Add(scene.Key + ": " + script);
+				else
+					types.Add(t);
+			}
+			EngineLoop.RegisterScene(scene.Key, types.ToArray());
+		}
+	}
+
+	public void LoadScene(string name)
+	{
+		foreach (string m in Missing.Where(m => m.StartsWith(name + ":")))
+			Console.WriteLine("host: scene " + m + " is not in the build; the scene starts without it");
+		SceneManager.LoadScene(name);
+		EngineLoop.Frame();
+	}
+
+	/// <summary>Runs one typed command; false on quit.</summary>
+	public bool Command(string line, TextWriter output)
+	{
+		string[] parts = line.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+		string arg = parts.Length > 1 ? parts[1].Trim() : "";
+		switch (parts[0])
+		{
+			case "quit":
+				return false;
+			case "wait":
+				EngineLoop.Run(float.Parse(arg, CultureInfo.InvariantCulture));
+				break;
+			case "show":
+				foreach (string s in Show(arg))
+					output.WriteLine(s);
+				break;
+			case "tap":
+				if (!Act(arg, output, go => HostUI.Tap(go)))
+					break;
+				EngineLoop.Frame();
+				break;
+			case "type":
+				int cut = arg.IndexOf(' ');
+				string path = cut < 0 ? arg : arg.Substring(0, cut);
+				string text = cut < 0 ? "" : arg.Substring(cut + 1);
+				if (Act(path, output, go => HostUI.Type(go, text)))
+					EngineLoop.Frame();
+				break;
+			case "key":
+				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
+				EngineLoop.Frame();
+				break;
+			default:
+				output.WriteLine("host: unknown command " + parts[0] + " (wait, show, tap, type, key, quit)");
+				break;
+		}
+		return true;
+	}
+
+	bool Act(string path, TextWriter output, Action<GameObject> action)
+	{
+		GameObject go = Find(path);
+		if (go == null)
+		{
+			output.WriteLine("host: no active object " + path);
+			return false;
+		}
+		action(go);
+		return true;
+	}
+
+	/// <summary>Every active object under path (all roots when empty), with what it shows.</summary>
+	public List<string> Show(string path = "")
+	{
+		var lines = new List<string>();
+		IEnumerable<Transform> tops = path.Length == 0
+			? EngineLoop.Roots().Where(g => g != null && g.activeInHierarchy).Select(g => g.transform)
+			: new[] { Find(path) }.Where(g => g != null).Select(g => g.transform);
+		foreach (Transform t in tops)
+			Walk(t, path.Length == 0 ? t.name : path, lines);
+		return lines;
+	}
+
+	static void Walk(Transform t, string path, List<string> lines)
+	{
+		string shown = HostUI.Describe(t.gameObject);
+		lines.Add(shown.Length == 0 ? path : path + "  " + shown);
+		for (int i = 0; i < t.childCount; i++)
+		{
+			Transform c = t.GetChild(i);
+			if (c.gameObject.activeSelf)
+				Walk(c, path + "/" + c.name, lines);
+		}
+	}
+
+	/// <summary>The active object at a path of names joined by '/', as show prints them.</summary>
+	public GameObject Find(string path)
+	{
+		string[] names = path.Split('/');
+		foreach (GameObject root in EngineLoop.Roots())
+		{
+			if (root == null || !root.activeInHierarchy || root.name != names[0])
+				continue;
+			Transform found = Descend(root.transform, names, 1);
+			if (found != null)
+				return found.gameObject;
+		}
+		return null;
+	}
+
+	static Transform Descend(Transform t, string[] names, int index)
+	{
+		if (index == names.Length)
+			return t;
+		for (int i = 0; i < t.childCount; i++)
+		{
+			Transform c = t.GetChild(i);
+			if (c.name != names[index] || !c.gameObject.activeSelf)
+				continue;
+			Transform found = Descend(c, names, index + 1);
+			if (found != null)
+				return found;
+		}
+		return null;
+	}
+}

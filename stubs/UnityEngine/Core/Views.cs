@@ -1,0 +1,179 @@
+// Stand-in for what Unity's prefab/scene data gives a script (DESIGN section 4, "views"): null serialized fields of UnityEngine.Object types get a child object named after the field, or a blank placeholder asset.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	internal static class Views
+	{
+		internal const int ListSize = 3;
+		const int MaxDepth = 24;
+		const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+		static readonly Dictionary<string, Type> typesByName = new Dictionary<string, Type>();
+
+		/// <summary>Engine stand-in types (UnityEngine.*, but not the UI extensions in src) hold their own state; views fill only scripts.</summary>
+		internal static bool IsEngineType(Type t)
+		{
+			string ns = t.Namespace ?? "";
+			return ns == "UnityEngine" || (ns.StartsWith("UnityEngine.") && !ns.StartsWith("UnityEngine.UI.Extensions"));
+		}
+
+		/// <summary>A field Unity would serialize: public or [SerializeField], not static, readonly, const or [NonSerialized].</summary>
+		internal static bool IsSerialized(FieldInfo f)
+		{
+			if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) return false;
+			if (typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
+			return f.IsPublic || f.IsDefined(typeof(SerializeField), false);
+		}
+
+		/// <summary>The type's own fields and its bases', down to (not including) the engine's Component classes.</summary>
+		internal static IEnumerable<FieldInfo> Fields(Type type)
+		{
+			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(Declared)) yield return f;
+			}
+		}
+
+		internal static bool CanAdd(Type type)
+		{
+			return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface
+				&& !type.ContainsGenericParameters && !typeof(Transform).IsAssignableFrom(type);
+		}
+
+		internal static Transform MakeChild(Transform parent, string name)
+		{
+			GameObject child = new GameObject(name, true);
+			child.isAsset = false;
+			child.transform.parentTf = parent;
+			parent.children.Add(child.transform);
+			if (made != null) made.Add(child);
+			return child.transform;
+		}
+
+		internal static int filling;
+		static List<GameObject> made;
+
+		/// <summary>Fills the script's fields; returns the child objects made for them.</summary>
+		internal static List<GameObject> Fill(Component c)
+		{
+			if (!(c is MonoBehaviour) || IsEngineType(c.GetType())) return null;
+			int depth = 0;
+			for (Transform t = c.transform; (object)t != null; t = t.parentTf) depth++;
+			if (depth > MaxDepth) return null;
+			List<GameObject> outer = made;
+			made = new List<GameObject>();
+			filling++;
+			try
+			{
+				FillFields(c, c.GetType(), c.transform, 0);
+				return made;
+			}
+			finally
+			{
+				filling--;
+				made = outer;
+			}
+		}
+
+		static void FillFields(object target, Type type, Transform owner, int level)
+		{
+			foreach (FieldInfo f in Fields(type))
+			{
+				if (IsEngineType(f.DeclaringType) || !IsSerialized(f) || f.IsDefined(typeof(HideInInspector), false)) continue;
+				if (f.GetValue(target) != null) continue;
+				object value = Make(f.FieldType, f.Name, owner, level);
+				if (value != null) f.SetValue(target, value);
+			}
+		}
+
+		static Type ElementType(Type t)
+		{
+			if (t.IsArray) return t.GetElementType();
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return t.GetGenericArguments()[0];
+			return null;
+		}
+
+		static object Make(Type type, string name, Transform owner, int level)
+		{
+			if (type == typeof(string)) return "";
+			Type element = ElementType(type);
+			if (element != null)
+			{
+				IList list = type.IsArray ? (IList)Array.CreateInstance(element, ListSize) : (IList)Activator.CreateInstance(type);
+				for (int i = 0; i < ListSize; i++)
+				{
+					object item = Make(element, name + "[" + i + "]", owner, level);
+					if (item == null && element.IsValueType) item = Activator.CreateInstance(element);
+					if (type.IsArray) list[i] = item; else list.Add(item);
+				}
+				return list;
+			}
+			if (typeof(Object).IsAssignableFrom(type)) return MakeObject(type, name, owner);
+			if (!type.IsValueType && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false) && level < 3 && !(type.Namespace ?? "").StartsWith("System")
+				&& type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+			{
+				object inner = Activator.CreateInstance(type, true);
+				FillFields(inner, type, owner, level + 1);
+				return inner;
+			}
+			return null;
+		}
+
+		static Object MakeObject(Type type, string name, Transform owner)
+		{
+			if (type == typeof(GameObject)) return MakeChild(owner, name).gameObject;
+			if (typeof(Transform).IsAssignableFrom(type)) return MakeChild(owner, name);
+			if (typeof(Component).IsAssignableFrom(type))
+			{
+				if (!CanAdd(type)) return null;
+				if (typeof(MonoBehaviour).IsAssignableFrom(type) && !IsEngineType(type))
+				{
+					// a script already on this object or above it is reused, so views never recurse forever
+					for (Transform t = owner; (object)t != null; t = t.parentTf)
+					{
+						Component mine = t.go.Find(type);
+						if ((object)mine != null) return mine;
+					}
+				}
+				return MakeChild(owner, name).gameObject.AddComponent(type);
+			}
+			return Placeholder(type, name);
+		}
+
+		/// <summary>A blank asset (Sprite, Texture2D, AudioClip, Material...) named as given, or null for types that cannot be made.</summary>
+		internal static Object Placeholder(Type type, string name)
+		{
+			if (type.IsAbstract || type == typeof(Object) || typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject)) return null;
+			if (type.GetConstructor(Type.EmptyTypes) == null && !typeof(ScriptableObject).IsAssignableFrom(type)) return null;
+			Object asset = (Object)Activator.CreateInstance(type, true);
+			asset.name = name;
+			return asset;
+		}
+
+		/// <summary>A type by class name or full name, from the loaded assemblies.</summary>
+		internal static Type FindType(string name)
+		{
+			Type found;
+			lock (typesByName)
+			{
+				if (typesByName.TryGetValue(name, out found)) return found;
+			}
+			foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				Type[] types;
+				try { types = asm.GetTypes(); }
+				catch (ReflectionTypeLoadException e) { types = e.Types; }
+				foreach (Type t in types)
+				{
+					if (t != null && (t.FullName == name || t.Name == name) && typeof(Object).IsAssignableFrom(t)) { found = t; break; }
+				}
+				if (found != null) break;
+			}
+			lock (typesByName) typesByName[name] = found;
+			return found;
+		}
+	}
+}

@@ -1,0 +1,18 @@
+// Stand-in for Unity's UnityEngine.AudioClip: a named sound with its load state; no audio data exists here.
+namespace UnityEngine
+{
+	public class AudioClip : Object
+	{
+		/// <summary>Placeholder clips have no data, so they are taken as loaded until unloaded.</summary>
+		public AudioDataLoadState loadState { get; internal set; } = AudioDataLoadState.Loaded;
+
+		/// <summary>Length in seconds; placeholder clips last one second.</summary>
+		public float length { get; set; } = 1f;
+
+		public bool UnloadAudioData()
+		{
+			loadState = AudioDataLoadState.Unloaded;
+			return true;
+		}
+	}
+}

@@ -1,0 +1,74 @@
+// Stand-in for Unity's UnityEngine.AudioSource: plays nothing audible, but keeps its clip, volume and loop, knows
+// whether it is still playing (a clip lasts its length in unscaled virtual time) and records every clip it starts.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class AudioSource : Behaviour
+	{
+		/// <summary>Every clip started by any source, oldest first, as "object name: clip name" (host and tests read it).</summary>
+		public static readonly List<string> PlayLog = new List<string>();
+
+		public AudioClip clip { get; set; }
+		public float volume { get; set; } = 1f;
+		public bool loop { get; set; }
+		public bool playOnAwake { get; set; } = true;
+
+		bool playing;
+		bool paused;
+		float startTime;
+		float pausedAt;
+		AudioClip playingClip;
+
+		/// <summary>
+		/// True from Play until Stop; a clip that does not loop also ends by itself once its length
+		/// has passed. Changing the clip stops the source, as in Unity.
+		/// </summary>
+		public bool isPlaying
+		{
+			get
+			{
+				if (!playing || paused || (object)playingClip != clip || clip == null) return false;
+				if (loop) return true;
+				return Time.unscaledTime - startTime < clip.length;
+			}
+		}
+
+		public void Play()
+		{
+			if (clip == null)
+			{
+				playing = false;
+				return;
+			}
+			// Unity loads the clip's data when it is played.
+			clip.loadState = AudioDataLoadState.Loaded;
+			playing = true;
+			paused = false;
+			playingClip = clip;
+			startTime = Time.unscaledTime;
+			PlayLog.Add(gameObject.name + ": " + clip.name);
+		}
+
+		public void Stop()
+		{
+			playing = false;
+			paused = false;
+		}
+
+		/// <summary>Holds playback; UnPause goes on from the same point.</summary>
+		public void Pause()
+		{
+			if (!playing || paused) return;
+			paused = true;
+			pausedAt = Time.unscaledTime;
+		}
+
+		public void UnPause()
+		{
+			if (!paused) return;
+			paused = false;
+			startTime += Time.unscaledTime - pausedAt;
+		}
+	}
+}

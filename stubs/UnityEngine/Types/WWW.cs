@@ -1,0 +1,78 @@
+// Stand-in for Unity's UnityEngine.WWW (the old download class) and WWWForm: a GET through the same transport as
+// UnityWebRequest; a coroutine that yields the WWW waits until it is done.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Networking;
+
+namespace UnityEngine
+{
+	public class WWW : CustomYieldInstruction, IDisposable
+	{
+		byte[] received;
+
+		public WWW(string url)
+		{
+			WebTransport.Start("GET", url, null, null, new List<KeyValuePair<string, string>>(), 0, r =>
+			{
+				received = r.body ?? new byte[0];
+				isDone = true;
+			});
+		}
+
+		public bool isDone { get; private set; }
+
+		public override bool keepWaiting { get { return !isDone; } }
+
+		public byte[] bytes { get { return received ?? new byte[0]; } }
+
+		/// <summary>
+		/// A new texture of the downloaded image's size on each call; data that is not a PNG or JPEG
+		/// gives Unity's 8 x 8 "missing image" size.
+		/// </summary>
+		public Texture2D texture
+		{
+			get
+			{
+				var t = new Texture2D(8, 8);
+				LoadImageIntoTexture(t);
+				return t;
+			}
+		}
+
+		/// <summary>Resizes the texture to the downloaded image, as decoding it would.</summary>
+		public void LoadImageIntoTexture(Texture2D texture)
+		{
+			int w, h;
+			if (Texture2D.ReadImageSize(received, out w, out h))
+			{
+				texture.width = w;
+				texture.height = h;
+			}
+			else
+			{
+				texture.width = 8;
+				texture.height = 8;
+			}
+		}
+
+		public void Dispose()
+		{
+			received = null;
+		}
+	}
+
+	public class WWWForm
+	{
+		readonly List<KeyValuePair<string, object>> fields = new List<KeyValuePair<string, object>>();
+
+		public void AddField(string fieldName, string value)
+		{
+			fields.Add(new KeyValuePair<string, object>(fieldName, value));
+		}
+
+		public void AddBinaryData(string fieldName, byte[] contents, string fileName)
+		{
+			fields.Add(new KeyValuePair<string, object>(fieldName, contents));
+		}
+	}
+}

@@ -1,0 +1,107 @@
+// Host hooks of the UI stand-in (not a Unity type): the host's tap, type and show commands act on UI objects through these,
+// the way the Unity player's input module and screen would.
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine.UI;
+
+namespace UnityEngine.EventSystems
+{
+	public static class HostUI
+	{
+		/// <summary>
+		/// A finger press and release on go: pointer enter, down, up, click and exit, as Unity's touch input sends them
+		/// (down and click go to go or the first parent handling them, so a Button, Toggle or the game's listeners answer).
+		/// A tap does not land when go's elements all have raycastTarget off.
+		/// </summary>
+		public static bool Tap(GameObject go)
+		{
+			if (go == null || !go.activeInHierarchy) return false;
+			if (!Hittable(go))
+			{
+				Debug.Log("HostUI: tap on " + go.name + " lands on nothing (raycastTarget is off)");
+				return false;
+			}
+			List<GameObject> hovered = new List<GameObject>();
+			for (Transform t = go.transform; t != null; t = t.parent) hovered.Add(t.gameObject);
+
+			Vector3 world = go.transform.position;
+			PointerEventData data = new PointerEventData(EventSystem.current)
+			{
+				position = new Vector2(world.x, world.y),
+				pointerEnter = go,
+			};
+			foreach (GameObject h in hovered) ExecuteEvents.Execute(h, data, ExecuteEvents.pointerEnterHandler);
+
+			// down goes to the first handler up from go; the press belongs to it, or else to the click handler
+			GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+			data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler) ?? clickHandler;
+
+			ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
+			if (data.pointerPress != null && data.pointerPress == clickHandler)
+				ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerClickHandler);
+			data.pointerPress = null;
+
+			foreach (GameObject h in hovered) ExecuteEvents.Execute(h, data, ExecuteEvents.pointerExitHandler);
+			data.pointerEnter = null;
+			return true;
+		}
+
+		/// <summary>A raycast finds go when it or a child shows an element that takes raycasts, or when it shows none at all.</summary>
+		static bool Hittable(GameObject go)
+		{
+			Graphic[] graphics = go.GetComponentsInChildren<Graphic>();
+			if (graphics.Length == 0) return true;
+			foreach (Graphic g in graphics)
+			{
+				if (g.isActiveAndEnabled && g.raycastTarget) return true;
+			}
+			return false;
+		}
+
+		/// <summary>Types text into the InputField on go (or its first parent having one): onValueChanged if it changes, then onEndEdit.</summary>
+		public static bool Type(GameObject go, string text)
+		{
+			InputField field = go == null ? null : go.GetComponentInParent<InputField>();
+			if (field == null || !field.IsActive() || !field.IsInteractable() || field.readOnly)
+			{
+				Debug.Log("HostUI: no usable InputField at " + (go == null ? "null" : go.name));
+				return false;
+			}
+			field.text = text;
+			field.onEndEdit.Invoke(field.text);
+			return true;
+		}
+
+		/// <summary>What go shows, one line: its text, input, toggle state, sprite or texture name, button state; "" when nothing.</summary>
+		public static string Describe(GameObject go)
+		{
+			if (go == null) return "";
+			List<string> parts = new List<string>();
+			foreach (Component c in go.GetComponents<Component>())
+			{
+				Behaviour b = c as Behaviour;
+				if ((object)b != null && !b.enabled) continue;
+				if (c is InputField) parts.Add("input=" + Quote(((InputField)c).text));
+				else if (c is Text) parts.Add(Quote(((Text)c).text));
+				else if (c is Toggle) parts.Add(((Toggle)c).isOn ? "toggle=on" : "toggle=off");
+				else if (c is Button) parts.Add(((Button)c).IsInteractable() ? "button" : "button=disabled");
+				else if (c is Image && ((Image)c).sprite != null) parts.Add("image=" + ((Image)c).sprite.name);
+				else if (c is RawImage && ((RawImage)c).texture != null) parts.Add("rawimage=" + ((RawImage)c).texture.name);
+			}
+			return string.Join("  ", parts);
+		}
+
+		static string Quote(string s)
+		{
+			StringBuilder sb = new StringBuilder("\"");
+			foreach (char ch in s)
+			{
+				if (ch == '\n') sb.Append("\\n");
+				else if (ch == '\r') continue;
+				else if (ch == '"') sb.Append("\\\"");
+				else sb.Append(ch);
+			}
+			return sb.Append('"').ToString();
+		}
+	}
+}
