@@ -12,6 +12,7 @@ public static class Program
 		string resources = Environment.GetEnvironmentVariable("GAME_RESOURCES") ?? Path.Combine(root, "Resources");
 		string data = Environment.GetEnvironmentVariable("GAME_DATA_DIR")
 			?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "game-client");
+		GameServer.Server server = StartServer(root);
 		Player player = new Player(resources, data);
 		string first = args.Length > 0 ? args[0] : "GalleTecLogo";
 		player.LoadScene(first);
@@ -25,7 +26,26 @@ public static class Program
 			if (!player.Command(line, Console.Out))
 				break;
 		}
+		server?.Stop();
 		return 0;
+	}
+
+	// The server stand-in runs in this process unless GAME_SERVER_URL names one already running.
+	static GameServer.Server StartServer(string root)
+	{
+		if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_URL")))
+			return null;
+		int port = int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT"), out int p) ? p : 5080;
+		string data = Path.Combine(root, "stubs", "GameServer", "data");
+		string scenario = Environment.GetEnvironmentVariable("GAME_SERVER_SCENARIO");
+		string[] dirs = string.IsNullOrEmpty(scenario)
+			? new[] { data }
+			: new[] { Path.Combine(root, "stubs", "GameServer", "scenarios", scenario), data };
+		var server = new GameServer.Server(port, dirs);
+		server.Start();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
+		Console.WriteLine("host: game server stand-in on " + server.BaseUrl);
+		return server;
 	}
 
 	static string FindRoot()

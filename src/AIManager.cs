@@ -86,7 +86,7 @@ public class AIManager : MonoBehaviourSingleton<AIManager> {
     public void GenerateParty(CharacterStatManager.Data[] partyData, Transform parent, float startingX, UnityAction action = null) {
         // The stage type is cached here, and every later branch on Arena or Prologue reads this
         // cached value, so a party must be generated before those branches matter.
-        m_StageType = (ENUM.StageType)GameplayManager.Instance.StageData.type;
+        m_StageType = (ENUM.StageType)(int)GameplayManager.Instance.StageData.type;
         // Shared by all the load callbacks through the closure; it reaches partyData.Length only
         // when every model has loaded, whatever order they finish in.
         int count = 0;

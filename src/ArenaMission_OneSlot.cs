@@ -231,16 +231,16 @@ public class ArenaMission_OneSlot : MonoBehaviour, IReset
                 if (MonoBehaviourSingleton<DataManager>.Instance.GetItemType(rewardData.item_id) == 6
                     || MonoBehaviourSingleton<DataManager>.Instance.GetItemType(rewardData.item_id) == 4)
                 {
-                    obj.GetComponent<Item_OneSlot2>().SetInfo((long)rewardData.item_id, rewardData.count, (int)rewardData.lv, (ENUM.ItemOneSlotType)rewardData.type, null).EnableLongPressShowItemDetail();
+                    obj.GetComponent<Item_OneSlot2>().SetInfo(rewardData.item_id, rewardData.count, (int)rewardData.lv, (ENUM.ItemOneSlotType)rewardData.type, null).EnableLongPressShowItemDetail();
                 }
                 else
                 {
-                    obj.GetComponent<Item_OneSlot2>().SetInfo((long)rewardData.item_id, rewardData.count, (ENUM.ItemOneSlotType)rewardData.type, null).EnableLongPressShowItemDetail();
+                    obj.GetComponent<Item_OneSlot2>().SetInfo(rewardData.item_id, rewardData.count, (ENUM.ItemOneSlotType)rewardData.type, null).EnableLongPressShowItemDetail();
                 }
             }
             else
             {
-                obj.GetComponent<Item_OneSlot2>().SetInfo((long)rewardData.item_id, rewardData.count, (ENUM.ItemOneSlotType)rewardData.type, null);
+                obj.GetComponent<Item_OneSlot2>().SetInfo(rewardData.item_id, rewardData.count, (ENUM.ItemOneSlotType)rewardData.type, null);
             }
             obj.SetActive(true);
         }

@@ -322,7 +322,7 @@ public class Arena_Main : GamePanel, IReset {
         // duplicates cards.
         PoolManager.Instance.DespawnList(ENEMY_CHARACTER_OBJ_TAG, m_EnemyCharObjList);
 
-        Dictionary<string, APIClass.Player_Ranking_Realtime_List.Arena_List_Data> dict = GameAPI.Instance.GetPlayer_Ranking_Realtime_List().arena_list_data.data_Dict;
+        Dictionary<string, object> dict = GameAPI.Instance.GetPlayer_Ranking_Realtime_List().arena_list_data.data_Dict;
         foreach (var key in dict.Keys)
         {
             var value = GameAPI.Instance.GetPlayer_Ranking_Realtime_List().arena_list_data.GetData(key);
@@ -381,7 +381,7 @@ public class Arena_Main : GamePanel, IReset {
     void CreateHallOfFameCharObjAndSetInfo() {
         PoolManager.Instance.DespawnList(ENEMY_CHARACTER_OBJ_TAG, m_EnemyCharObjList);
 
-        Dictionary<string, APIClass.Player_Arena_Ranking_List.Arena_List_Data> dict = GameAPI.Instance.GetPlayer_Arena_Ranking_List().arena_list_data.data_Dict;
+        Dictionary<string, object> dict = GameAPI.Instance.GetPlayer_Arena_Ranking_List().arena_list_data.data_Dict;
         foreach (var key in dict.Keys) {
             var value = GameAPI.Instance.GetPlayer_Arena_Ranking_List().arena_list_data.GetData(key);
             if (value.team_power == 0) {

@@ -176,7 +176,7 @@ public class AudioManager : ElneRo.MonoBehaviourSingleton<AudioManager>
         });
     }
 
-    public void PlayBGMFadeIn(AudioClip clip, bool isLoop, bool lowerVolume = false)
+    public void PlayBGMFadeIn(AudioClip clip, bool isLoop = true, bool lowerVolume = false)
     {
         var tempSource = GetBGMAudioSource();
         tempSource.clip = clip;
@@ -222,7 +222,7 @@ public class AudioManager : ElneRo.MonoBehaviourSingleton<AudioManager>
     }
 
     //배경음 재생 (이벤트 배경음)
-    public void PlayEventBGM(string id, bool isLoop)
+    public void PlayEventBGM(string id, bool isLoop = true)
     {
         var tempSource = GetEventAudioSource();
 

@@ -1845,7 +1845,7 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
     /// True when another slot on this unit already holds the same gem item. The slot itself is
     /// excluded so re-equipping in place is allowed.
     /// </summary>
-    public bool CheckSameSoul(int unitID, string itemId, int space)
+    public bool CheckSameSoul(int unitID, string itemId, int space = -1)
     {
         APIClass.Player_Get_Soul_List.Soul_Data[] unitSoulDataArray = GetUnitSoulData(Utility.LoadInt(unitID, 0));
         foreach (APIClass.Player_Get_Soul_List.Soul_Data _soulData in unitSoulDataArray)

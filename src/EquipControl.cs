@@ -78,7 +78,7 @@ public class EquipControl : MonoBehaviour, IReset
         }
     }
 
-    public void SetSelect(bool isSelect)
+    public void SetSelect(bool isSelect = true)
     {
         if (Light_obj != null)
         {

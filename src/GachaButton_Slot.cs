@@ -29,7 +29,7 @@ public class GachaButton_Slot : MonoBehaviour
     /// and is only passed on to the result panel. With reGacha set, only the label is set and the
     /// button is hidden when the entry is stopped; tips and prices are left as they are.
     /// </summary>
-    public void SetInfo(APIClass.Gacha_List.Gacha_List_Data data, int series, int index, bool reGacha)
+    public void SetInfo(APIClass.Gacha_List.Gacha_List_Data data, int series, int index, bool reGacha = false)
     {
         isReGacha = reGacha;
         gacha_Data = data;

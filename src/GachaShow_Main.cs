@@ -1155,14 +1155,14 @@ public class GachaShow_Main : GamePanel
 		// entry 0.
 		if (data.gachas.Length >= 2)
 		{
-			oneGacha_btn.GetComponent<GachaButton_Slot>().SetInfo(data, 0, gachaIndex, isDisplayMode: true);
-			tenGacha_btn.GetComponent<GachaButton_Slot>().SetInfo(data, 1, gachaIndex, isDisplayMode: true);
+			oneGacha_btn.GetComponent<GachaButton_Slot>().SetInfo(data, 0, gachaIndex, reGacha: true);
+			tenGacha_btn.GetComponent<GachaButton_Slot>().SetInfo(data, 1, gachaIndex, reGacha: true);
 			oneGacha_btn.SetActive(DataManager.Instance.GetGahaState(data.gachas[0].state) != ENUM.GACHA_STATE.Stop && data.daily_limit_last_count != 0);
 			tenGacha_btn.SetActive(DataManager.Instance.GetGahaState(data.gachas[1].state) != ENUM.GACHA_STATE.Stop && data.daily_limit_last_count != 0);
 		}
 		else
 		{
-			tenGacha_btn.GetComponent<GachaButton_Slot>().SetInfo(data, 0, gachaIndex, isDisplayMode: true);
+			tenGacha_btn.GetComponent<GachaButton_Slot>().SetInfo(data, 0, gachaIndex, reGacha: true);
 			oneGacha_btn.SetActive(value: false);
 			tenGacha_btn.SetActive(DataManager.Instance.GetGahaState(data.gachas[0].state) != ENUM.GACHA_STATE.Stop && data.daily_limit_last_count != 0);
 		}

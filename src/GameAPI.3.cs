@@ -490,7 +490,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>
         HttpRequestToServer(ACTION_FRIEND_APPLY, data, RequestType.POST, listen, lockButton);
     }
 
-    public void Friend_Disable_New(int type, OnCallback callback, bool lockButton = true, object userData = null)
+    public void Friend_Disable_New(int type, OnCallback callback = null, bool lockButton = true, object userData = null)
     {
         // The int type is sent as it is; this method puts no range on it, so any check on the
         // value is left to the server.
@@ -527,7 +527,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>
         return mFriend_Giftap_All;
     }
 
-    public void Friend_List(OnCallback callback, bool lockButton = true, object userData = null)
+    public void Friend_List(OnCallback callback = null, bool lockButton = true, object userData = null)
     {
         ListenPack listen = createListenPack(new OnReceive(OnFriend_List), callback, userData);
         HttpRequestToServer(ACTION_FRIEND_LIST, null, RequestType.GET, listen, lockButton);
@@ -569,7 +569,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>
         return mFriend_Receiveap_All;
     }
 
-    public void Friend_Recommend_List(OnCallback callback, bool lockButton = true, object userData = null)
+    public void Friend_Recommend_List(OnCallback callback = null, bool lockButton = true, object userData = null)
     {
         ListenPack listen = createListenPack(new OnReceive(OnFriend_Recommend_List), callback, userData);
         HttpRequestToServer(ACTION_FRIEND_RECOMMEND_LIST, null, RequestType.GET, listen, lockButton);

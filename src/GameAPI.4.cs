@@ -498,7 +498,7 @@ public sealed partial class GameAPI : ElneRo.MonoBehaviourSingleton<GameAPI>
     /// </summary>
     /// <param name="callback"></param>
     /// <param name="lockButton"></param>
-    public void Master_Version(OnCallback callback, bool lockButton = true, object userData = null)
+    public void Master_Version(OnCallback callback = null, bool lockButton = true, object userData = null)
     {
         ListenPack pack = createListenPack(OnMaster_Version, callback, userData);
         HttpRequestToServer(ACTION_MASTER_VERSION, null, RequestType.GET, pack, lockButton);
@@ -682,7 +682,7 @@ public sealed partial class GameAPI : ElneRo.MonoBehaviourSingleton<GameAPI>
     /// </summary>
     /// <param name="callback"></param>
     /// <param name="lockButton"></param>
-    public void Player_Blacklist(OnCallback callback, bool lockButton = true, object userData = null)
+    public void Player_Blacklist(OnCallback callback = null, bool lockButton = true, object userData = null)
     {
         ListenPack pack = createListenPack(OnPlayer_Blacklist, callback, userData);
         HttpRequestToServer(ACTION_PLAYER_BLACKLIST, null, RequestType.GET, pack, lockButton);

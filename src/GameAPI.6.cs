@@ -237,7 +237,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI> {
 	/// <summary>
 	/// item_list maps item ids to counts and goes into the payload as a nested object.
 	/// </summary>
-	public void Player_Special_Equip_Strengthen(int unit_id,int equip_type,Dictionary<string,int> item_list,OnCallback callback,bool lockButton=true,object userData=null) {
+	public void Player_Special_Equip_Strengthen(int unit_id,int equip_type,Dictionary<string,int> item_list,OnCallback callback=null,bool lockButton=true,object userData=null) {
 		ListenPack pack=createListenPack(null,callback,userData);
 
 		Dictionary<string,object> values=new Dictionary<string,object>();

@@ -341,7 +341,7 @@ public sealed partial class GameAPI :MonoBehaviourSingleton<GameAPI>
     /// <summary>
     /// CS回報
     /// </summary>
-    public void System_Error_Report(string condition, string stack_trace, OnCallback callback, bool lockButton = true, object userData = null)
+    public void System_Error_Report(string condition, string stack_trace, OnCallback callback = null, bool lockButton = true, object userData = null)
     {
         ListenPack pack = createListenPack(null, callback, userData);
         Dictionary<string, object> LoginData = new Dictionary<string, object>();

@@ -262,7 +262,7 @@ public class GameLobby_Main : GamePanel
         }
 
         MonoBehaviourSingleton<AssetBundleManager>.Instance.LoadBackground("lobby_bg", bg_RawImage);
-        MonoBehaviourSingleton<AudioManager>.Instance.LoadBGM("lobby_bgm_Loop");
+        MonoBehaviourSingleton<AudioManager>.Instance.PlayBGMSmooth("lobby_bgm_Loop");
         // The spine is attached to guardian_obj only when a companion was found. Otherwise the
         // companion stays hidden.
         if (Utility.StringCheck(guardkey))

@@ -222,20 +222,20 @@ public class Guild_View : MonoBehaviour
             // server later rejects it.
             info_input.text = text.text;
 
-            MonoBehaviourSingleton<GameAPI>.Instance.System_Corps_Info_Setting(info_input.text, OnSystem_Corps_Info_Setting, isLoaddingCtrl: true);
+            MonoBehaviourSingleton<GameAPI>.Instance.System_Corps_Info_Setting(info_input.text, OnSystem_Corps_Info_Setting, lockButton: true);
         }
     }
 
     void CancelJoin()
     {
         MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_con02");
-        MonoBehaviourSingleton<GameAPI>.Instance.System_Corps_Application_Cancel(guild_ID, OnSystem_Corps_Application_Cancel, isLoaddingCtrl: true);
+        MonoBehaviourSingleton<GameAPI>.Instance.System_Corps_Application_Cancel(guild_ID, OnSystem_Corps_Application_Cancel, lockButton: true);
     }
 
     void LeaveGuild()
     {
         MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_con02");
-        MonoBehaviourSingleton<GameAPI>.Instance.System_Corps_Exit(OnSystem_Corps_Exit, isLoaddingCtrl: true);
+        MonoBehaviourSingleton<GameAPI>.Instance.System_Corps_Exit(OnSystem_Corps_Exit, lockButton: true);
     }
 
     /// <summary>
@@ -423,12 +423,12 @@ public class Guild_View : MonoBehaviour
         if (btn == join_btn)
         {
             MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_con02");
-            MonoBehaviourSingleton<GameAPI>.Instance.System_Corps_Application(guild_ID, OnSystem_Corps_Application, isLoaddingCtrl: true);
+            MonoBehaviourSingleton<GameAPI>.Instance.System_Corps_Application(guild_ID, OnSystem_Corps_Application, lockButton: true);
         }
         else if (btn == fastJoin_btn)
         {
             MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_con02");
-            MonoBehaviourSingleton<GameAPI>.Instance.System_Corps_Join_Quickly(OnSystem_Corps_Join_Quickly, isLoaddingCtrl: true);
+            MonoBehaviourSingleton<GameAPI>.Instance.System_Corps_Join_Quickly(OnSystem_Corps_Join_Quickly, lockButton: true);
         }
         else if (btn == cancel_btn)
         {

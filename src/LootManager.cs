@@ -112,7 +112,7 @@ public class LootManager : MonoBehaviourSingleton<LootManager>
         m_LootDict.Clear();
         m_SequenceList.Clear();
         m_Chance = 30;
-        switch ((StageType)GameplayManager.Instance.StageData.type)
+        switch ((StageType)(int)GameplayManager.Instance.StageData.type)
         {
             case StageType.Main:
                 if(GameAPI.Instance.GetPlayer_Enter_Stage() != null)
@@ -204,7 +204,7 @@ public class LootManager : MonoBehaviourSingleton<LootManager>
     * Return: None
     * Desc: 첫번째 오브젝트 파괴 시 체크
     */
-    public void CheckLoot(Vector2 targetPos, bool isLast)
+    public void CheckLoot(Vector2 targetPos, bool isLast = false)
     {
         // The last kill pays out everything still left: one chest per remaining item entry, and
         // all remaining currency in one burst.

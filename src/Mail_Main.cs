@@ -1091,7 +1091,7 @@ public class Mail_Main : GamePanel
         // the flag picks which stored result to read.
         if (receiveAll)
         {
-            List<APIClass.Mail_Receiveall.Receive_List> reward = MonoBehaviourSingleton<GameAPI>.Instance.GetMail_Receiveall().receive_list;
+            APIClass.Mail_Receiveall.Receive_List[] reward = MonoBehaviourSingleton<GameAPI>.Instance.GetMail_Receiveall().receive_list;
 
             foreach (APIClass.Mail_Receiveall.Receive_List getItem in reward)
             {
@@ -1105,7 +1105,7 @@ public class Mail_Main : GamePanel
         }
         else
         {
-            List<APIClass.Mail_Receive.Receive_List> reward = MonoBehaviourSingleton<GameAPI>.Instance.GetMail_Receive().receive_list;
+            APIClass.Mail_Receive.Receive_List[] reward = MonoBehaviourSingleton<GameAPI>.Instance.GetMail_Receive().receive_list;
 
             foreach (APIClass.Mail_Receive.Receive_List getItem in reward)
             {

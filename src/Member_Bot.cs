@@ -207,9 +207,9 @@ public class Member_Bot : GamePanel
 
         // Highlight moves before m_id changes, so the old selection is turned off in the same
         // pass.
-        foreach (GameObject obj in m_CharacterList)
+        foreach (GameObject frameObj in m_CharacterList)
         {
-            obj.transform.Find("Select_Image").gameObject.SetActive(obj.GetComponent<CharacterFrame>().ID == id);
+            frameObj.transform.Find("Select_Image").gameObject.SetActive(frameObj.GetComponent<CharacterFrame>().ID == id);
         }
 
         m_id = id;

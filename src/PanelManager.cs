@@ -35,6 +35,7 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
     private static readonly Dictionary<PopPanelType, string> PopupPrefabNames = new Dictionary<PopPanelType, string>
     {
         { PopPanelType.ItemGetWay, "Popup_ItemGetWayList" },
+        { PopPanelType.ItemExchange, "Popup_UniversalFragment" },
         { PopPanelType.TurntableReward, "Popup_GetTurntableList" },
         { PopPanelType.ExchangeSoulConfirm, "Popup_SoulExchangeConfirm" },
         { PopPanelType.RelationshipTest, "Popup_Relationship2" },

@@ -142,7 +142,7 @@ public void SetUnitInfo(string id, bool isCollect, bool redpoint = false)
 		// present in unit_data.
 		name_Text.color = CONST.characterQualityDic[(ENUM.CharacterQuality)MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Data_Seldom().quality_disp_data.GetData(MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data.GetData(id).quality_lv.ToString()).equip_frame];
 		APIClass.Player_Unit.Unit_Data characterdata = MonoBehaviourSingleton<DataManager>.Instance.GetUnitData(CharacterID);
-		APIClass.Master_Data.Quality_Disp _qualityDispMaster = MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Data_Seldom().quality_disp_data.GetData(characterdata.quality_lv.ToString());
+		APIClass.Master_Data_Seldom.Quality_Disp_Data _qualityDispMaster = MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Data_Seldom().quality_disp_data.GetData(characterdata.quality_lv.ToString());
 		mStarControl.SetAmount((int)characterdata.star_lv);
 		level_Text.text = "Lv." + characterdata.lv;
 		lock_Obj.SetActive(false);

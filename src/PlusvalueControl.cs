@@ -42,7 +42,7 @@ public class PlusvalueControl : MonoBehaviour, IReset
     /// The icon sprite name is built from the type number; for example, type 3 loads
     /// "member_icon_fightingValue_3".
     /// </summary>
-    public void SetPlusValue(int type, float before, float after, bool isNew, bool compare)
+    public void SetPlusValue(int type, float before, float after = 0, bool isNew = true, bool compare = false)
     {
         typeIcon_Image.sprite = MonoBehaviourSingleton<SpriteManager>.Instance.LoadSprite("member_icon_fightingValue_" + type);
 

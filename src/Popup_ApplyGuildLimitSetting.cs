@@ -158,7 +158,7 @@ public class Popup_ApplyGuildLimitSetting : GamePanel
                        // after a failure.
                        MonoBehaviourSingleton<PanelManager>.Instance.ClosePopPanel(PopPanelType.ApplyGuildLimitSetting);
                    }
-               }, isLoaddingCtrl: true);
+               }, lockButton: true);
         }
     }
 }

@@ -219,16 +219,16 @@ public class Popup_ArenaBattleResult : GamePanel
                 if (MonoBehaviourSingleton<DataManager>.Instance.GetItemType(drop.reward_id) == 6
                     || MonoBehaviourSingleton<DataManager>.Instance.GetItemType(drop.reward_id) == 4)
                 {
-                    item.SetInfo((long)drop.reward_id, (int)drop.quantity, (int)drop.reward_lv, (ENUM.ItemOneSlotType)drop.reward_type, null).EnableLongPressShowItemDetail();
+                    item.SetInfo(drop.reward_id, (int)drop.quantity, (int)drop.reward_lv, (ENUM.ItemOneSlotType)drop.reward_type, null).EnableLongPressShowItemDetail();
                 }
                 else
                 {
-                    item.SetInfo((long)drop.reward_id, (int)drop.quantity, (ENUM.ItemOneSlotType)drop.reward_type, null).EnableLongPressShowItemDetail();
+                    item.SetInfo(drop.reward_id, (int)drop.quantity, (ENUM.ItemOneSlotType)drop.reward_type, null).EnableLongPressShowItemDetail();
                 }
             }
             else
             {
-                item.SetInfo((long)drop.reward_id, (int)drop.quantity, (ENUM.ItemOneSlotType)drop.reward_type, null);
+                item.SetInfo(drop.reward_id, (int)drop.quantity, (ENUM.ItemOneSlotType)drop.reward_type, null);
             }
             obj.SetActive(true);
         }

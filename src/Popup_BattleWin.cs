@@ -261,7 +261,7 @@ public class Popup_BattleWin : GamePanel
         var element = (int)ElneRo.MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Data_Char().character_data.GetData(charId.ToString()).talent;
         // The exp needed for the next level is read from the "talent_" column that matches this
         // character's talent value.
-        var LvUpNeedExp = (int)ElneRo.MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Data_Seldom().char_level_data.GetData((startLv + 1).ToString()).GetValue<CodeStage.AntiCheat.ObscuredTypes.ObscuredInt>("talent_" + element);
+        var LvUpNeedExp = (int)ElneRo.Utility.GetValue<CodeStage.AntiCheat.ObscuredTypes.ObscuredInt>(ElneRo.MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Data_Seldom().char_level_data.GetData((startLv + 1).ToString()), "talent_" + element);
         var fillExpImage = charObjInstanced.GetComponent<Image>("ExpNode/ExpBar_Sprite");
         
         // A character is never shown above the player's own level. At that cap, exp stops one

@@ -80,7 +80,7 @@ public class Popup_ChoiceServer : GamePanel
         // Stays empty when there is no last-login entry, and that empty key is still passed to
         // SetInfo.
         string serverKey = string.Empty;
-        Dictionary<string, APIClass.Server_List.User_Data>.KeyCollection i_serverLIst = GameAPI.Instance.GetServer_List().server_last_login.data_Dict.Keys;
+        Dictionary<string, object>.KeyCollection i_serverLIst = GameAPI.Instance.GetServer_List().server_last_login.data_Dict.Keys;
         // Only the first key is taken; Dictionary enumeration order is not guaranteed, so with
         // several entries the one shown is not fixed.
         foreach(string i_serverKey in i_serverLIst)
@@ -97,7 +97,7 @@ public class Popup_ChoiceServer : GamePanel
         // key.
         PoolManager.Instance.DespawnList(SERVER_ONE_SLOT_OBJ_TAG, m_ServerObjList);
 
-        Dictionary<string, APIClass.Server_List.Server_List_Data>.KeyCollection i_recommandServerList = GameAPI.Instance.GetServer_List().server_list_data.data_Dict.Keys;
+        Dictionary<string, object>.KeyCollection i_recommandServerList = GameAPI.Instance.GetServer_List().server_list_data.data_Dict.Keys;
 
         foreach(string i_serverKey in i_recommandServerList)
         {

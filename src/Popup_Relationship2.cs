@@ -307,7 +307,7 @@ public class Popup_Relationship2 : GamePanel {
 							Utility.LoadInt(unit_id), 
 							t_material_index, 
 							OnUnitIntimacyUp, 
-							useCoroutine :true, 
+							lockButton :true, 
 							userData :t_feel_index
 						);
 					}
@@ -397,7 +397,7 @@ public class Popup_Relationship2 : GamePanel {
 						StartCoroutine(Show_Message(_gift_voice, _gift_word));
 					}
 				},
-				useCoroutine :true
+				lockButton :true
 			);
 		}
 	}

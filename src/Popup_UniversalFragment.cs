@@ -146,7 +146,7 @@ public class Popup_UniversalFragment : GamePanel
             // Every other button, including close, refreshes the star-up shard display before the
             // popup closes.
             main.charStarUp.SetFragmentInfo();
-            PanelManager.Instance.ClosePopup(PopPanelType.UniversalExchange);
+            PanelManager.Instance.ClosePopup(PopPanelType.ItemExchange);
         }
     }
 

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using AlmeFen;
+using Exception = System.Exception;
 
 /// <summary>
 /// Initializes the bundle manager, then loads a whole texture directory on demand and releases it

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using AlmeFen;
+using Exception = System.Exception;
 
 /// <summary>
 /// Each texture is loaded and released on its own, through its own Data entry and callback.

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using AlmeFen;
+using Exception = System.Exception;
 
 /// <summary>
 /// Fills a 20×30 grid of 32 px tiles, each showing one randomly chosen texture through an

@@ -32,7 +32,7 @@ namespace CLASS
 		public int count;
 		public int lv;
 
-		public ItemInfo (string m_id, ItemOneSlotType m_type, int m_count, int m_lv)
+		public ItemInfo (string m_id, ItemOneSlotType m_type, int m_count, int m_lv = 0)
 		{
 			id = m_id;
 			type = m_type;

@@ -10,6 +10,8 @@ namespace Spine {
 		public event TrackEntryDelegate Start, End, Complete;
 		public event TrackEntryEventDelegate Event;
 
+		const float Epsilon = 1e-4f;
+
 		readonly SkeletonData data;
 		readonly List<TrackEntry> tracks = new List<TrackEntry>();
 		float timeScale = 1f;
@@ -119,20 +121,24 @@ namespace Spine {
 			}
 			float duration = entry.animation.duration;
 			float from = entry.trackTime, to = from + delta;
-			entry.trackTime = to;
 			// One pass at a time, so keys and completions are raised in order even across passes.
 			for (int pass = 0; pass < 10000; pass++) {
-				float passStart = entry.loop ? (float)Math.Floor(from / duration) * duration : 0f;
+				float passStart = entry.loop ? (float)Math.Floor((from + Epsilon) / duration) * duration : 0f;
 				if (!entry.loop && from >= duration) break;
 				float passEnd = passStart + duration;
-				bool completes = to >= passEnd;
+				// Frame times summed in float fall a hair short of round marks; within Epsilon counts
+				// as reached, and the time is moved on to the mark.
+				bool completes = to + Epsilon >= passEnd;
+				if (completes && to < passEnd) to = passEnd;
 				float localFrom = from - passStart, localTo = (completes ? passEnd : to) - passStart;
 				foreach (Event e in entry.animation.events.ToArray()) {
-					if (e.time >= localFrom && (e.time < localTo || (completes && e.time <= localTo))) {
+					bool after = localFrom <= 0f ? e.time >= 0f : e.time >= localFrom + Epsilon;
+					if (after && (completes ? e.time <= localTo : e.time < localTo + Epsilon)) {
 						OnEvent(entry, e);
 						if (!IsCurrent(entry)) return;
 					}
 				}
+				entry.trackTime = to;
 				if (!completes) break;
 				OnComplete(entry);
 				if (!IsCurrent(entry)) return;
@@ -140,6 +146,7 @@ namespace Spine {
 				from = passEnd;
 				if (from >= to) break;
 			}
+			entry.trackTime = to;
 			TrackEntry next = entry.next;
 			if (next != null && entry.trackTime >= next.delay) {
 				next.delay = 0f;

@@ -1,25 +1,20 @@
-// Stand-in for spine-unity's Spine.Unity.SkeletonDataAsset: the asset holding a Spine art's skeleton JSON, read into one shared SkeletonData.
+// Stand-in for spine-unity's Spine.Unity.SkeletonDataAsset: the asset of one Spine art, whose skeleton JSON is read into one shared SkeletonData.
 using System;
 using UnityEngine;
 
 namespace Spine.Unity {
 	public class SkeletonDataAsset : ScriptableObject {
-		/// <summary>The skeleton JSON the Spine editor exported; only animation lengths and event keys are used.</summary>
-		public TextAsset skeletonJSON;
-
 		[NonSerialized] SkeletonData skeletonData;
 
 		/// <summary>
-		/// Reads the data once and keeps it. With no skeletonJSON set, a TextAsset of the same name as
-		/// this asset is looked up in Resources (an asset loaded from "Spine/101" reads
-		/// Resources/Spine/101.json when it exists). Without any JSON every animation lasts
-		/// SkeletonData.DefaultDuration and has no event keys.
+		/// Reads the data once and keeps it. No asset bundle carries the skeleton JSON here, so the
+		/// asset named N reads Resources "Spine/N" (Resources/Spine/N.json) when there is one: the
+		/// asset of "CharacterSpine/101.asset", named "101", reads Resources/Spine/101.json. Without
+		/// it every animation lasts SkeletonData.DefaultDuration and has no event keys.
 		/// </summary>
 		public SkeletonData GetSkeletonData (bool quiet) {
 			if (skeletonData == null) {
-				TextAsset json = skeletonJSON;
-				if (json == null && !string.IsNullOrEmpty(name))
-					json = Resources.Load<TextAsset>(name);
+				TextAsset json = string.IsNullOrEmpty(name) ? null : Resources.Load<TextAsset>("Spine/" + name);
 				skeletonData = SkeletonData.ReadJson(name, json != null ? json.text : null);
 			}
 			return skeletonData;

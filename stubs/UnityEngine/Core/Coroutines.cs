@@ -61,6 +61,21 @@ namespace UnityEngine
 			return Time.frameCount > c.waitFrame;
 		}
 
+		/// <summary>Ready, but a wait condition that throws ends the coroutine with the exception logged (as in Unity).</summary>
+		static bool SafeReady(Coroutine c)
+		{
+			try
+			{
+				return Ready(c);
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+				c.done = true;
+				return false;
+			}
+		}
+
 		/// <summary>Runs the coroutine until it yields something not yet satisfied, or ends.</summary>
 		static void Step(Coroutine c)
 		{
@@ -97,7 +112,7 @@ namespace UnityEngine
 				c.endOfFrame = false;
 				WaitForSeconds ws = y as WaitForSeconds;
 				if (ws != null) c.waitUntil = Time.time + ws.seconds;
-				if (!Ready(c) || y == null || y is WaitForEndOfFrame) return;
+				if (!SafeReady(c) || y == null || y is WaitForEndOfFrame) return;
 			}
 		}
 
@@ -112,7 +127,7 @@ namespace UnityEngine
 				bool eof = c.waitOn is WaitForEndOfFrame;
 				if (eof != endOfFrame) continue;
 				if (eof) c.endOfFrame = true;
-				if (Ready(c)) Step(c);
+				if (SafeReady(c)) Step(c);
 			}
 			running.RemoveAll(c => c.done);
 		}

@@ -26,7 +26,11 @@ namespace UnityEngine
 		public static void Configure(string resourcesDir, string persistentDataPath)
 		{
 			if (resourcesDir != null) ResourcesDir = resourcesDir;
-			if (persistentDataPath != null) Application.SetDataPath(persistentDataPath);
+			if (persistentDataPath != null)
+			{
+				Application.SetDataPath(persistentDataPath);
+				PlayerPrefs.Reset();
+			}
 		}
 
 		public static void RegisterScene(string sceneName, params Type[] rootScripts)
@@ -108,6 +112,7 @@ namespace UnityEngine
 		/// <summary>Destroys everything and clears scenes, time, input, caches and preferences cache, for a fresh boot in the same process.</summary>
 		public static void Reset()
 		{
+			Application.Reset();
 			SceneManager.Reset();
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 			{
@@ -123,7 +128,6 @@ namespace UnityEngine
 			Input.Reset();
 			Resources.Reset();
 			PlayerPrefs.Reset();
-			Application.Reset();
 			Raise(Resetting);
 		}
 

@@ -201,7 +201,6 @@ namespace UnityEngine
 			foreach (GameObject go in EngineLoop.AllSceneObjects())
 			{
 				if (!go.activeInHierarchy || go.name != first) continue;
-				if (slash >= 0 && (object)go.tf.parentTf != null) continue;
 				if (slash < 0) return go;
 				return go.tf.Find(path.Substring(slash + 1)).gameObject;
 			}

@@ -1,30 +1,14 @@
-// Stand-in for Unity's UnityEngine.RectTransform: a Transform with size and anchors; anchoredPosition is kept as the local position (anchors taken at the parent's pivot).
+// Stand-in for Unity's UnityEngine.RectTransform: a Transform with size, pivot and anchors; anchoredPosition is kept as the local position (anchors taken at the parent's pivot).
 namespace UnityEngine
 {
 	public sealed class RectTransform : Transform
 	{
-		Vector2 size = new Vector2(100f, 100f);
-		Vector2 pivotValue = new Vector2(0.5f, 0.5f);
-		Vector2 min = new Vector2(0.5f, 0.5f), max = new Vector2(0.5f, 0.5f);
-
 		internal RectTransform() { }
 
-		internal override void CopyLocal(Transform from)
-		{
-			base.CopyLocal(from);
-			RectTransform r = from as RectTransform;
-			if ((object)r == null) return;
-			size = r.size;
-			pivotValue = r.pivotValue;
-			min = r.min;
-			max = r.max;
-		}
-
-		public Vector2 sizeDelta
-		{
-			get { return size; }
-			set { size = value; }
-		}
+		public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
+		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 
 		public Vector2 anchoredPosition
 		{
@@ -38,39 +22,15 @@ namespace UnityEngine
 			set { localPosition = value; }
 		}
 
-		public Vector2 anchorMin
+		internal override void CopyLocal(Transform from)
 		{
-			get { return min; }
-			set { min = value; }
-		}
-
-		public Vector2 anchorMax
-		{
-			get { return max; }
-			set { max = value; }
-		}
-
-		public Vector2 pivot
-		{
-			get { return pivotValue; }
-			set { pivotValue = value; }
-		}
-
-		/// <summary>The rectangle in local space: the size is the anchors' share of the parent's rect plus sizeDelta.</summary>
-		public Rect rect
-		{
-			get
-			{
-				float w = size.x, h = size.y;
-				RectTransform p = parent as RectTransform;
-				if ((object)p != null && (min.x != max.x || min.y != max.y))
-				{
-					Rect pr = p.rect;
-					w += pr.width * (max.x - min.x);
-					h += pr.height * (max.y - min.y);
-				}
-				return new Rect(-pivotValue.x * w, -pivotValue.y * h, w, h);
-			}
+			base.CopyLocal(from);
+			RectTransform r = from as RectTransform;
+			if ((object)r == null) return;
+			sizeDelta = r.sizeDelta;
+			anchorMin = r.anchorMin;
+			anchorMax = r.anchorMax;
+			pivot = r.pivot;
 		}
 	}
 }

@@ -8,17 +8,14 @@ namespace UnityEngine
 	{
 		internal Transform parentTf;
 		internal readonly List<Transform> children = new List<Transform>();
-		Vector3 localPos;
-		Quaternion localRot = Quaternion.identity;
-		Vector3 localScl = Vector3.one;
 
 		internal Transform() { }
 
 		internal virtual void CopyLocal(Transform from)
 		{
-			localPos = from.localPos;
-			localRot = from.localRot;
-			localScl = from.localScl;
+			localPosition = from.localPosition;
+			localRotation = from.localRotation;
+			localScale = from.localScale;
 		}
 
 		// ---- hierarchy ----
@@ -51,7 +48,7 @@ namespace UnityEngine
 				position = worldPos;
 				rotation = worldRot;
 				Vector3 ps = (object)p == null ? Vector3.one : p.lossyScale;
-				localScl = new Vector3(Div(worldScale.x, ps.x), Div(worldScale.y, ps.y), Div(worldScale.z, ps.z));
+				localScale = new Vector3(Div(worldScale.x, ps.x), Div(worldScale.y, ps.y), Div(worldScale.z, ps.z));
 			}
 
 			bool nowActive = go.activeInHierarchy;
@@ -125,42 +122,28 @@ namespace UnityEngine
 
 		// ---- local values ----
 
-		public Vector3 localPosition
-		{
-			get { return localPos; }
-			set { localPos = value; }
-		}
-
-		public Quaternion localRotation
-		{
-			get { return localRot; }
-			set { localRot = value; }
-		}
-
-		public Vector3 localScale
-		{
-			get { return localScl; }
-			set { localScl = value; }
-		}
+		public Vector3 localPosition { get; set; }
+		public Quaternion localRotation { get; set; } = Quaternion.identity;
+		public Vector3 localScale { get; set; } = Vector3.one;
 
 		public Vector3 localEulerAngles
 		{
-			get { return localRot.eulerAngles; }
-			set { localRot = Quaternion.Euler(value); }
+			get { return localRotation.eulerAngles; }
+			set { localRotation = Quaternion.Euler(value); }
 		}
 
 		// ---- world values ----
 
 		public Vector3 position
 		{
-			get { return (object)parentTf == null ? localPos : parentTf.TransformPoint(localPos); }
-			set { localPos = (object)parentTf == null ? value : parentTf.InverseTransformPoint(value); }
+			get { return (object)parentTf == null ? localPosition : parentTf.TransformPoint(localPosition); }
+			set { localPosition = (object)parentTf == null ? value : parentTf.InverseTransformPoint(value); }
 		}
 
 		public Quaternion rotation
 		{
-			get { return (object)parentTf == null ? localRot : parentTf.rotation * localRot; }
-			set { localRot = (object)parentTf == null ? value : Quaternion.Inverse(parentTf.rotation) * value; }
+			get { return (object)parentTf == null ? localRotation : parentTf.rotation * localRotation; }
+			set { localRotation = (object)parentTf == null ? value : Quaternion.Inverse(parentTf.rotation) * value; }
 		}
 
 		public Vector3 eulerAngles
@@ -173,27 +156,27 @@ namespace UnityEngine
 		{
 			get
 			{
-				if ((object)parentTf == null) return localScl;
-				return Vector3.Scale(parentTf.lossyScale, localScl);
+				if ((object)parentTf == null) return localScale;
+				return Vector3.Scale(parentTf.lossyScale, localScale);
 			}
 		}
 
-		public Vector3 TransformPoint(Vector3 p)
+		internal Vector3 TransformPoint(Vector3 p)
 		{
-			Vector3 inParent = localPos + localRot * Vector3.Scale(localScl, p);
+			Vector3 inParent = localPosition + localRotation * Vector3.Scale(localScale, p);
 			return (object)parentTf == null ? inParent : parentTf.TransformPoint(inParent);
 		}
 
 		public Vector3 InverseTransformPoint(Vector3 world)
 		{
 			Vector3 inParent = (object)parentTf == null ? world : parentTf.InverseTransformPoint(world);
-			Vector3 v = Quaternion.Inverse(localRot) * (inParent - localPos);
-			return new Vector3(Div(v.x, localScl.x), Div(v.y, localScl.y), Div(v.z, localScl.z));
+			Vector3 v = Quaternion.Inverse(localRotation) * (inParent - localPosition);
+			return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
 		}
 
 		public void Rotate(Vector3 axis, float angle)
 		{
-			localRot = localRot * Quaternion.AngleAxis(angle, axis);
+			localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
 		}
 
 		/// <summary>Moves along the object's own axes (Space.Self).</summary>

@@ -83,9 +83,21 @@ namespace UnityEngine
 			foreach (FieldInfo f in Fields(type))
 			{
 				if (IsEngineType(f.DeclaringType) || !IsSerialized(f) || f.IsDefined(typeof(HideInInspector), false)) continue;
-				if (f.GetValue(target) != null) continue;
-				object value = Make(f.FieldType, f.Name, owner, level);
-				if (value != null) f.SetValue(target, value);
+				object current = f.GetValue(target);
+				if (current == null)
+				{
+					object value = Make(f.FieldType, f.Name, owner, level);
+					if (value != null) f.SetValue(target, value);
+					continue;
+				}
+				// an array or list made by the field's initializer (new GameObject[6]): its empty slots are filled
+				Type element = ElementType(f.FieldType);
+				IList list = current as IList;
+				if (element == null || list == null || !typeof(Object).IsAssignableFrom(element)) continue;
+				for (int i = 0; i < list.Count; i++)
+				{
+					if (list[i] == null) list[i] = MakeObject(element, f.Name + "[" + i + "]", owner);
+				}
 			}
 		}
 

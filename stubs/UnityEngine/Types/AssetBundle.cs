@@ -12,24 +12,6 @@ namespace UnityEngine
 		readonly List<string> assetNames = new List<string>();
 		readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 
-		/// <summary>The bundle in the file, or null (with an error logged) when the file cannot be read.</summary>
-		public static AssetBundle LoadFromFile(string path)
-		{
-			byte[] data;
-			try
-			{
-				data = File.ReadAllBytes(path);
-			}
-			catch (Exception)
-			{
-				Debug.LogError("Unable to open archive file: " + path);
-				return null;
-			}
-			AssetBundle bundle = LoadFromMemory(data);
-			bundle.name = Path.GetFileName(path);
-			return bundle;
-		}
-
 		public static AssetBundle LoadFromMemory(byte[] binary)
 		{
 			var bundle = new AssetBundle();
@@ -45,11 +27,6 @@ namespace UnityEngine
 		public Object LoadAsset(string name)
 		{
 			return LoadAsset(name, typeof(Object));
-		}
-
-		public T LoadAsset<T>(string name) where T : Object
-		{
-			return LoadAsset(name, typeof(T)) as T;
 		}
 
 		/// <summary>
@@ -69,17 +46,6 @@ namespace UnityEngine
 				loaded[key] = asset;
 			}
 			return asset;
-		}
-
-		public Object[] LoadAllAssets()
-		{
-			var all = new List<Object>();
-			foreach (string entry in assetNames)
-			{
-				Object o = LoadAsset(entry, typeof(Object));
-				if (o != null) all.Add(o);
-			}
-			return all.ToArray();
 		}
 
 		/// <summary>Releases the bundle; with unloadAllLoadedObjects its loaded assets are destroyed too.</summary>

@@ -6,9 +6,6 @@ namespace UnityEngine
 		/// <summary>Placeholder clips have no data, so they are taken as loaded until unloaded.</summary>
 		public AudioDataLoadState loadState { get; internal set; } = AudioDataLoadState.Loaded;
 
-		/// <summary>Length in seconds; placeholder clips last one second.</summary>
-		public float length { get; set; } = 1f;
-
 		public bool UnloadAudioData()
 		{
 			loadState = AudioDataLoadState.Unloaded;

@@ -1,13 +1,21 @@
 // Stand-in for Unity's UnityEngine.AudioSource: plays nothing audible, but keeps its clip, volume and loop, knows
-// whether it is still playing (a clip lasts its length in unscaled virtual time) and records every clip it starts.
+// whether it is still playing (a clip lasts one second of unscaled virtual time) and records every clip it starts.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public class AudioSource : Behaviour
 	{
+		/// <summary>How long a clip plays: the clips here are blank placeholders without a length of their own.</summary>
+		const float ClipSeconds = 1f;
+
 		/// <summary>Every clip started by any source, oldest first, as "object name: clip name" (host and tests read it).</summary>
 		public static readonly List<string> PlayLog = new List<string>();
+
+		static AudioSource()
+		{
+			EngineLoop.Resetting += () => PlayLog.Clear();
+		}
 
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
@@ -30,7 +38,7 @@ namespace UnityEngine
 			{
 				if (!playing || paused || (object)playingClip != clip || clip == null) return false;
 				if (loop) return true;
-				return Time.unscaledTime - startTime < clip.length;
+				return Time.unscaledTime - startTime < ClipSeconds;
 			}
 		}
 

@@ -40,7 +40,6 @@ namespace UnityEngine
 		Unloaded = 0,
 		Loading = 1,
 		Loaded = 2,
-		Failed = 3,
 	}
 
 	public enum TextureFormat

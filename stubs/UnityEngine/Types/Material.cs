@@ -1,16 +1,12 @@
-// Stand-in for Unity's UnityEngine.Material and Shader: named placeholders; a material keeps its shader.
+// Stand-in for Unity's UnityEngine.Material and Shader: named placeholders (nothing is drawn, so a material's
+// shader and settings are not kept).
 namespace UnityEngine
 {
 	public class Material : Object
 	{
-		public Shader shader { get; set; }
-
 		public Material() { }
 
-		public Material(Shader shader)
-		{
-			this.shader = shader;
-		}
+		public Material(Shader shader) { }
 	}
 
 	public class Shader : Object

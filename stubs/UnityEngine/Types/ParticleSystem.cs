@@ -1,7 +1,5 @@
 // Stand-in for Unity's UnityEngine.ParticleSystem: no particles are drawn; a system keeps its settings and plays
 // for main.duration seconds of scaled virtual time (none loops), together with its child systems.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
 	public class ParticleSystem : Component
@@ -34,14 +32,10 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Starts this system and the systems below it, as Unity's Play() does.</summary>
 		public void Play()
 		{
-			Play(true);
-		}
-
-		public void Play(bool withChildren)
-		{
-			foreach (ParticleSystem ps in Systems(withChildren))
+			foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>(true))
 			{
 				ps.playing = true;
 				ps.startTime = Time.time;
@@ -50,38 +44,17 @@ namespace UnityEngine
 
 		public void Stop()
 		{
-			Stop(true);
+			foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>(true)) ps.playing = false;
 		}
 
-		public void Stop(bool withChildren)
-		{
-			foreach (ParticleSystem ps in Systems(withChildren)) ps.playing = false;
-		}
-
+		/// <summary>True while this system or any system below it still plays.</summary>
 		public bool IsAlive()
 		{
-			return IsAlive(true);
-		}
-
-		/// <summary>True while this system (or, with withChildren, any system below it) still plays.</summary>
-		public bool IsAlive(bool withChildren)
-		{
-			foreach (ParticleSystem ps in Systems(withChildren))
+			foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>(true))
 			{
-				if (ps.Running()) return true;
+				if (ps.playing && Time.time - ps.startTime < ps.duration) return true;
 			}
 			return false;
-		}
-
-		bool Running()
-		{
-			return playing && Time.time - startTime < duration;
-		}
-
-		IEnumerable<ParticleSystem> Systems(bool withChildren)
-		{
-			if (!withChildren) return new[] { this };
-			return GetComponentsInChildren<ParticleSystem>(true);
 		}
 	}
 }

@@ -1,11 +1,17 @@
-// Stand-in for Unity's UnityEngine.Random: seeded once with a fixed value, so headless runs repeat.
+// Stand-in for Unity's UnityEngine.Random: seeded with a fixed value (again at each engine reset), so headless runs repeat.
 using System;
 
 namespace UnityEngine
 {
 	public static class Random
 	{
-		static readonly System.Random rng = new System.Random(20240101);
+		const int Seed = 20240101;
+		static System.Random rng = new System.Random(Seed);
+
+		static Random()
+		{
+			EngineLoop.Resetting += () => rng = new System.Random(Seed);
+		}
 
 		/// <summary>An int in [min, max); max itself is never returned. With max &lt; min the range is (max, min].</summary>
 		public static int Range(int min, int max)

@@ -3,23 +3,15 @@ namespace UnityEngine
 {
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
+		/// <summary>The region of its texture, in pixels (empty for a blank placeholder).</summary>
 		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
-		public float pixelsPerUnit { get; private set; } = 100f;
 
 		public Sprite() { }
 
-		/// <summary>pivot is given as a fraction of the rect (0.5, 0.5 = centre) and stored in pixels, as Unity does.</summary>
+		/// <summary>A sprite showing rect of texture; the pivot and scale only matter when drawing, which does not happen here.</summary>
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
-			return new Sprite
-			{
-				texture = texture,
-				rect = rect,
-				pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
-				pixelsPerUnit = pixelsPerUnit,
-			};
+			return new Sprite { rect = rect };
 		}
 	}
 }

@@ -9,11 +9,6 @@ namespace UnityEngine
 
 		public TextAsset() { }
 
-		public TextAsset(string text)
-		{
-			data = Encoding.UTF8.GetBytes(text ?? "");
-		}
-
 		/// <summary>Used by the loaders for .bytes files, whose content is not text.</summary>
 		public TextAsset(byte[] bytes)
 		{

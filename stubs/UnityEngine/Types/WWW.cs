@@ -19,7 +19,7 @@ namespace UnityEngine
 			});
 		}
 
-		public bool isDone { get; private set; }
+		bool isDone;
 
 		public override bool keepWaiting { get { return !isDone; } }
 

@@ -12,15 +12,9 @@ namespace UnityEngine.UI
 		{
 			[SerializeField] string m_Text;
 
-			public OptionData() { }
-
 			public OptionData(string text) { m_Text = text; }
 
-			public string text
-			{
-				get { return m_Text; }
-				set { m_Text = value; }
-			}
+			public string text { get { return m_Text; } }
 		}
 
 		[Serializable]
@@ -30,17 +24,9 @@ namespace UnityEngine.UI
 		[SerializeField] int m_Value;
 		DropdownEvent m_OnValueChanged = new DropdownEvent();
 
-		public List<OptionData> options
-		{
-			get { return m_Options; }
-			set { m_Options = value; }
-		}
+		public List<OptionData> options { get { return m_Options; } }
 
-		public DropdownEvent onValueChanged
-		{
-			get { return m_OnValueChanged; }
-			set { m_OnValueChanged = value; }
-		}
+		public DropdownEvent onValueChanged { get { return m_OnValueChanged; } }
 
 		/// <summary>The chosen option's index, kept within the options; a different index raises onValueChanged.</summary>
 		public int value

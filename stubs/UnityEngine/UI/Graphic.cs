@@ -9,20 +9,20 @@ namespace UnityEngine.UI
 		[SerializeField] bool m_RaycastTarget = true;
 		Material m_Material;
 
-		public virtual Color color
+		public Color color
 		{
 			get { return m_Color; }
 			set { m_Color = value; }
 		}
 
 		/// <summary>Whether a tap on this element lands (HostUI.Tap honours it).</summary>
-		public virtual bool raycastTarget
+		public bool raycastTarget
 		{
 			get { return m_RaycastTarget; }
 			set { m_RaycastTarget = value; }
 		}
 
-		public virtual Material material
+		public Material material
 		{
 			get { return m_Material; }
 			set { m_Material = value; }
@@ -30,9 +30,10 @@ namespace UnityEngine.UI
 
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 
+		/// <summary>Sizes the element to its art (Image, RawImage).</summary>
 		public virtual void SetNativeSize() { }
 
-		/// <summary>Sets the size to width x height when the art has a size (blank placeholders keep theirs).</summary>
+		/// <summary>Sets the size to width x height; art without a size leaves it as it is.</summary>
 		protected void SetSize(float width, float height)
 		{
 			RectTransform rt = rectTransform;

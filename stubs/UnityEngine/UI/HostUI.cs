@@ -35,14 +35,13 @@ namespace UnityEngine.EventSystems
 			// down goes to the first handler up from go; the press belongs to it, or else to the click handler
 			GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
 			data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler) ?? clickHandler;
+			if (data.pointerPress == null) Debug.Log("HostUI: nothing at " + go.name + " or above answers a tap");
 
 			ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
 			if (data.pointerPress != null && data.pointerPress == clickHandler)
 				ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerClickHandler);
-			data.pointerPress = null;
 
 			foreach (GameObject h in hovered) ExecuteEvents.Execute(h, data, ExecuteEvents.pointerExitHandler);
-			data.pointerEnter = null;
 			return true;
 		}
 

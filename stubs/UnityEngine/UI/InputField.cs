@@ -17,17 +17,9 @@ namespace UnityEngine.UI
 		SubmitEvent m_OnEndEdit = new SubmitEvent();
 		OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
-		public SubmitEvent onEndEdit
-		{
-			get { return m_OnEndEdit; }
-			set { m_OnEndEdit = value; }
-		}
+		public SubmitEvent onEndEdit { get { return m_OnEndEdit; } }
 
-		public OnChangeEvent onValueChanged
-		{
-			get { return m_OnValueChanged; }
-			set { m_OnValueChanged = value; }
-		}
+		public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } }
 
 		/// <summary>A read-only field takes no typing (HostUI.Type honours it); code may still set its text.</summary>
 		public bool readOnly

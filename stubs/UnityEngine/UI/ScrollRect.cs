@@ -18,17 +18,7 @@ namespace UnityEngine.UI
 		Scrollbar m_VerticalScrollbar;
 		ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
-		public ScrollRectEvent onValueChanged
-		{
-			get { return m_OnValueChanged; }
-			set { m_OnValueChanged = value; }
-		}
-
-		public Vector2 normalizedPosition
-		{
-			get { return m_Position; }
-			set { m_Position = value; }
-		}
+		public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } }
 
 		public float horizontalNormalizedPosition
 		{

@@ -25,11 +25,7 @@ namespace UnityEngine.UI
 
 		ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-		public ButtonClickedEvent onClick
-		{
-			get { return m_OnClick; }
-			set { m_OnClick = value; }
-		}
+		public ButtonClickedEvent onClick { get { return m_OnClick; } }
 
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
@@ -46,11 +42,7 @@ namespace UnityEngine.UI
 		[SerializeField] bool m_IsOn;
 		ToggleEvent m_OnValueChanged = new ToggleEvent();
 
-		public ToggleEvent onValueChanged
-		{
-			get { return m_OnValueChanged; }
-			set { m_OnValueChanged = value; }
-		}
+		public ToggleEvent onValueChanged { get { return m_OnValueChanged; } }
 
 		/// <summary>Setting a different value raises onValueChanged.</summary>
 		public bool isOn

@@ -14,11 +14,7 @@ namespace UnityEngine.UI
 		[SerializeField] float m_Value;
 		SliderEvent m_OnValueChanged = new SliderEvent();
 
-		public SliderEvent onValueChanged
-		{
-			get { return m_OnValueChanged; }
-			set { m_OnValueChanged = value; }
-		}
+		public SliderEvent onValueChanged { get { return m_OnValueChanged; } }
 
 		/// <summary>Changing a bound clamps the value again, raising onValueChanged if it moves.</summary>
 		public float minValue
@@ -56,11 +52,7 @@ namespace UnityEngine.UI
 		[SerializeField] float m_Value;
 		ScrollEvent m_OnValueChanged = new ScrollEvent();
 
-		public ScrollEvent onValueChanged
-		{
-			get { return m_OnValueChanged; }
-			set { m_OnValueChanged = value; }
-		}
+		public ScrollEvent onValueChanged { get { return m_OnValueChanged; } }
 
 		/// <summary>0..1; setting a different value raises onValueChanged.</summary>
 		public float value

@@ -7,7 +7,7 @@ namespace UnityEngine.UI
 		[SerializeField] int m_FontSize = 14;
 		[SerializeField] TextAnchor m_Alignment = TextAnchor.UpperLeft;
 
-		public virtual string text
+		public string text
 		{
 			get { return m_Text; }
 			set { m_Text = value ?? ""; }

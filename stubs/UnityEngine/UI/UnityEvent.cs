@@ -30,19 +30,12 @@ namespace UnityEngine.Events
 		{
 			return calls == null ? new Delegate[0] : calls.ToArray();
 		}
-
-		public void RemoveAllListeners()
-		{
-			if (calls != null) calls.Clear();
-		}
 	}
 
 	[Serializable]
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { AddCall(call); }
-
-		public void RemoveListener(UnityAction call) { RemoveCall(call); }
 
 		public void Invoke()
 		{

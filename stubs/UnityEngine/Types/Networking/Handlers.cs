@@ -23,9 +23,8 @@ namespace UnityEngine.Networking
 
 	public abstract class UploadHandler
 	{
+		/// <summary>The body sent (as application/octet-stream unless the request sets a Content-Type).</summary>
 		public byte[] data { get; protected set; }
-		/// <summary>Sent as the Content-Type unless the request sets its own.</summary>
-		public string contentType { get; set; } = "application/octet-stream";
 	}
 
 	public sealed class UploadHandlerRaw : UploadHandler

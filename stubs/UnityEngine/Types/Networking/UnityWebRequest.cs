@@ -10,14 +10,14 @@ namespace UnityEngine.Networking
 		readonly List<KeyValuePair<string, string>> headers = new List<KeyValuePair<string, string>>();
 		UnityWebRequestAsyncOperation operation;
 
-		public string url { get; set; }
-		public string method { get; set; }
+		readonly string url;
+		readonly string method;
+
 		/// <summary>Seconds; 0 means no limit of the request's own.</summary>
 		public int timeout { get; set; }
 		public DownloadHandler downloadHandler { get; set; }
 		public UploadHandler uploadHandler { get; set; }
 
-		public bool isDone { get; private set; }
 		/// <summary>Null while running and on success; for HTTP errors "HTTP/1.1 404 Not Found" and the like.</summary>
 		public string error { get; private set; }
 		/// <summary>The HTTP status; 0 before the answer and when no answer came.</summary>
@@ -46,14 +46,13 @@ namespace UnityEngine.Networking
 		public UnityWebRequestAsyncOperation SendWebRequest()
 		{
 			if (operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its instance cannot be used again");
-			operation = new UnityWebRequestAsyncOperation(this);
+			operation = new UnityWebRequestAsyncOperation();
 			string contentType = null;
 			foreach (var h in headers)
 			{
 				if (string.Equals(h.Key, "Content-Type", StringComparison.OrdinalIgnoreCase)) contentType = h.Value;
 			}
 			byte[] body = uploadHandler != null ? uploadHandler.data : null;
-			if (contentType == null && uploadHandler != null) contentType = uploadHandler.contentType;
 			WebTransport.Start(method, url, body, contentType, new List<KeyValuePair<string, string>>(headers), timeout, Finish);
 			return operation;
 		}
@@ -63,7 +62,6 @@ namespace UnityEngine.Networking
 			responseCode = result.code;
 			error = result.error;
 			if (downloadHandler != null && result.body != null) downloadHandler.Receive(result.body);
-			isDone = true;
 			operation.Complete();
 		}
 
@@ -74,11 +72,5 @@ namespace UnityEngine.Networking
 
 	public class UnityWebRequestAsyncOperation : AsyncOperation
 	{
-		public UnityWebRequest webRequest { get; private set; }
-
-		internal UnityWebRequestAsyncOperation(UnityWebRequest request)
-		{
-			webRequest = request;
-		}
 	}
 }

@@ -16,7 +16,6 @@ namespace UnityEngine.Networking
 		public byte[] body;
 		/// <summary>Null on success; Unity's wording otherwise.</summary>
 		public string error;
-		public bool connectionError;
 	}
 
 	internal static class WebTransport
@@ -48,7 +47,7 @@ namespace UnityEngine.Networking
 		/// Starts the request now. The engine loop waits (in real time) for it before the next frame,
 		/// and onDone runs on the main thread at the start of that frame.
 		/// </summary>
-		internal static Task<WebResult> Start(string method, string url, byte[] body, string contentType,
+		internal static void Start(string method, string url, byte[] body, string contentType,
 			List<KeyValuePair<string, string>> headers, int timeoutSeconds, Action<WebResult> onDone)
 		{
 			Task<WebResult> task = Send(method, url, body, contentType, headers, timeoutSeconds);
@@ -63,7 +62,6 @@ namespace UnityEngine.Networking
 				}
 				pending.Add(new KeyValuePair<Task, Action>(task, () => onDone(task.Result)));
 			}
-			return task;
 		}
 
 		static void Deliver()
@@ -99,7 +97,6 @@ namespace UnityEngine.Networking
 				catch (Exception)
 				{
 					result.error = "Cannot connect to destination host";
-					result.connectionError = true;
 				}
 				return result;
 			}
@@ -132,18 +129,15 @@ namespace UnityEngine.Networking
 				catch (OperationCanceledException)
 				{
 					result.error = "Request timeout";
-					result.connectionError = true;
 				}
 				catch (HttpRequestException e)
 				{
 					result.error = e.HttpRequestError == HttpRequestError.NameResolutionError
 						? "Cannot resolve destination host" : "Cannot connect to destination host";
-					result.connectionError = true;
 				}
 				catch (Exception)
 				{
 					result.error = "Cannot connect to destination host";
-					result.connectionError = true;
 				}
 			}
 			return result;

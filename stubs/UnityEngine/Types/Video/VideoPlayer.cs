@@ -25,6 +25,9 @@ namespace UnityEngine.Video
 
 		public VideoAudioOutputMode audioOutputMode { get; set; } = VideoAudioOutputMode.Direct;
 
+		/// <summary>The file or address of the video; nothing is read from it.</summary>
+		public string url { get; set; }
+
 		public bool isPrepared
 		{
 			get { return preparing && Time.unscaledTime - prepareStart >= PrepareSeconds; }
@@ -35,13 +38,17 @@ namespace UnityEngine.Video
 			get { return playing && Time.unscaledTime - playStart < PlaySeconds; }
 		}
 
-		/// <summary>The picture the video is drawn into; null until the player is prepared.</summary>
+		/// <summary>
+		/// The picture the video is drawn into, named after the video file (or the object when no url
+		/// is set); null until the player is prepared.
+		/// </summary>
 		public Texture texture
 		{
 			get
 			{
 				if (!isPrepared) return null;
-				if (frame == null) frame = new Texture { name = gameObject.name, width = Screen.width, height = Screen.height };
+				string title = string.IsNullOrEmpty(url) ? gameObject.name : System.IO.Path.GetFileNameWithoutExtension(url);
+				if (frame == null || frame.name != title) frame = new Texture { name = title, width = Screen.width, height = Screen.height };
 				return frame;
 			}
 		}
