@@ -86,6 +86,7 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
 
     private State m_State;
     private string m_StageID;
+    private string m_GuardianID;
     private APIClass.Master_Data_Daily.Stage_Data m_StageData;
     private APIClass.Master_Data_Sometimes.Stage_Type_Data m_StageTypeData;
     private StageType m_StageType;
@@ -178,6 +179,11 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
     public float Speed { get { return m_Speed; } }
     public bool IsArena { get { return m_StageType == StageType.Arena; } }
     public int ClearTime { get { return m_ClearTime; } }
+
+    /// <summary>
+    /// The guardian fighting with the party; empty when none.
+    /// </summary>
+    public string GuardianId { get { return m_GuardianID; } }
     #endregion
 
     #region Stage
@@ -204,6 +210,7 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
         m_State = State.None;
         m_Wave = 1;
         m_MaxWave = IsArena ? 1 : Mathf.Max(1, EnemyGroups().Count);
+        m_GuardianID = string.Empty;
         m_GameTimer = 0f;
         m_Energy = 0f;
         m_ArenaEnergy = 0f;
@@ -298,16 +305,13 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
             AIManager.Instance.GenerateSupport(support, m_Field, done);
         }
 
-        string guardianId = GuardianID();
-        if (Utility.StringCheck(guardianId))
+        // The guardian's stand-in unit casts its skill; its picture is loaded now and shown by
+        // Gameplay_Main when the fight begins (the panel is still hidden here).
+        m_GuardianID = GuardianID();
+        if (Utility.StringCheck(m_GuardianID))
         {
-            AIManager.Instance.GenerateGuardianFakeAI(GameAPI.Instance.GetPlayer_Guardian().guardian_data.GetData(guardianId), m_Field);
-            pending++;
-            m_Main.guardian.LoadGuardian(guardianId, done);
-        }
-        else
-        {
-            m_Main.guardian.DisableGuardian();
+            AIManager.Instance.GenerateGuardianFakeAI(GameAPI.Instance.GetPlayer_Guardian().guardian_data.GetData(m_GuardianID), m_Field);
+            AssetBundleManager.Instance.LoadGuardianSpine(m_GuardianID);
         }
 
         // Whatever the parts queued without a callback (sounds, pictures) is in before the start.
@@ -368,9 +372,10 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
             }
         }
 
+        // The guardian comes in first, so it hears the start of the fight.
+        m_Main.OnStart();
         RaiseState();
         AIManager.Instance.StartCD();
-        m_Main.OnStart();
 
         if (!IsArena && m_LoadedWaves.Count == 0)
         {

@@ -126,14 +126,22 @@ public class Gameplay_Main : GamePanel
     }
 
     /// <summary>
-    /// The fight began: the guardian comes in and auto takes over the portraits if it is on.
+    /// The fight begins: the guardian comes in and auto takes over the portraits if it is on.
     /// </summary>
     public void OnStart()
     {
-        if (AIManager.Instance.Guardian_AI != null)
+        string guardianId = GameplayManager.Instance.GuardianId;
+        if (Utility.StringCheck(guardianId))
         {
             bool isArena = GameplayManager.Instance.IsArena;
-            guardian.EntryAnimation(guardian_Transform, () => guardian.ReturnAnimation(guardianMid_Transform, isArena));
+            guardian.LoadGuardian(guardianId, () =>
+            {
+                guardian.EntryAnimation(guardian_Transform, () => guardian.ReturnAnimation(guardianMid_Transform, isArena));
+            });
+        }
+        else
+        {
+            guardian.DisableGuardian();
         }
 
         if (GameplayManager.Instance.IsAuto)

@@ -68,26 +68,34 @@ namespace UnityEngine
 			List<Type> scripts = new List<Type>();
 			string file = FindFile(path, new[] { ".prefab" });
 			if (file != null)
-			{
-				foreach (string line in File.ReadAllLines(file))
-				{
-					string name = line.Trim();
-					if (name.Length == 0 || name.StartsWith("#")) continue;
-					Type t = Views.FindType(name);
-					if (t == null || !typeof(Component).IsAssignableFrom(t)) Debug.LogError("Resources: no script '" + name + "' for " + path);
-					else scripts.Add(t);
-				}
-			}
+				scripts.AddRange(ReadView(file, path));
 			else
 			{
 				Type t = Views.FindType(LastSegment(path));
-				if (t == null || !typeof(Component).IsAssignableFrom(t)) return null;
-				scripts.Add(t);
+				// Art prefabs with no file of their own take their folder's view, <folder>/_folder.prefab.
+				string folder = path.Contains("/") ? FindFile(path.Substring(0, path.LastIndexOf('/')) + "/_folder", new[] { ".prefab" }) : null;
+				if (t != null && typeof(Component).IsAssignableFrom(t)) scripts.Add(t);
+				else if (folder != null) scripts.AddRange(ReadView(folder, path));
+				else return null;
 			}
 			GameObject go = new GameObject(LastSegment(path), true);
 			foreach (Type t in scripts) go.AddComponent(t);
 			cache[key] = go;
 			return go;
+		}
+
+		static List<Type> ReadView(string file, string path)
+		{
+			List<Type> scripts = new List<Type>();
+			foreach (string line in File.ReadAllLines(file))
+			{
+				string name = line.Trim();
+				if (name.Length == 0 || name.StartsWith("#")) continue;
+				Type t = Views.FindType(name);
+				if (t == null || !typeof(Component).IsAssignableFrom(t)) Debug.LogError("Resources: no script '" + name + "' for " + path);
+				else scripts.Add(t);
+			}
+			return scripts;
 		}
 
 		static string LastSegment(string path)

@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	internal static class Views
 	{
-		internal const int ListSize = 3;
+		internal const int ListSize = 12;
 		const int MaxDepth = 24;
 		const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		static readonly Dictionary<string, Type> typesByName = new Dictionary<string, Type>();
