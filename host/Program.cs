@@ -50,7 +50,7 @@ public static class Program
 
 	static string FindRoot()
 	{
-		string dir = AppContext.BaseDirectory;
+		string dir = Environment.GetEnvironmentVariable("GAME_ROOT") ?? AppContext.BaseDirectory;
 		while (dir != null && !File.Exists(Path.Combine(dir, "Game.csproj")))
 			dir = Path.GetDirectoryName(dir);
 		return dir ?? Directory.GetCurrentDirectory();

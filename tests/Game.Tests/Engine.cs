@@ -11,18 +11,19 @@ public static class Engine
 {
 	public static readonly string Root = FindRoot();
 
+	public static readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+
 	public static void Boot()
 	{
-		string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
-		if (Directory.Exists(data))
-			Directory.Delete(data, true);
+		if (Directory.Exists(DataDir))
+			Directory.Delete(DataDir, true);
 		EngineLoop.Reset();
-		EngineLoop.Configure(Path.Combine(Root, "Resources"), data);
+		EngineLoop.Configure(Path.Combine(Root, "Resources"), DataDir);
 	}
 
 	static string FindRoot()
 	{
-		string dir = AppContext.BaseDirectory;
+		string dir = Environment.GetEnvironmentVariable("GAME_ROOT") ?? AppContext.BaseDirectory;
 		while (dir != null && !File.Exists(Path.Combine(dir, "Game.csproj")))
 			dir = Path.GetDirectoryName(dir);
 		return dir;
