@@ -81,7 +81,7 @@ public class ChoiceEventStage_OneSlot : MonoBehaviour, IReset
         {
             // Expiry is checked again on tap because the per-frame countdown can lag the real end
             // time by up to a frame.
-            CLASS.TimeLeftInfo res = MonoBehaviourSingleton<GameManager>.Instance.CheckTimeLeft(eventStageData.end_at);
+            CLASS.TimeLeftInfo res = MonoBehaviourSingleton<GameManager>.Instance.CheckTimeLeft(eventStageData.end_at, true);
             if(res.timeOut)
             {
                 MonoBehaviourSingleton<PanelManager>.Instance.ShowToastMessage(Localization.GetString("3107"), 1f);
@@ -214,7 +214,7 @@ public class ChoiceEventStage_OneSlot : MonoBehaviour, IReset
             // An end_at of 0 is treated as having no end time, so no countdown is shown.
             if (startCheckTime && eventStageData.end_at != 0)
             {
-                CLASS.TimeLeftInfo res = MonoBehaviourSingleton<GameManager>.Instance.CheckTimeLeft(eventStageData.end_at);
+                CLASS.TimeLeftInfo res = MonoBehaviourSingleton<GameManager>.Instance.CheckTimeLeft(eventStageData.end_at, true);
                 if (res.timeOut)
                 {
                     // Cleared first so the expiry handling runs only once and not on every later

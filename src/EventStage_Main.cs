@@ -246,7 +246,7 @@ public class EventStage_Main : GamePanel
         {
             if (startCheckTime && eventStageData.end_at != 0)
             {
-                CLASS.TimeLeftInfo res = MonoBehaviourSingleton<GameManager>.Instance.CheckTimeLeft(eventStageData.end_at);
+                CLASS.TimeLeftInfo res = MonoBehaviourSingleton<GameManager>.Instance.CheckTimeLeft(eventStageData.end_at, true);
                 if (res.timeOut)
                 {
                     // Cleared first so the expiry dialog is shown only once.

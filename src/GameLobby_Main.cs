@@ -553,6 +553,7 @@ public class GameLobby_Main : GamePanel
             // the child named by that index under bannerList. Both orders must match. Any failure
             // here is caught and only logged.
             APIClass.System_Get_Banner.Banner_Data banner_Data = MonoBehaviourSingleton<GameAPI>.Instance.GetSystem_Get_Banner().banner_data.GetDataByIndex(viewIndex);
+            EventListener.Get(bannerList.transform.Find(viewIndex.ToString()).gameObject).onClick = BannerActionFunction;
 
             // Each URL is downloaded only once. A cached sprite is reused. A URL that is already
             // downloading is skipped, and the scroll view fills that page once the download

@@ -549,6 +549,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 	#region "" Scene
 	public void RegisterSceneListener()
 	{
+		SceneManager.activeSceneChanged -= OnSceneChanged;
 		SceneManager.activeSceneChanged += OnSceneChanged;
 	}
 		

@@ -63,6 +63,7 @@ public class Guild_JoinedView : MonoBehaviour
         EventListener.Get(setting_btn).onClick = OnClickFunction;
         EventListener.Get(allOK_btn).onClick = OnClickFunction;
         EventListener.Get(allCancel_btn).onClick = OnClickFunction;
+        message_input.onEndEdit.AddListener(delegate { CheckMessage(message_input.textComponent); });
     }
 
     private void Update()

@@ -65,6 +65,8 @@ public class Guild_NotJoinView : MonoBehaviour
         EventListener.Get(search_btn).onClick = OnClickFunction;
         EventListener.Get(create_btn).onClick = OnClickFunction;
         EventListener.Get(IconSelect_btn).onClick = OnClickFunction;
+        search_input.onEndEdit.AddListener(delegate { CheckGuildName(search_input.textComponent); });
+        create_input.onEndEdit.AddListener(delegate { CheckGuildName(create_input.textComponent); });
     }
     public void SetNotJoinViewInfo()
     {

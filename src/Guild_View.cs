@@ -60,6 +60,7 @@ public class Guild_View : MonoBehaviour
         EventListener.Get(changeName_btn).onClick = OnClickFunction;
         EventListener.Get(icon_btn).onClick = OnClickFunction;
         EventListener.Get(rank_btn).onClick = OnClickFunction;
+        info_input.onEndEdit.AddListener(delegate { SetGuildInfo(info_input.textComponent); });
     }
 
     /// <summary>

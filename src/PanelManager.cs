@@ -81,6 +81,11 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
 
     private bool m_IsExitPop;
 
+    /// <summary>
+    /// Screen parts already brought in once; a new part gets its In only after its Start has run.
+    /// </summary>
+    private HashSet<GamePanel> m_Started = new HashSet<GamePanel>();
+
     private int m_PreloadTotal;
 
     private int m_PreloadDone;
@@ -408,6 +413,7 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
 
     private void BringIn(List<GamePanel> parts, int transition)
     {
+        List<GamePanel> fresh = new List<GamePanel>();
         foreach (GamePanel panel in parts)
         {
             if (panel == null)
@@ -421,9 +427,36 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
             }
             panel.gameObject.SetActive(true);
             panel.transform.SetAsLastSibling();
+            // The parts set up in Start what their In relies on (GameLobby_Main queues its popup
+            // checks there), so a part shown for the first time comes in on the next frame.
+            if (m_Started.Add(panel))
+            {
+                fresh.Add(panel);
+                continue;
+            }
             panel.In();
         }
+        if (fresh.Count > 0)
+        {
+            StartCoroutine(InAfterStart(fresh, transition));
+        }
         StartCoroutine(EndTransition(parts, transition));
+    }
+
+    private IEnumerator InAfterStart(List<GamePanel> parts, int transition)
+    {
+        yield return null;
+        if (transition != m_Transition)
+        {
+            yield break;
+        }
+        foreach (GamePanel panel in parts)
+        {
+            if (panel != null)
+            {
+                panel.In();
+            }
+        }
     }
 
     private IEnumerator EndTransition(List<GamePanel> parts, int transition)

@@ -109,8 +109,8 @@ public class Popup_ChangeName : GamePanel
     }
 
     /// <summary>
-    /// The new name is a custom one from now on; the free change is used up first. Player_Me then
-    /// brings the quartz and the lobby top bar up to date.
+    /// The new name is a custom one from now on; the free change is used up first. The lobby top
+    /// bar shows the name just set, and the quartz is asked again for the fee.
     /// </summary>
     private void SetNickname(string newName)
     {
@@ -126,7 +126,10 @@ public class Popup_ChangeName : GamePanel
         info.nickname.is_default = false;
         info.nickname.str = newName;
 
-        GameManager.Instance.Player_Me(null);
+        if (PanelManager.Instance.CurrentPanel != null && PanelManager.Instance.CurrentPanel.type == GamePanelType.GameLobby)
+        {
+            PanelManager.Instance.GetPanelScript<GameLobby_Top>(GamePanelType.GameLobby, PanelType.Top).RefreshNickNameLabel();
+        }
         GameManager.Instance.Player_Query_Quartz(null);
     }
 }

@@ -40,6 +40,8 @@ public class Popup_PlayerInfo : GamePanel
         EventListener.Get(changeName_btn).onClick = OnClickFunction;
         leader_Obj.GetComponent<CharacterFrame>().onClick = OnLeaderClick;
         signature_InputField.onEndEdit.AddListener(OnSignatureEndEdit);
+        // The team slot is the template the other player's team is copied from.
+        partyCharacter_Obj.SetActive(false);
     }
 
     /// <summary>

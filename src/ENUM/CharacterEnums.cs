@@ -20,7 +20,7 @@ namespace ENUM
     /// </summary>
     public enum CharacterTalent
     {
-        N = 1,
+        N = 11,
         R,
         SR,
         SSR,

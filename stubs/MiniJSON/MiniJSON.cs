@@ -1,13 +1,14 @@
 // Stand-in for MiniJSON, which the game uses in two shapes: the older static class MiniJSON with
 // jsonDecode/jsonEncode (Hashtable based; ElneRo.FBAPI, EventManager, GameplayTestManager) and the
 // newer MiniJSON.Json with Deserialize/Serialize (Dictionary<string, object> and List<object>).
-// Both shapes share one small reader and one writer. Numbers read as long when whole, else double.
+// Both shapes share one reader (over System.Text.Json) and one writer. Numbers read as long when whole, else double.
 // Text that is empty or not JSON reads as null.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
+using System.Text.Json;
 
 public static class MiniJSON
 {
@@ -39,191 +40,53 @@ public static class MiniJSON
         }
     }
 
-    private sealed class Reader
+    // System.Text.Json does the reading; this turns its elements into the shapes callers cast to.
+    private static class Reader
     {
-        private readonly string text;
-        private readonly bool generic;
-        private int pos;
-
-        private Reader(string text, bool generic)
-        {
-            this.text = text;
-            this.generic = generic;
-        }
-
         public static object Parse(string json, bool generic)
         {
             if (json == null)
                 return null;
-            var reader = new Reader(json, generic);
-            object result;
-            if (!reader.TryValue(out result))
+            try
+            {
+                using (JsonDocument document = JsonDocument.Parse(json))
+                    return Value(document.RootElement, generic);
+            }
+            catch (JsonException)
+            {
                 return null;
-            reader.SkipSpace();
-            return reader.pos == json.Length ? result : null;
-        }
-
-        private void SkipSpace()
-        {
-            while (pos < text.Length && char.IsWhiteSpace(text[pos]))
-                pos++;
-        }
-
-        private bool Next(char c)
-        {
-            SkipSpace();
-            if (pos < text.Length && text[pos] == c)
-            {
-                pos++;
-                return true;
             }
-            return false;
         }
 
-        private bool Word(string word)
+        private static object Value(JsonElement element, bool generic)
         {
-            if (string.CompareOrdinal(text, pos, word, 0, word.Length) != 0)
-                return false;
-            pos += word.Length;
-            return true;
-        }
-
-        private bool TryValue(out object value)
-        {
-            value = null;
-            SkipSpace();
-            if (pos >= text.Length)
-                return false;
-            char c = text[pos];
-            if (c == '{') return TryObject(out value);
-            if (c == '[') return TryArray(out value);
-            if (c == '"')
+            switch (element.ValueKind)
             {
-                string s;
-                bool ok = TryString(out s);
-                value = s;
-                return ok;
-            }
-            if (c == '-' || (c >= '0' && c <= '9')) return TryNumber(out value);
-            if (Word("true")) { value = true; return true; }
-            if (Word("false")) { value = false; return true; }
-            if (Word("null")) return true;
-            return false;
-        }
-
-        private bool TryObject(out object value)
-        {
-            value = null;
-            pos++; // '{'
-            var dict = generic ? (IDictionary) new Dictionary<string, object>() : new Hashtable();
-            if (!Next('}'))
-            {
-                do
-                {
-                    SkipSpace();
-                    string key;
-                    object item;
-                    if (pos >= text.Length || text[pos] != '"' || !TryString(out key) || !Next(':') || !TryValue(out item))
-                        return false;
-                    dict[key] = item;
-                } while (Next(','));
-                if (!Next('}'))
-                    return false;
-            }
-            value = dict;
-            return true;
-        }
-
-        private bool TryArray(out object value)
-        {
-            value = null;
-            pos++; // '['
-            var list = new List<object>();
-            if (!Next(']'))
-            {
-                do
-                {
-                    object item;
-                    if (!TryValue(out item))
-                        return false;
-                    list.Add(item);
-                } while (Next(','));
-                if (!Next(']'))
-                    return false;
-            }
-            if (generic)
-                value = list;
-            else if (list.TrueForAll(item => item is string))
-                value = list.ConvertAll(item => (string) item).ToArray();
-            else
-                value = new ArrayList(list);
-            return true;
-        }
-
-        private bool TryNumber(out object value)
-        {
-            value = null;
-            int start = pos;
-            if (text[pos] == '-')
-                pos++;
-            while (pos < text.Length && "0123456789+-.eE".IndexOf(text[pos]) >= 0)
-                pos++;
-            string number = text.Substring(start, pos - start);
-            long l;
-            double d;
-            if (long.TryParse(number, NumberStyles.Integer, CultureInfo.InvariantCulture, out l))
-                value = l;
-            else if (double.TryParse(number, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
-                value = d;
-            else
-                return false;
-            return true;
-        }
-
-        private bool TryString(out string value)
-        {
-            value = null;
-            pos++; // opening quote
-            var sb = new StringBuilder();
-            while (pos < text.Length)
-            {
-                char c = text[pos++];
-                if (c == '"')
-                {
-                    value = sb.ToString();
+                case JsonValueKind.Object:
+                    IDictionary dict = generic ? (IDictionary)new Dictionary<string, object>() : new Hashtable();
+                    foreach (JsonProperty property in element.EnumerateObject())
+                        dict[property.Name] = Value(property.Value, generic);
+                    return dict;
+                case JsonValueKind.Array:
+                    var items = new List<object>();
+                    foreach (JsonElement item in element.EnumerateArray())
+                        items.Add(Value(item, generic));
+                    if (generic)
+                        return items;
+                    if (items.TrueForAll(i => i is string))
+                        return items.ConvertAll(i => (string)i).ToArray();
+                    return new ArrayList(items);
+                case JsonValueKind.String:
+                    return element.GetString();
+                case JsonValueKind.Number:
+                    return element.TryGetInt64(out long whole) ? (object)whole : element.GetDouble();
+                case JsonValueKind.True:
                     return true;
-                }
-                if (c != '\\')
-                {
-                    sb.Append(c);
-                    continue;
-                }
-                if (pos >= text.Length)
+                case JsonValueKind.False:
                     return false;
-                char e = text[pos++];
-                switch (e)
-                {
-                    case '"': sb.Append('"'); break;
-                    case '\\': sb.Append('\\'); break;
-                    case '/': sb.Append('/'); break;
-                    case 'b': sb.Append('\b'); break;
-                    case 'f': sb.Append('\f'); break;
-                    case 'n': sb.Append('\n'); break;
-                    case 'r': sb.Append('\r'); break;
-                    case 't': sb.Append('\t'); break;
-                    case 'u':
-                        int code;
-                        if (pos + 4 > text.Length ||
-                            !int.TryParse(text.Substring(pos, 4), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out code))
-                            return false;
-                        sb.Append((char) code);
-                        pos += 4;
-                        break;
-                    default:
-                        return false;
-                }
+                default:
+                    return null;
             }
-            return false;
         }
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for Photon Chat's Photon.Chat.ChatClient (with AuthenticationValues and IChatClientListener): connects, subscribes, publishes and sends private messages through the in-process loopback of ChatLoopback.cs; answers arrive in Service(), as Photon's do.
+// Stand-in for Photon Chat's Photon.Chat.ChatClient (with AuthenticationValues and IChatClientListener): connects, subscribes, publishes and sends private messages through the in-process loopback of ChatLoopback.cs (a new subscriber gets the channel's kept messages); answers arrive in Service(), as Photon's do.
 using System.Collections.Generic;
 
 namespace Photon.Chat
@@ -103,6 +103,13 @@ namespace Photon.Chat
 			}
 			string[] names = (string[])channels.Clone();
 			Post(() => listener.OnSubscribed(names, results));
+			for (int i = 0; i < names.Length; i++)
+			{
+				if (results[i])
+				{
+					ChatLoopback.SendHistory(this, names[i]);
+				}
+			}
 			return true;
 		}
 
@@ -148,7 +155,12 @@ namespace Photon.Chat
 
 		internal void DeliverMessage(string channelName, string sender, object message)
 		{
-			Post(() => listener.OnGetMessages(channelName, new string[] { sender }, new object[] { message }));
+			DeliverMessages(channelName, new string[] { sender }, new object[] { message });
+		}
+
+		internal void DeliverMessages(string channelName, string[] senders, object[] messages)
+		{
+			Post(() => listener.OnGetMessages(channelName, senders, messages));
 		}
 
 		internal void DeliverPrivate(string sender, object message, string channelName)

@@ -1,9 +1,7 @@
 // Stand-in for the SimpleJSON library's JSON.Parse (namespace SimpleJSON): reads JSON text into
-// JSONClass/JSONArray/JSONData nodes. Empty or blank text gives null; text that is not JSON throws
-// a FormatException naming the position.
-using System;
-using System.Globalization;
-using System.Text;
+// JSONClass/JSONArray/JSONData nodes, with System.Text.Json doing the reading. Empty or blank text
+// gives null; text that is not JSON throws (a JsonException naming the position).
+using System.Text.Json;
 
 namespace SimpleJSON
 {
@@ -13,173 +11,29 @@ namespace SimpleJSON
         {
             if (string.IsNullOrEmpty(text) || text.Trim().Length == 0)
                 return null;
-
-            var reader = new Reader(text);
-            JSONNode root = reader.ReadValue();
-            reader.SkipSpace();
-            if (!reader.AtEnd)
-                throw reader.Error("unexpected text after the value");
-            return root;
+            using (JsonDocument document = JsonDocument.Parse(text))
+                return Node(document.RootElement);
         }
 
-        private sealed class Reader
+        // Scalars keep their text: a string its value, a number as written, true/false/null as words.
+        private static JSONNode Node(JsonElement element)
         {
-            private readonly string text;
-            private int pos;
-
-            public Reader(string text)
+            switch (element.ValueKind)
             {
-                this.text = text;
-            }
-
-            public bool AtEnd
-            {
-                get { return pos >= text.Length; }
-            }
-
-            public FormatException Error(string what)
-            {
-                return new FormatException("JSON parse error at " + pos + ": " + what);
-            }
-
-            public void SkipSpace()
-            {
-                while (pos < text.Length && char.IsWhiteSpace(text[pos]))
-                    pos++;
-            }
-
-            public JSONNode ReadValue()
-            {
-                SkipSpace();
-                if (AtEnd)
-                    throw Error("unexpected end of text");
-
-                char c = text[pos];
-                if (c == '{') return ReadObject();
-                if (c == '[') return ReadArray();
-                if (c == '"') return new JSONData(ReadString());
-                if (c == '-' || (c >= '0' && c <= '9')) return new JSONData(ReadNumber());
-                if (ReadWord("true")) return new JSONData("true");
-                if (ReadWord("false")) return new JSONData("false");
-                if (ReadWord("null")) return new JSONData("null");
-                throw Error("unexpected character '" + c + "'");
-            }
-
-            private bool ReadWord(string word)
-            {
-                if (string.CompareOrdinal(text, pos, word, 0, word.Length) != 0)
-                    return false;
-                pos += word.Length;
-                return true;
-            }
-
-            private void Expect(char c)
-            {
-                SkipSpace();
-                if (AtEnd || text[pos] != c)
-                    throw Error("expected '" + c + "'");
-                pos++;
-            }
-
-            private bool Next(char c)
-            {
-                SkipSpace();
-                if (!AtEnd && text[pos] == c)
-                {
-                    pos++;
-                    return true;
-                }
-                return false;
-            }
-
-            private JSONClass ReadObject()
-            {
-                var node = new JSONClass();
-                Expect('{');
-                if (Next('}'))
+                case JsonValueKind.Object:
+                    var node = new JSONClass();
+                    foreach (JsonProperty property in element.EnumerateObject())
+                        node.Add(property.Name, Node(property.Value));
                     return node;
-                do
-                {
-                    SkipSpace();
-                    if (AtEnd || text[pos] != '"')
-                        throw Error("expected a key in quotes");
-                    string key = ReadString();
-                    Expect(':');
-                    node.Add(key, ReadValue());
-                } while (Next(','));
-                Expect('}');
-                return node;
-            }
-
-            private JSONArray ReadArray()
-            {
-                var node = new JSONArray();
-                Expect('[');
-                if (Next(']'))
-                    return node;
-                do
-                {
-                    node.Add(ReadValue());
-                } while (Next(','));
-                Expect(']');
-                return node;
-            }
-
-            private string ReadNumber()
-            {
-                int start = pos;
-                if (text[pos] == '-')
-                    pos++;
-                while (pos < text.Length && "0123456789+-.eE".IndexOf(text[pos]) >= 0)
-                    pos++;
-                string number = text.Substring(start, pos - start);
-                double check;
-                if (!double.TryParse(number, NumberStyles.Float, CultureInfo.InvariantCulture, out check))
-                    throw Error("bad number '" + number + "'");
-                return number;
-            }
-
-            private string ReadString()
-            {
-                pos++; // opening quote
-                var sb = new StringBuilder();
-                while (true)
-                {
-                    if (AtEnd)
-                        throw Error("unterminated string");
-                    char c = text[pos++];
-                    if (c == '"')
-                        return sb.ToString();
-                    if (c != '\\')
-                    {
-                        sb.Append(c);
-                        continue;
-                    }
-                    if (AtEnd)
-                        throw Error("unterminated string");
-                    char e = text[pos++];
-                    switch (e)
-                    {
-                        case '"': sb.Append('"'); break;
-                        case '\\': sb.Append('\\'); break;
-                        case '/': sb.Append('/'); break;
-                        case 'b': sb.Append('\b'); break;
-                        case 'f': sb.Append('\f'); break;
-                        case 'n': sb.Append('\n'); break;
-                        case 'r': sb.Append('\r'); break;
-                        case 't': sb.Append('\t'); break;
-                        case 'u':
-                            int code;
-                            if (pos + 4 > text.Length ||
-                                !int.TryParse(text.Substring(pos, 4), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out code))
-                                throw Error("bad \\u escape");
-                            sb.Append((char) code);
-                            pos += 4;
-                            break;
-                        default:
-                            throw Error("bad escape '\\" + e + "'");
-                    }
-                }
+                case JsonValueKind.Array:
+                    var array = new JSONArray();
+                    foreach (JsonElement item in element.EnumerateArray())
+                        array.Add(Node(item));
+                    return array;
+                case JsonValueKind.String:
+                    return new JSONData(element.GetString());
+                default:
+                    return new JSONData(element.GetRawText());
             }
         }
     }

@@ -142,7 +142,11 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{
 			if (!includeInactive && !ActiveChain) return default(T);
-			return (T)(object)FirstInChildren(typeof(T), includeInactive);
+			Component c = FirstInChildren(typeof(T), includeInactive);
+			// a game script found nowhere below is the prefab's child that carried it: made, as GetComponent adds one
+			if ((object)c == null && !destroyed && Views.CanAdd(typeof(T)) && !Views.IsEngineType(typeof(T)))
+				c = Views.MakeChild(tf, typeof(T).Name).gameObject.AddComponent(typeof(T));
+			return (T)(object)c;
 		}
 
 		Component FirstInChildren(Type type, bool includeInactive)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's script messaging: calls Awake, OnEnable, Start, Update, OnDisable, OnDestroy... on MonoBehaviours by reflection, as the Unity player does.
+// Stand-in for Unity's script messaging: calls Awake, OnEnable, Start, Update, OnDisable, OnDestroy... on MonoBehaviours by reflection, as the Unity player does (OnBecameVisible/Invisible with OnEnable/OnDisable: headless, everything enabled is in view).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,7 +10,7 @@ namespace UnityEngine
 	{
 		internal sealed class Methods
 		{
-			public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit;
+			public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnBecameVisible, OnBecameInvisible;
 		}
 
 		static readonly Dictionary<Type, Methods> cache = new Dictionary<Type, Methods>();
@@ -48,6 +48,8 @@ namespace UnityEngine
 					OnDisable = FindMethod(type, "OnDisable", 0),
 					OnDestroy = FindMethod(type, "OnDestroy", 0),
 					OnApplicationQuit = FindMethod(type, "OnApplicationQuit", 0),
+					OnBecameVisible = FindMethod(type, "OnBecameVisible", 0),
+					OnBecameInvisible = FindMethod(type, "OnBecameInvisible", 0),
 				};
 				cache[type] = ms;
 			}
@@ -86,12 +88,15 @@ namespace UnityEngine
 			if (mb.onEnabled || !mb.isActiveAndEnabled) return;
 			mb.onEnabled = true;
 			Call(mb, MethodsOf(mb).OnEnable);
+			// Headless, nothing is off screen: an enabled object is in view of the camera.
+			Call(mb, MethodsOf(mb).OnBecameVisible);
 		}
 
 		static void Disable(MonoBehaviour mb)
 		{
 			if (!mb.onEnabled) return;
 			mb.onEnabled = false;
+			Call(mb, MethodsOf(mb).OnBecameInvisible);
 			Call(mb, MethodsOf(mb).OnDisable);
 		}
 

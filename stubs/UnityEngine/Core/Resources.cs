@@ -66,31 +66,104 @@ namespace UnityEngine
 			Object cached;
 			if (cache.TryGetValue(key, out cached) && cached) return (GameObject)cached;
 			List<Type> scripts = new List<Type>();
+			Dictionary<string, int> sizes = new Dictionary<string, int>();
+			List<string[]> fields = new List<string[]>();
+			Dictionary<string, string> parents = new Dictionary<string, string>();
 			string file = FindFile(path, new[] { ".prefab" });
 			if (file != null)
-				scripts.AddRange(ReadView(file, path));
+				scripts.AddRange(ReadView(file, path, sizes, fields, parents));
 			else
 			{
 				Type t = Views.FindType(LastSegment(path));
 				// Art prefabs with no file of their own take their folder's view, <folder>/_folder.prefab.
 				string folder = path.Contains("/") ? FindFile(path.Substring(0, path.LastIndexOf('/')) + "/_folder", new[] { ".prefab" }) : null;
 				if (t != null && typeof(Component).IsAssignableFrom(t)) scripts.Add(t);
-				else if (folder != null) scripts.AddRange(ReadView(folder, path));
+				else if (folder != null) scripts.AddRange(ReadView(folder, path, sizes, fields, parents));
 				else return null;
 			}
 			GameObject go = new GameObject(LastSegment(path), true);
-			foreach (Type t in scripts) go.AddComponent(t);
+			Views.sizes = sizes;
+			Views.viewRoot = go;
+			Views.parents = parents;
+			try { foreach (Type t in scripts) go.AddComponent(t); }
+			finally { Views.sizes = null; Views.viewRoot = null; Views.parents = null; }
+			foreach (string[] field in fields) SetField(go, field, path);
 			cache[key] = go;
 			return go;
 		}
 
-		static List<Type> ReadView(string file, string path)
+		/// <summary>
+		/// A view line "field: a b c" of a script on the root: an array or list field has the elements a, b, c (the
+		/// names the code reads them by; an element named after a game script carries that script); a GameObject or
+		/// component field gets the scripts a, b, c on its object.
+		/// </summary>
+		static void SetField(GameObject go, string[] field, string path)
+		{
+			foreach (Component c in go.components.ToArray())
+			{
+				foreach (System.Reflection.FieldInfo f in Views.Fields(c.GetType()))
+				{
+					if (f.Name != field[0]) continue;
+					object value = f.GetValue(c);
+					System.Collections.IList list = value as System.Collections.IList;
+					for (int i = 1; i < field.Length; i++)
+					{
+						if (list != null)
+						{
+							object item = i - 1 < list.Count ? list[i - 1] : null;
+							GameObject element = item is Component ? ((Component)item).gameObject : item as GameObject;
+							if ((object)element != null)
+							{
+								element.name = field[i];
+								// an element named after one of the game's scripts carries it (the boards of a tabbed screen)
+								Type script = Views.FindType(field[i]);
+								if (script != null && typeof(MonoBehaviour).IsAssignableFrom(script) && !Views.IsEngineType(script) && (object)element.Find(script) == null)
+									element.AddComponent(script);
+							}
+							continue;
+						}
+						GameObject owner = value is Component ? ((Component)value).gameObject : value as GameObject;
+						Type t = Views.FindType(field[i]);
+						if ((object)owner == null || t == null || !typeof(Component).IsAssignableFrom(t)) Debug.LogError("Resources: no script '" + field[i] + "' for " + path + " " + field[0]);
+						else owner.AddComponent(t);
+					}
+					return;
+				}
+			}
+			Debug.LogError("Resources: no field '" + field[0] + "' for " + path);
+		}
+
+		/// <summary>The scripts a view lists, one a line; a line "field[N]" gives an array field of the scripts N elements instead of the usual number; a line "field: a b c" names an array field's elements (as many as named) or puts scripts on a field's object.</summary>
+		/// A line "field in a/b" makes the field's objects under the root's child a/b, as the prefab nests them.
+		static List<Type> ReadView(string file, string path, Dictionary<string, int> sizes, List<string[]> fields, Dictionary<string, string> parents)
 		{
 			List<Type> scripts = new List<Type>();
 			foreach (string line in File.ReadAllLines(file))
 			{
 				string name = line.Trim();
 				if (name.Length == 0 || name.StartsWith("#")) continue;
+				int under = name.IndexOf(" in ");
+				if (under > 0)
+				{
+					parents[name.Substring(0, under).Trim()] = name.Substring(under + 4).Trim();
+					continue;
+				}
+				int colon = name.IndexOf(':');
+				if (colon > 0)
+				{
+					List<string> field = new List<string> { name.Substring(0, colon).Trim() };
+					field.AddRange(name.Substring(colon + 1).Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries));
+					sizes[field[0]] = field.Count - 1;
+					fields.Add(field.ToArray());
+					continue;
+				}
+				int open = name.IndexOf('[');
+				int size;
+				if (open > 0 && name.EndsWith("]") && int.TryParse(name.Substring(open + 1, name.Length - open - 2), out size))
+				{
+					sizes[name.Substring(0, open)] = size;
+					continue;
+				}
 				Type t = Views.FindType(name);
 				if (t == null || !typeof(Component).IsAssignableFrom(t)) Debug.LogError("Resources: no script '" + name + "' for " + path);
 				else scripts.Add(t);

@@ -59,7 +59,15 @@ namespace UnityEngine
 
 		public int childCount { get { return children.Count; } }
 
-		public Transform GetChild(int index) { return children[index]; }
+		/// <summary>The child at index; an object with no children, read by index, first gets the view's list of them (Views.ListSize), as the prefab's container had.</summary>
+		public Transform GetChild(int index)
+		{
+			if (children.Count == 0 && index >= 0 && index < Views.ListSize)
+			{
+				for (int i = 0; i < Views.ListSize; i++) Views.MakeChild(this, "child[" + i + "]");
+			}
+			return children[index];
+		}
 
 		internal Transform Root
 		{

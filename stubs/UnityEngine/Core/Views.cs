@@ -54,6 +54,11 @@ namespace UnityEngine
 		}
 
 		internal static int filling;
+		/// <summary>While a view's scripts are added: array sizes by field name (else ListSize); and, for the scripts on
+		/// the view's root, the path under the root where a field's objects are made (else the root itself).</summary>
+		internal static Dictionary<string, int> sizes;
+		internal static GameObject viewRoot;
+		internal static Dictionary<string, string> parents;
 		static List<GameObject> made;
 
 		/// <summary>Fills the script's fields; returns the child objects made for them.</summary>
@@ -86,7 +91,13 @@ namespace UnityEngine
 				object current = f.GetValue(target);
 				if (current == null)
 				{
-					object value = Make(f.FieldType, f.Name, owner, level);
+					string parent;
+					Transform at = level == 0 && (object)owner.go == viewRoot && parents != null && parents.TryGetValue(f.Name, out parent) ? owner.Find(parent) : owner;
+					int count;
+					if (sizes == null || !sizes.TryGetValue(f.Name, out count)) count = ListSize;
+					// a GameObject field that another field's "in" already made (as its parent) is that object
+					object value = f.FieldType == typeof(GameObject) && (object)at == owner && parents != null && parents.ContainsValue(f.Name)
+						? owner.Find(f.Name).gameObject : Make(f.FieldType, f.Name, at, level, count);
 					if (value != null) f.SetValue(target, value);
 					continue;
 				}
@@ -108,14 +119,14 @@ namespace UnityEngine
 			return null;
 		}
 
-		static object Make(Type type, string name, Transform owner, int level)
+		static object Make(Type type, string name, Transform owner, int level, int count = ListSize)
 		{
 			if (type == typeof(string)) return "";
 			Type element = ElementType(type);
 			if (element != null)
 			{
-				IList list = type.IsArray ? (IList)Array.CreateInstance(element, ListSize) : (IList)Activator.CreateInstance(type);
-				for (int i = 0; i < ListSize; i++)
+				IList list = type.IsArray ? (IList)Array.CreateInstance(element, count) : (IList)Activator.CreateInstance(type);
+				for (int i = 0; i < count; i++)
 				{
 					object item = Make(element, name + "[" + i + "]", owner, level);
 					if (item == null && element.IsValueType) item = Activator.CreateInstance(element);
@@ -140,7 +151,9 @@ namespace UnityEngine
 			if (typeof(Transform).IsAssignableFrom(type)) return MakeChild(owner, name);
 			if (typeof(Component).IsAssignableFrom(type))
 			{
-				if (!CanAdd(type)) return null;
+				// a field of an abstract engine type (LayoutGroup) holds some concrete one in the prefab
+				if (type.IsAbstract && IsEngineType(type)) type = Concrete(type);
+				if (type == null || !CanAdd(type)) return null;
 				if (typeof(MonoBehaviour).IsAssignableFrom(type) && !IsEngineType(type))
 				{
 					// a script already on this object or above it is reused, so views never recurse forever
@@ -153,6 +166,17 @@ namespace UnityEngine
 				return MakeChild(owner, name).gameObject.AddComponent(type);
 			}
 			return Placeholder(type, name);
+		}
+
+		/// <summary>The first (by name) concrete type of the same assembly deriving from an abstract one, or null.</summary>
+		static Type Concrete(Type type)
+		{
+			Type found = null;
+			foreach (Type t in type.Assembly.GetTypes())
+			{
+				if (!t.IsAbstract && type.IsAssignableFrom(t) && (found == null || string.CompareOrdinal(t.Name, found.Name) < 0)) found = t;
+			}
+			return found;
 		}
 
 		/// <summary>A blank asset (Sprite, Texture2D, AudioClip, Material...) named as given, or null for types that cannot be made.</summary>

@@ -11,7 +11,7 @@ namespace UnityEngine.EventSystems
 		/// <summary>
 		/// A finger press and release on go: pointer enter, down, up, click and exit, as Unity's touch input sends them
 		/// (down and click go to go or the first parent handling them, so a Button, Toggle or the game's listeners answer).
-		/// A tap does not land when go's elements all have raycastTarget off.
+		/// A tap does not land when go's elements all have raycastTarget off. Scripts on go itself get OnMouseDown and OnMouseUp.
 		/// </summary>
 		public static bool Tap(GameObject go)
 		{
@@ -42,6 +42,12 @@ namespace UnityEngine.EventSystems
 				ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerClickHandler);
 
 			foreach (GameObject h in hovered) ExecuteEvents.Execute(h, data, ExecuteEvents.pointerExitHandler);
+			// the mouse messages Unity sends to the scripts of a pressed object with a collider (a rope to pull)
+			foreach (string message in new[] { "OnMouseDown", "OnMouseUp" })
+			{
+				foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+					Lifecycle.Call(mb, Lifecycle.FindMethod(mb.GetType(), message, 0));
+			}
 			return true;
 		}
 

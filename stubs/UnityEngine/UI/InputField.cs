@@ -14,6 +14,7 @@ namespace UnityEngine.UI
 
 		[SerializeField] string m_Text = "";
 		[SerializeField] bool m_ReadOnly;
+		[SerializeField] Text m_TextComponent;
 		SubmitEvent m_OnEndEdit = new SubmitEvent();
 		OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
@@ -28,6 +29,25 @@ namespace UnityEngine.UI
 			set { m_ReadOnly = value; }
 		}
 
+		/// <summary>
+		/// The Text that shows the field's text: a Text on the field's own object, else the prefab's child "Text"
+		/// (made when missing). From the first read on it shows what is typed.
+		/// </summary>
+		public Text textComponent
+		{
+			get
+			{
+				if (m_TextComponent == null)
+				{
+					Text[] own = GetComponents<Text>();
+					m_TextComponent = own.Length > 0 ? own[0] : transform.Find("Text").GetComponent<Text>();
+					m_TextComponent.text = m_Text;
+				}
+				return m_TextComponent;
+			}
+			set { m_TextComponent = value; }
+		}
+
 		/// <summary>Setting a different text raises onValueChanged.</summary>
 		public string text
 		{
@@ -37,6 +57,7 @@ namespace UnityEngine.UI
 				value = (value ?? "").Replace("\0", "");
 				if (m_Text == value) return;
 				m_Text = value;
+				if (m_TextComponent != null || GetComponents<Text>().Length > 0) textComponent.text = m_Text;
 				m_OnValueChanged.Invoke(m_Text);
 			}
 		}
