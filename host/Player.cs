@@ -21,7 +21,16 @@ public class Player
 		{ "Menu", new string[0] },
 		{ "Gameplay", new string[0] },
 		{ "GameplayPrologue", new string[0] },
-		{ "GameplayTest", new string[0] },
+		{ "GameplayTest", new[] { "Gameplay_Test" } },
+		// developer tools and the AlmeFen asset-bundle library's samples (their buttons: tap gui:<label>)
+		{ "ConvertData", new[] { "ConvertData" } },
+		{ "FPSDisplay", new[] { "FPSDisplay" } },
+		{ "Sample1", new[] { "AlmeFen.Loader", "Sample1" } },
+		{ "Sample2", new[] { "AlmeFen.Loader", "Sample2" } },
+		{ "Sample3", new[] { "AlmeFen.Loader", "Sample3" } },
+		{ "Sample4", new[] { "Sample4" } },
+		{ "Sample5", new[] { "AlmeFen.Loader", "Sample5" } },
+		{ "Sample6", new[] { "AlmeFen.Loader", "Sample6" } },
 	};
 
 	public readonly List<string> Missing = new List<string>();
@@ -70,6 +79,15 @@ public class Player
 					output.WriteLine(s);
 				break;
 			case "tap":
+				// tap gui:<label> presses the immediate-mode GUI button of that label (OnGUI) in the next frame
+				if (arg.StartsWith("gui:"))
+				{
+					if (HostUI.TapGUI(arg.Substring(4)))
+						EngineLoop.Frame();
+					else
+						output.WriteLine("host: no GUI button \"" + arg.Substring(4) + "\" in the last frame");
+					break;
+				}
 				if (!Act(arg, output, go => HostUI.Tap(go)))
 					break;
 				EngineLoop.Frame();
@@ -104,7 +122,7 @@ public class Player
 		return true;
 	}
 
-	/// <summary>Every active object under path (all roots when empty), with what it shows.</summary>
+	/// <summary>Every active object under path (all roots when empty, then the OnGUI drawing), with what it shows.</summary>
 	public List<string> Show(string path = "")
 	{
 		var lines = new List<string>();
@@ -113,6 +131,9 @@ public class Player
 			: new[] { Find(path) }.Where(g => g != null).Select(g => g.transform);
 		foreach (Transform t in tops)
 			Walk(t, path.Length == 0 ? t.name : path, lines);
+		// the whole screen also has what the scripts' OnGUI drew in the last frame
+		if (path.Length == 0)
+			lines.AddRange(HostUI.GUIDrawn().Select(g => "gui: " + g));
 		return lines;
 	}
 

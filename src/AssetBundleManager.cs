@@ -418,7 +418,23 @@ public abstract class AssetBundleManagerBase<T> : MonoBehaviourSingleton<T> wher
         bool isNewBatch = AlmeFen.Loader.IsDone;
         request.added = !request.downloadOnly;
         AlmeFen.Loader.Add(request.data, (data) => OnCompleted(request), request.downloadOnly);
-        AlmeFen.Loader.Run(null, isNewBatch ? OnError : null, isNewBatch ? OnWarning : null, true);
+        AlmeFen.Loader.Run(isNewBatch ? (System.Action)OnBatchEnd : null, isNewBatch ? OnError : null, isNewBatch ? OnWarning : null, true);
+    }
+
+    /// <summary>
+    /// A file asked for again after its first load in the running batch has already been let go
+    /// gets no callback from that batch (the loader only adds the callback to the entry it has
+    /// done); such requests are asked for once more when the batch is over.
+    /// </summary>
+    private void OnBatchEnd()
+    {
+        foreach (Request request in m_Running.ToArray())
+        {
+            if (request.added && !request.done)
+            {
+                StartCoroutine(Retry(request));
+            }
+        }
     }
 
     private void OnCompleted(Request request)

@@ -780,7 +780,7 @@ public class GameLobby_Main : GamePanel
             return;
         }
 
-        TimeLeftInfo travelShopOpenTime = GameManager.Instance.CheckTimeLeft((long)DataManager.Instance.travelShopCloseTime);
+        TimeLeftInfo travelShopOpenTime = GameManager.Instance.CheckTimeLeft((long)DataManager.Instance.travelShopCloseTime, true);
 
         // Runs every frame. The button is toggled only when its state changes, but the countdown
         // text is written every frame while the shop is open.

@@ -1110,6 +1110,14 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
 
     private void Update()
     {
+        // F1 in a battle opens the battle test editor: scene GameplayTest, whose loading panel opens
+        // the editor popup when coming from Gameplay (there GameplayTestManager's F1 hides and shows it).
+        if (Input.GetKeyUp(KeyCode.F1) && SceneManager.GetActiveScene().name == "Gameplay")
+        {
+            GameManager.Instance.LoadScenes("GameplayTest");
+            return;
+        }
+
         if (m_State != State.Start)
         {
             return;

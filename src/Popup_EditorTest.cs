@@ -7,8 +7,8 @@ using UnityEngine;
 /// Battle test popup of scene GameplayTest. Its top row shows the five characters of the test
 /// party kept by GameplayTestManager; tapping one opens the EditorTest pages for it (an empty slot
 /// starts with picking a character), and the guardian and story buttons open those pages. Start
-/// reloads the test scene so the battle runs with the edited party. F1 (GameplayTestManager) hides
-/// and shows the popup without closing it.
+/// fights the stage last entered with the edited party; the battle's end brings the scene back to
+/// this popup. F1 (GameplayTestManager) hides and shows the popup without closing it.
 /// </summary>
 public class Popup_EditorTest : GamePanel
 {
@@ -156,8 +156,11 @@ public class Popup_EditorTest : GamePanel
         }
         else if (btn == start_btn)
         {
+            // The stage last entered, fought by the test party (GameplayManager reads it in this
+            // scene), as Loading_Main starts a battle; when it ends the scene comes back here.
             Hide();
-            GameManager.Instance.LoadScenes("GameplayTest");
+            GameplayManager.Instance.SetStage(DataManager.Instance.CurrentStageID);
+            GameplayManager.Instance.PreGame(() => PanelManager.Instance.ShowPanel(GamePanelType.Gameplay));
         }
         else if (btn == close_btn)
         {

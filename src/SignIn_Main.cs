@@ -327,7 +327,7 @@ public class SignIn_Main : GamePanel
 			// Sign passed current day
 			if (Utility.LoadInt (key) > playerSignInData.now_day) {
 				Utility.SetAlpha (dailyRewardItemObj.transform, 0.5f);
-				Utility.SetAlpha (dailyRewardItemObj.GetComponentInChildren<Item_OneSlot2> ().gameObject.transform.Find ("DetailDescription").transform, 1);
+				Utility.SetAlpha (dailyRewardItemObj.GetComponentInChildren<Item_OneSlot2> (true).gameObject.transform.Find ("DetailDescription").transform, 1);
 			} else {
 				Utility.SetAlpha (dailyRewardItemObj.transform, 1);
 			}

@@ -48,6 +48,8 @@ namespace DG.Tweening
 
 		internal void Add(float at, Tween t)
 		{
+			// Once the sequence has started playing nothing more can be added (DOTween refuses it too).
+			if (shown) return;
 			// A tween that is killed, or already nested in a sequence, cannot be added (DOTween refuses it too).
 			if (t == null || !t.active || t.parent != null || t == this) return;
 			t.parent = this;
@@ -57,13 +59,14 @@ namespace DG.Tweening
 
 		internal void AddCallback(float at, TweenCallback callback)
 		{
-			if (callback == null) return;
+			if (callback == null || shown) return;
 			AddItem(new Item { at = at, callback = callback });
 			duration = Math.Max(duration, at);
 		}
 
 		internal void AddInterval(float interval)
 		{
+			if (shown) return;
 			lastAt = duration;
 			duration += Math.Max(0f, interval);
 		}

@@ -6,7 +6,10 @@
 //                          its replies in turn, then keeps answering the last one.
 //                          A request field picks a variant first: for a body {"type":1} the file
 //                          data/<action>.type=1.json is answered when it exists.
-//   any other GET path     the file data/static/<path>, as it is.
+//   any other GET path     the file data/static/<path>, as it is. A missing file under
+//                          /AssetBundle/<version>/ (the game's asset host) or /contents/<env>/<user>/
+//                          (the AlmeFen samples' host) is a placeholder bundle: the text
+//                          "<its path below that folder>\n".
 // In a reply file "{server}" stands for this server's own address (http://127.0.0.1:<port>), and
 // "{now}", "{now+N}", "{now-N}" for the Unix time in seconds now, or N seconds later or earlier.
 // One line is printed per request: method, path, HTTP status (and API status), request body.
@@ -86,6 +89,7 @@ namespace GameServer
             HttpListenerRequest request = context.Request;
             string path = Uri.UnescapeDataString(request.Url.AbsolutePath);
             string line;
+            body = null;
             try
             {
                 line = path.StartsWith(API) ? Api(context, path.Substring(API.Length).Trim('/')) : Static(context, path);
@@ -95,9 +99,13 @@ namespace GameServer
                 context.Response.StatusCode = 500;
                 line = "500 " + e.GetType().Name + ": " + e.Message;
             }
+            // The line is printed before the body goes out, so whoever reads the reply sees it printed.
             Console.WriteLine(request.HttpMethod + " " + path + " " + line);
             try
             {
+                if (body != null)
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                body = null;
                 context.Response.Close();
             }
             catch (Exception)
@@ -173,7 +181,7 @@ namespace GameServer
         private string Static(HttpListenerContext context, string path)
         {
             string file = Find(Path.Combine("static", path.TrimStart('/')));
-            Match bundle = Regex.Match(path, @"^/AssetBundle/[^/]+/(.+)$");
+            Match bundle = Regex.Match(path, @"^/(?:AssetBundle/[^/]+|contents/[^/]+/[^/]+)/(.+)$");
             if (context.Request.HttpMethod == "GET" && file == null && bundle.Success && !path.EndsWith(".txt.gz"))
             {
                 // The asset host's placeholder bundle: a text naming the asset, which the engine
@@ -203,12 +211,15 @@ namespace GameServer
             return null;
         }
 
+        // The reply body waiting to be sent by Handle on this thread.
+        [ThreadStatic] private static byte[] body;
+
         private static void Write(HttpListenerResponse response, string type, byte[] bytes)
         {
             response.StatusCode = 200;
             response.ContentType = type;
             response.ContentLength64 = bytes.Length;
-            response.OutputStream.Write(bytes, 0, bytes.Length);
+            body = bytes;
         }
     }
 }

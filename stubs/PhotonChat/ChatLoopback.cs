@@ -16,8 +16,8 @@ namespace Photon.Chat
 
 		/// <summary>
 		/// What was said before this process joined (channel, sender, sender uid, text): the test players of the
-		/// server stand-in's data, in the payload the game sends (text, sender uid, UTC timestamp, 1). "1Moonlight" is
-		/// the guild channel of server 1's guild Moonlight (the server stand-in's scenario chat-guild).
+		/// server stand-in's data, in the payload the game sends (text, sender uid, UTC timestamp, 1). "1Lantern" is
+		/// the guild channel of server 1's guild Lantern (the server stand-in's scenario guild-member).
 		/// </summary>
 		static readonly string[][] earlier =
 		{
@@ -25,7 +25,7 @@ namespace Photon.Chat
 			new[] { "World", "Kai", "100005", "Looking for a guild, level 24" },
 			new[] { "World", "Noisy", "100009", "Buy cheap quartz here!!!" },
 			new[] { "System", "GM", "", "Maintenance ends at 15:00" },
-			new[] { "1Moonlight", "Ren", "100003", "Guild boss at nine tonight" },
+			new[] { "1Lantern", "Ren", "100003", "Guild boss at nine tonight" },
 		};
 
 		static ChatLoopback()

@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -117,10 +116,12 @@ public class Jobs_Stages
 		Assert.Contains("POST /api/player/accept_stage_treasure 200 status 200 accept_stage_treasure.json {\"box_id\":\"star_a1_2\",\"box_type\":1}", game.Output.ToString());
 		Assert.Contains("item_grid_layout_obj/mat_cloth_1/countText  \"5\"", game.Show(Popup + "Popup_CommonObtain"));
 		game.Do("tap " + Popup + "Popup_CommonObtain/confirm_Obj", "wait 1");
+		Assert.Contains("star_a1_2/boxImage  image=story_button_starpoint20_over", game.Show(Bottom.TrimEnd('/')));
 
 		game.Do("tap " + Main + "box_a1_2", "wait 2", "tap " + Popup + "Popup_TreasureBoxConfirm/confirmBtnObj", "wait 5");
 		Assert.Contains("{\"box_id\":\"box_a1_2\",\"box_type\":2}", game.Output.ToString());
 		game.Do("tap " + Popup + "Popup_CommonObtain/confirm_Obj", "wait 1");
+		Assert.DoesNotContain("box_a1_2/goldImageObj", game.Show(Main.TrimEnd('/')));
 
 		// Opened now: the box shows as received and the confirm button only closes.
 		game.Do("tap " + Bottom + "star_a1_2", "wait 2");

@@ -7,8 +7,8 @@ using Xunit;
 
 /// <summary>
 /// The game as the host starts it: the server stand-in on a free loopback port, the engine stand-in
-/// in this process, the first scene; commands as the host reads them. Output holds what the game
-/// and the server printed.
+/// in this process, the first scene (GalleTecLogo unless given, as the host's argument); commands as
+/// the host reads them. Output holds what the game and the server printed.
 /// </summary>
 public sealed class Session : IDisposable
 {
@@ -17,7 +17,7 @@ public sealed class Session : IDisposable
 	readonly GameServer.Server server;
 	readonly TextWriter console = Console.Out;
 
-	public Session(string scenario = null)
+	public Session(string scenario = null, string firstScene = "GalleTecLogo")
 	{
 		Engine.Boot();
 		Console.SetOut(Output);
@@ -31,7 +31,7 @@ public sealed class Session : IDisposable
 		server.Start();
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
 		Player = new Player(Path.Combine(Engine.Root, "Resources"), Engine.DataDir);
-		Player.LoadScene("GalleTecLogo");
+		Player.LoadScene(firstScene);
 	}
 
 	/// <summary>Runs host commands, one a line.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for the Unity player loop: the host's hooks (Configure, RegisterScene, Frame, Run, Roots, TrackRealtime, Reset) and the frame order Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, destroys, end of frame.
+// Stand-in for the Unity player loop: the host's hooks (Configure, RegisterScene, Frame, Run, Roots, TrackRealtime, Reset) and the frame order Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, destroys, OnGUI, end of frame.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -80,6 +80,7 @@ namespace UnityEngine
 				Coroutines.Pass(false);
 				Lifecycle.UpdatePass(behaviours.ToArray(), 2);
 				RunDestroys();
+				Lifecycle.GUIPass(behaviours.ToArray());
 				Coroutines.Pass(true);
 				Raise(AfterFrame);
 				behaviours.RemoveAll(b => b.destroyed);

@@ -10,7 +10,7 @@ namespace UnityEngine
 	{
 		internal sealed class Methods
 		{
-			public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnBecameVisible, OnBecameInvisible;
+			public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnBecameVisible, OnBecameInvisible, OnGUI;
 		}
 
 		static readonly Dictionary<Type, Methods> cache = new Dictionary<Type, Methods>();
@@ -50,6 +50,7 @@ namespace UnityEngine
 					OnApplicationQuit = FindMethod(type, "OnApplicationQuit", 0),
 					OnBecameVisible = FindMethod(type, "OnBecameVisible", 0),
 					OnBecameInvisible = FindMethod(type, "OnBecameInvisible", 0),
+					OnGUI = FindMethod(type, "OnGUI", 0),
 				};
 				cache[type] = ms;
 			}
@@ -222,6 +223,18 @@ namespace UnityEngine
 				MethodInfo m = which == 0 ? ms.FixedUpdate : which == 1 ? ms.Update : ms.LateUpdate;
 				if (m != null && mb.isActiveAndEnabled) Call(mb, m);
 			}
+		}
+
+		/// <summary>OnGUI of the started, active and enabled behaviours, once a frame (GUI records what they draw).</summary>
+		internal static void GUIPass(MonoBehaviour[] all)
+		{
+			GUI.BeginPass();
+			foreach (MonoBehaviour mb in all)
+			{
+				MethodInfo m = mb.started ? MethodsOf(mb).OnGUI : null;
+				if (m != null && !mb.destroyed && mb.isActiveAndEnabled) Call(mb, m);
+			}
+			GUI.EndPass();
 		}
 
 		internal static void QuitPass(MonoBehaviour[] all)

@@ -83,11 +83,13 @@ namespace UnityEngine
 			}
 			GameObject go = new GameObject(LastSegment(path), true);
 			Views.sizes = sizes;
-			Views.viewRoot = go;
 			Views.parents = parents;
-			try { foreach (Type t in scripts) go.AddComponent(t); }
-			finally { Views.sizes = null; Views.viewRoot = null; Views.parents = null; }
-			foreach (string[] field in fields) SetField(go, field, path);
+			try
+			{
+				foreach (Type t in scripts) go.AddComponent(t);
+				foreach (string[] field in fields) SetField(go, field, path);
+			}
+			finally { Views.sizes = null; Views.parents = null; }
 			cache[key] = go;
 			return go;
 		}
@@ -95,7 +97,7 @@ namespace UnityEngine
 		/// <summary>
 		/// A view line "field: a b c" of a script on the root: an array or list field has the elements a, b, c (the
 		/// names the code reads them by; an element named after a game script carries that script); a GameObject or
-		/// component field gets the scripts a, b, c on its object.
+		/// component field gets the scripts a, b, c on its object (a name that is no script names the object).
 		/// </summary>
 		static void SetField(GameObject go, string[] field, string path)
 		{
@@ -124,7 +126,9 @@ namespace UnityEngine
 						}
 						GameObject owner = value is Component ? ((Component)value).gameObject : value as GameObject;
 						Type t = Views.FindType(field[i]);
-						if ((object)owner == null || t == null || !typeof(Component).IsAssignableFrom(t)) Debug.LogError("Resources: no script '" + field[i] + "' for " + path + " " + field[0]);
+						// a name that is no script is the object's own name in the prefab (code that finds it by name)
+						if ((object)owner != null && t == null) owner.name = field[i];
+						else if ((object)owner == null || t == null || !typeof(Component).IsAssignableFrom(t)) Debug.LogError("Resources: no script '" + field[i] + "' for " + path + " " + field[0]);
 						else owner.AddComponent(t);
 					}
 					return;
@@ -134,7 +138,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>The scripts a view lists, one a line; a line "field[N]" gives an array field of the scripts N elements instead of the usual number; a line "field: a b c" names an array field's elements (as many as named) or puts scripts on a field's object.</summary>
-		/// A line "field in a/b" makes the field's objects under the root's child a/b, as the prefab nests them.
+		/// A line "field in a/b" makes the field's objects (of any script the view adds) under that script's child a/b, as the prefab nests them.
 		static List<Type> ReadView(string file, string path, Dictionary<string, int> sizes, List<string[]> fields, Dictionary<string, string> parents)
 		{
 			List<Type> scripts = new List<Type>();

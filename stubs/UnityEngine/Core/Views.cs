@@ -54,10 +54,9 @@ namespace UnityEngine
 		}
 
 		internal static int filling;
-		/// <summary>While a view's scripts are added: array sizes by field name (else ListSize); and, for the scripts on
-		/// the view's root, the path under the root where a field's objects are made (else the root itself).</summary>
+		/// <summary>While a view's scripts are added: array sizes by field name (else ListSize), and the path under a
+		/// script's object where a field's objects are made (else that object itself).</summary>
 		internal static Dictionary<string, int> sizes;
-		internal static GameObject viewRoot;
 		internal static Dictionary<string, string> parents;
 		static List<GameObject> made;
 
@@ -92,7 +91,7 @@ namespace UnityEngine
 				if (current == null)
 				{
 					string parent;
-					Transform at = level == 0 && (object)owner.go == viewRoot && parents != null && parents.TryGetValue(f.Name, out parent) ? owner.Find(parent) : owner;
+					Transform at = level == 0 && parents != null && parents.TryGetValue(f.Name, out parent) ? owner.Find(parent) : owner;
 					int count;
 					if (sizes == null || !sizes.TryGetValue(f.Name, out count)) count = ListSize;
 					// a GameObject field that another field's "in" already made (as its parent) is that object
@@ -147,8 +146,12 @@ namespace UnityEngine
 
 		static Object MakeObject(Type type, string name, Transform owner)
 		{
-			if (type == typeof(GameObject)) return MakeChild(owner, name).gameObject;
-			if (typeof(Transform).IsAssignableFrom(type)) return MakeChild(owner, name);
+			// a child of that name already there (made for a view's "in" path) is the field's object
+			Transform existing = null;
+			foreach (Transform child in owner.children)
+				if (child.name == name) { existing = child; break; }
+			if (type == typeof(GameObject)) return (existing ?? MakeChild(owner, name)).gameObject;
+			if (typeof(Transform).IsAssignableFrom(type)) return existing ?? MakeChild(owner, name);
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				// a field of an abstract engine type (LayoutGroup) holds some concrete one in the prefab
@@ -163,6 +166,7 @@ namespace UnityEngine
 						if ((object)mine != null) return mine;
 					}
 				}
+				if ((object)existing != null) return existing.go.Find(type) ?? existing.gameObject.AddComponent(type);
 				return MakeChild(owner, name).gameObject.AddComponent(type);
 			}
 			return Placeholder(type, name);

@@ -1,5 +1,5 @@
-// Host hooks of the UI stand-in (not a Unity type): the host's tap, type and show commands act on UI objects through these,
-// the way the Unity player's input module and screen would.
+// Host hooks of the UI stand-in (not a Unity type): the host's tap, type and show commands act on UI objects (and on the
+// immediate-mode GUI's buttons) through these, the way the Unity player's input module and screen would.
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine.UI;
@@ -72,8 +72,16 @@ namespace UnityEngine.EventSystems
 				Debug.Log("HostUI: no usable InputField at " + (go == null ? "null" : go.name));
 				return false;
 			}
-			field.text = text;
-			field.onEndEdit.Invoke(field.text);
+			try
+			{
+				field.text = text;
+				field.onEndEdit.Invoke(field.text);
+			}
+			catch (System.Exception e)
+			{
+				// a script's exception is logged and the player goes on, as Unity's event processing does
+				Debug.LogException(e);
+			}
 			return true;
 		}
 
@@ -94,6 +102,28 @@ namespace UnityEngine.EventSystems
 				else if (c is RawImage && ((RawImage)c).texture != null) parts.Add("rawimage=" + ((RawImage)c).texture.name);
 			}
 			return string.Join("  ", parts);
+		}
+
+		/// <summary>What the last OnGUI pass drew (label "..", texture <name>, button ".."), one line each in the order
+		/// first drawn; a line drawn several times is given once with its count.</summary>
+		public static List<string> GUIDrawn()
+		{
+			List<string> lines = new List<string>();
+			Dictionary<string, int> counts = new Dictionary<string, int>();
+			foreach (string d in GUI.Drawn)
+			{
+				if (counts.ContainsKey(d)) counts[d]++;
+				else { counts[d] = 1; lines.Add(d); }
+			}
+			return lines.ConvertAll(d => counts[d] == 1 ? d : d + " (x" + counts[d] + ")");
+		}
+
+		/// <summary>Presses the immediate-mode GUI button of that label for the next OnGUI pass; false when the last pass drew none.</summary>
+		public static bool TapGUI(string label)
+		{
+			if (!GUI.Drawn.Contains("button " + Quote(label))) return false;
+			GUI.Press(label);
+			return true;
 		}
 
 		static string Quote(string s)
