@@ -204,7 +204,7 @@ public class Popup_CommonMessage : GamePanel
                     UnityAction obj9 = delegate
                     {
                         MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_con02");
-                        StartCoroutine(MonoBehaviourSingleton<GameManager>.Instance.LoadScene("Menu"));
+                        MonoBehaviourSingleton<GameManager>.Instance.StartCoroutine(MonoBehaviourSingleton<GameManager>.Instance.LoadScene("Menu"));
                     };
                     UnityAction obj8 = delegate
                     {
