@@ -12,7 +12,7 @@ using UnityEngine.SceneManagement;
 public class Player
 {
 	// Scene table, by script name; the other scenes start empty and the game's own code fills them.
-	public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
+	static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
 	{
 		{ "GalleTecLogo", new[] { "Logo" } },
 		{ "OpeningMovie", new[] { "Opening" } },
@@ -33,31 +33,16 @@ public class Player
 		{ "Sample6", new[] { "AlmeFen.Loader", "Sample6" } },
 	};
 
-	public readonly List<string> Missing = new List<string>();
-
 	public Player(string resourcesDir, string dataDir)
 	{
 		EngineLoop.Reset();
 		EngineLoop.Configure(resourcesDir, dataDir);
 		foreach (var scene in Scenes)
-		{
-			var types = new List<Type>();
-			foreach (string script in scene.Value)
-			{
-				Type t = typeof(EngineLoop).Assembly.GetType(script);
-				if (t == null)
-					Missing.Add(scene.Key + ": " + script);
-				else
-					types.Add(t);
-			}
-			EngineLoop.RegisterScene(scene.Key, types.ToArray());
-		}
+			EngineLoop.RegisterScene(scene.Key, scene.Value.Select(script => typeof(EngineLoop).Assembly.GetType(script, true)).ToArray());
 	}
 
 	public void LoadScene(string name)
 	{
-		foreach (string m in Missing.Where(m => m.StartsWith(name + ":")))
-			Console.WriteLine("host: scene " + m + " is not in the build; the scene starts without it");
 		SceneManager.LoadScene(name);
 		EngineLoop.Frame();
 	}

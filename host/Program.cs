@@ -2,7 +2,6 @@
 // typed commands from standard input: wait, show, tap, type, key, quit.
 using System;
 using System.IO;
-using System.Linq;
 
 public static class Program
 {
@@ -37,11 +36,7 @@ public static class Program
 			return null;
 		int port = int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT"), out int p) ? p : 5080;
 		string data = Path.Combine(root, "stubs", "GameServer", "data");
-		string scenario = Environment.GetEnvironmentVariable("GAME_SERVER_SCENARIO");
-		string[] dirs = string.IsNullOrEmpty(scenario)
-			? new[] { data }
-			: new[] { Path.Combine(root, "stubs", "GameServer", "scenarios", scenario), data };
-		var server = new GameServer.Server(port, dirs);
+		var server = new GameServer.Server(port, GameServer.Server.Folders(data, Environment.GetEnvironmentVariable("GAME_SERVER_SCENARIO")));
 		server.Start();
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
 		Console.WriteLine("host: game server stand-in on " + server.BaseUrl);

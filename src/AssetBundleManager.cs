@@ -244,50 +244,36 @@ public abstract class AssetBundleManagerBase<T> : MonoBehaviourSingleton<T> wher
 
     protected void LoadTexture(string folder, string id, RawImage target, bool isCache, UnityAction onLoaded, bool showLoadingUI = false)
     {
-        System.Action<Object> apply = null;
-        if (target != null)
-        {
-            apply = (obj) =>
-            {
-                if (target != null)
-                {
-                    target.texture = obj as Texture;
-                }
-            };
-        }
-        Load(folder + id + ".png", typeof(Texture2D), apply, isCache, onLoaded, target != null, false, showLoadingUI);
+        Load(folder + id + ".png", typeof(Texture2D), Fill(target, (t, obj) => t.texture = obj as Texture), isCache, onLoaded, target != null, false, showLoadingUI);
     }
 
     protected void LoadSkeleton(string folder, string id, SkeletonGraphic target, bool isCache, UnityAction onLoaded)
     {
-        System.Action<Object> apply = null;
-        if (target != null)
-        {
-            apply = (obj) =>
-            {
-                if (target != null)
-                {
-                    target.skeletonDataAsset = obj as SkeletonDataAsset;
-                }
-            };
-        }
-        Load(folder + id + ".asset", typeof(SkeletonDataAsset), apply, isCache, onLoaded, target != null);
+        Load(folder + id + ".asset", typeof(SkeletonDataAsset), Fill(target, (t, obj) => t.skeletonDataAsset = obj as SkeletonDataAsset), isCache, onLoaded, target != null);
     }
 
     protected void LoadAudio(string folder, string id, AudioSource target, bool isCache, UnityAction onLoaded)
     {
-        System.Action<Object> apply = null;
-        if (target != null)
+        Load(folder + id + ".ogg", typeof(AudioClip), Fill(target, (t, obj) => t.clip = obj as AudioClip), isCache, onLoaded, target != null);
+    }
+
+    /// <summary>
+    /// What to do with the loaded object for a target: assign it, unless the target was destroyed
+    /// meanwhile. Null without a target.
+    /// </summary>
+    protected static System.Action<Object> Fill<C>(C target, System.Action<C, Object> assign) where C : Object
+    {
+        if (target == null)
         {
-            apply = (obj) =>
-            {
-                if (target != null)
-                {
-                    target.clip = obj as AudioClip;
-                }
-            };
+            return null;
         }
-        Load(folder + id + ".ogg", typeof(AudioClip), apply, isCache, onLoaded, target != null);
+        return (obj) =>
+        {
+            if (target != null)
+            {
+                assign(target, obj);
+            }
+        };
     }
 
     /// <summary>
@@ -418,7 +404,7 @@ public abstract class AssetBundleManagerBase<T> : MonoBehaviourSingleton<T> wher
         bool isNewBatch = AlmeFen.Loader.IsDone;
         request.added = !request.downloadOnly;
         AlmeFen.Loader.Add(request.data, (data) => OnCompleted(request), request.downloadOnly);
-        AlmeFen.Loader.Run(isNewBatch ? (System.Action)OnBatchEnd : null, isNewBatch ? OnError : null, isNewBatch ? OnWarning : null, true);
+        AlmeFen.Loader.Run(isNewBatch ? (System.Action)OnBatchEnd : null, isNewBatch ? OnError : null, isNewBatch ? OnError : null, true);
     }
 
     /// <summary>
@@ -553,12 +539,11 @@ public abstract class AssetBundleManagerBase<T> : MonoBehaviourSingleton<T> wher
         }
     }
 
+    /// <summary>
+    /// The loader's errors and warnings alike are only logged: the requests learn of a failure
+    /// from their entry's state.
+    /// </summary>
     private void OnError(string path, System.Exception e)
-    {
-        Debug.LogWarning(GetType().Name + ": " + e.Message);
-    }
-
-    private void OnWarning(string path, System.Exception e)
     {
         Debug.LogWarning(GetType().Name + ": " + e.Message);
     }

@@ -118,21 +118,13 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
     /// </summary>
     public Data ConvertToData(string unitId, APIClass.Player_Unit.Unit_Data unit)
     {
-        Data data = new Data();
-        data.id = unitId;
         if (unit == null)
         {
+            Data data = new Data();
+            data.id = unitId;
             return data;
         }
-        data.level = unit.lv;
-        data.starLV = unit.star_lv;
-        data.qualityLV = unit.quality_lv;
-        data.favoriteLV = unit.favorite_lv;
-        data.skillLevel = unit.skill_info;
-        data.equipInfo = unit.equip_info;
-        data.other = OtherBonus(unitId, unit.favorite_lv);
-        data.adjustment = new Dictionary<ObscuredString, ObscuredFloat>();
-        return data;
+        return UnitData(unitId, unit.lv, unit.star_lv, unit.quality_lv, unit.favorite_lv, unit.skill_info, unit.equip_info, OtherBonus(unitId, unit.favorite_lv));
     }
 
     /// <summary>
@@ -157,17 +149,7 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
     /// </summary>
     public Data ConvertToData(APIClass.Support_Unit_Data support)
     {
-        Data data = new Data();
-        data.id = support.unit_id;
-        data.level = support.lv;
-        data.starLV = support.star_lv;
-        data.qualityLV = support.quality_lv;
-        data.favoriteLV = support.favorite_lv;
-        data.skillLevel = support.skill_info;
-        data.equipInfo = support.equip_info;
-        data.other = support.addition_ability_info != null ? support.addition_ability_info : new Dictionary<ObscuredString, ObscuredFloat>();
-        data.adjustment = new Dictionary<ObscuredString, ObscuredFloat>();
-        return data;
+        return UnitData(support.unit_id, support.lv, support.star_lv, support.quality_lv, support.favorite_lv, support.skill_info, support.equip_info, support.addition_ability_info);
     }
 
     /// <summary>
@@ -175,17 +157,7 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
     /// </summary>
     public Data ConvertToData(APIClass.Player_User_Teaminfo.Teaminfo_Data team)
     {
-        Data data = new Data();
-        data.id = team.unit_id;
-        data.level = team.lv;
-        data.starLV = team.star_lv;
-        data.qualityLV = team.quality_lv;
-        data.favoriteLV = team.favorite_lv;
-        data.skillLevel = team.skill_info;
-        data.equipInfo = team.equip_info;
-        data.other = team.addition_ability_info != null ? team.addition_ability_info : new Dictionary<ObscuredString, ObscuredFloat>();
-        data.adjustment = new Dictionary<ObscuredString, ObscuredFloat>();
-        return data;
+        return UnitData(team.unit_id, team.lv, team.star_lv, team.quality_lv, team.favorite_lv, team.skill_info, team.equip_info, team.addition_ability_info);
     }
 
     /// <summary>
@@ -209,29 +181,40 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
     /// </summary>
     public Data ConvertToData(GameplayTestManager.PartyTest.Character character)
     {
-        Data data = new Data();
-        data.id = character.id;
-        data.level = character.level;
-        data.starLV = character.star_lv;
-        data.qualityLV = character.quality_lv;
-        data.favoriteLV = character.favorite_lv;
-        data.skillLevel = character.skill_lvs;
+        ObscuredInt[][] equipInfo = null;
         if (character.equipment != null)
         {
             // The test party keeps each slot as {level, star_lv, quality_lv}; the rows are laid
             // out as the server's equip_info.
-            data.equipInfo = new ObscuredInt[(int)EquipType.Count][];
-            for (int i = 0; i < data.equipInfo.Length; i++)
+            equipInfo = new ObscuredInt[(int)EquipType.Count][];
+            for (int i = 0; i < equipInfo.Length; i++)
             {
                 string key = i.ToString();
                 if (character.equipment.ContainsKey(key))
                 {
                     var equip = character.equipment.GetData(key);
-                    data.equipInfo[i] = new ObscuredInt[] { equip.level, equip.quality_lv, equip.star_lv, 0 };
+                    equipInfo[i] = new ObscuredInt[] { equip.level, equip.quality_lv, equip.star_lv, 0 };
                 }
             }
         }
-        data.other = character.other != null ? character.other : new Dictionary<ObscuredString, ObscuredFloat>();
+        return UnitData(character.id, character.level, character.star_lv, character.quality_lv, character.favorite_lv, character.skill_lvs, equipInfo, character.other);
+    }
+
+    /// <summary>
+    /// A unit described with the server's unit fields (own, lent, the arena opponent's or the
+    /// test party's): its bonus table as given (none when null), no enemy adjustment.
+    /// </summary>
+    private static Data UnitData(string id, int level, int starLV, int qualityLV, int favoriteLV, ObscuredInt[] skillLevel, ObscuredInt[][] equipInfo, Dictionary<ObscuredString, ObscuredFloat> other)
+    {
+        Data data = new Data();
+        data.id = id;
+        data.level = level;
+        data.starLV = starLV;
+        data.qualityLV = qualityLV;
+        data.favoriteLV = favoriteLV;
+        data.skillLevel = skillLevel;
+        data.equipInfo = equipInfo;
+        data.other = other != null ? other : new Dictionary<ObscuredString, ObscuredFloat>();
         data.adjustment = new Dictionary<ObscuredString, ObscuredFloat>();
         return data;
     }
@@ -338,21 +321,30 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
     /// </summary>
     private float Attack(Data data, bool isPhysical, bool shouldCheck)
     {
-        StatType stat = isPhysical ? StatType.p_atk : StatType.m_atk;
-        StatType rate = isPhysical ? StatType.p_atk_rate : StatType.m_atk_rate;
-        float value = OwnValue(data, stat) + BuffValue(data, stat, shouldCheck);
-        value *= 1f + (Rate(data, rate, shouldCheck) + Rate(data, StatType.pm_atk_rate, shouldCheck)) / 100f;
-        value += OwnValue(data, StatType.pm_atk) + BuffValue(data, StatType.pm_atk, shouldCheck);
-        return Mathf.Max(0f, value);
+        return isPhysical
+            ? Buffed(data, StatType.p_atk, StatType.p_atk_rate, StatType.pm_atk_rate, StatType.pm_atk, shouldCheck)
+            : Buffed(data, StatType.m_atk, StatType.m_atk_rate, StatType.pm_atk_rate, StatType.pm_atk, shouldCheck);
     }
 
+    /// <summary>
+    /// Defence with buffs, in the same way from p_def (m_def), its rate, pm_def_rate and pm_def.
+    /// </summary>
     private float Defence(Data data, bool isPhysical, bool shouldCheck)
     {
-        StatType stat = isPhysical ? StatType.p_def : StatType.m_def;
-        StatType rate = isPhysical ? StatType.p_def_rate : StatType.m_def_rate;
+        return isPhysical
+            ? Buffed(data, StatType.p_def, StatType.p_def_rate, StatType.pm_def_rate, StatType.pm_def, shouldCheck)
+            : Buffed(data, StatType.m_def, StatType.m_def_rate, StatType.pm_def_rate, StatType.pm_def, shouldCheck);
+    }
+
+    /// <summary>
+    /// (stat + buff) raised by its own rate and the shared rate, plus the shared flat value; at
+    /// least 0.
+    /// </summary>
+    private float Buffed(Data data, StatType stat, StatType rate, StatType sharedRate, StatType sharedValue, bool shouldCheck)
+    {
         float value = OwnValue(data, stat) + BuffValue(data, stat, shouldCheck);
-        value *= 1f + (Rate(data, rate, shouldCheck) + Rate(data, StatType.pm_def_rate, shouldCheck)) / 100f;
-        value += OwnValue(data, StatType.pm_def) + BuffValue(data, StatType.pm_def, shouldCheck);
+        value *= 1f + (Rate(data, rate, shouldCheck) + Rate(data, sharedRate, shouldCheck)) / 100f;
+        value += OwnValue(data, sharedValue) + BuffValue(data, sharedValue, shouldCheck);
         return Mathf.Max(0f, value);
     }
 
@@ -409,11 +401,11 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
             var seldom = GameAPI.Instance.GetMaster_Data_Seldom();
             if (seldom.char_rarity_data != null && seldom.char_rarity_data.ContainsKey(data.starLV.ToString()))
             {
-                value += FieldValue(seldom.char_rarity_data.GetData(data.starLV.ToString()), name + "_grow");
+                value += FieldValue(DataManager.Instance.GetCharacterRarityData(data.starLV), name + "_grow");
             }
             if (seldom.char_quality_data != null && seldom.char_quality_data.ContainsKey(data.qualityLV.ToString()))
             {
-                value *= 1f + FieldValue(seldom.char_quality_data.GetData(data.qualityLV.ToString()), name + "_grow") / 100f;
+                value *= 1f + FieldValue(DataManager.Instance.GetCharacterQualityData(data.qualityLV), name + "_grow") / 100f;
             }
             return value;
         }
@@ -457,7 +449,7 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
                 continue;
             }
 
-            if ((StatType)(int)equipData.GetData(key).value_type != type)
+            if ((StatType)(int)DataManager.Instance.GetEquipData(key).value_type != type)
             {
                 continue;
             }
@@ -481,7 +473,7 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
         {
             return 0f;
         }
-        return FieldValue(table.GetData(key), type.ToString());
+        return FieldValue(DataManager.Instance.GetGuardian_Lv_Data(data.level), type.ToString());
     }
 
     private static float TableValue(Dictionary<ObscuredString, ObscuredFloat> table, StatType type, float missing)
@@ -538,7 +530,7 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
             return 0;
         }
 
-        power = Power(ConvertToData(unitId, units.unit_data.GetData(unitId)));
+        power = Power(ConvertToData(unitId, DataManager.Instance.GetUnitData(unitId)));
         m_PowerDict[unitId] = power;
         m_DirtyPower.Remove(unitId);
         return power;
@@ -810,13 +802,13 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
         {
             return 0f;
         }
-        string key = ((int)characters.GetData(from.id).attribute_type).ToString();
+        string key = ((int)DataManager.Instance.GetCharacterData(from.id).attribute_type).ToString();
         if (!attributes.ContainsKey(key))
         {
             return 0f;
         }
-        var attribute = attributes.GetData(key);
-        return attribute.target_attribute == (int)characters.GetData(to.id).attribute_type ? attribute.bonus_value : 0f;
+        var attribute = DataManager.Instance.GetAttribute(key);
+        return attribute.target_attribute == (int)DataManager.Instance.GetCharacterData(to.id).attribute_type ? attribute.bonus_value : 0f;
     }
 
     private bool IsPhysical(Data from, APIClass.Master_Data_Char.Effect_Data effect)

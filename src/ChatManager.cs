@@ -482,8 +482,6 @@ public class ChatManager : MonoBehaviourSingleton<ChatManager>, IChatClientListe
         bool guildChanged = guildName != GuildName;
         GuildName = guildName;
 
-        m_ChannelDict[Channel.World] = WORLD_CHANNEL;
-        m_ChannelDict[Channel.System] = SYSTEM_CHANNEL;
         m_ChannelDict[Channel.Guild] = ServerID + GuildName;
         m_ChannelDict[Channel.Private] = ServerID + PlayerName;
 

@@ -49,11 +49,7 @@ public class EffectManager : MonoBehaviourSingleton<EffectManager>
     /// </summary>
     public Effect CastParticleEffect(string res, BasicAI fromAI, BasicAI toAI, string boneName = "", bool isLoop = false, Action onComplete = null, Action onDestroy = null)
     {
-        Vector2 position = toAI != null ? toAI.Position : (fromAI != null ? fromAI.Position : Vector2.zero);
-        int order = (toAI != null ? toAI.SortingOrder : 0) + SORTING_OFFSET;
-        Effect effect = Create(PARTICLE_PATH, res, position, order);
-        effect.PlayParticle(isLoop || IsLoopEffect(res), onComplete, onDestroy);
-        return effect;
+        return CastParticleEffectWithPos(res, fromAI, Position(fromAI, toAI), OrderOver(toAI), isLoop, onComplete, onDestroy);
     }
 
     /// <summary>
@@ -72,11 +68,7 @@ public class EffectManager : MonoBehaviourSingleton<EffectManager>
     /// </summary>
     public Effect CastSpineEffect(string res, BasicAI fromAI, BasicAI toAI, string animation, string boneName, int projectileType, string skillID = "", Action onComplete = null)
     {
-        Vector2 destination = toAI != null ? toAI.Position : (fromAI != null ? fromAI.Position : Vector2.zero);
-        bool isProjectile = projectileType > 0 && fromAI != null;
-        Vector2 start = isProjectile ? fromAI.Position : destination;
-        int order = (toAI != null ? toAI.SortingOrder : 0) + SORTING_OFFSET;
-        return PlaySpine(res, fromAI, toAI, start, destination, isProjectile, order, animation, skillID, onComplete);
+        return PlaySpine(res, fromAI, toAI, Position(fromAI, toAI), projectileType, OrderOver(toAI), animation, skillID, onComplete);
     }
 
     /// <summary>
@@ -85,15 +77,18 @@ public class EffectManager : MonoBehaviourSingleton<EffectManager>
     /// </summary>
     public Effect CastSpineEffectWithPos(string res, BasicAI fromAI, Vector2 pos, int sortingOrder, string animation, string boneName, int projectileType, string skillID = "", Action onComplete = null)
     {
-        bool isProjectile = projectileType > 0 && fromAI != null;
-        Vector2 start = isProjectile ? fromAI.Position : pos;
-        return PlaySpine(res, fromAI, null, start, pos, isProjectile, sortingOrder, animation, skillID, onComplete);
+        return PlaySpine(res, fromAI, null, pos, projectileType, sortingOrder, animation, skillID, onComplete);
     }
 
-    private Effect PlaySpine(string res, BasicAI fromAI, BasicAI toAI, Vector2 start, Vector2 destination, bool isProjectile, int order, string animation, string skillID, Action onComplete)
+    /// <summary>
+    /// A projectile (projectileType above 0, with a caster) starts at the caster and flies to
+    /// destination; anything else plays at destination.
+    /// </summary>
+    private Effect PlaySpine(string res, BasicAI fromAI, BasicAI toAI, Vector2 destination, int projectileType, int order, string animation, string skillID, Action onComplete)
     {
-        Effect effect = Create(SPINE_PATH, res, start, order);
-        SkeletonGraphic skeleton = Get<SkeletonGraphic>(effect.gameObject);
+        bool isProjectile = projectileType > 0 && fromAI != null;
+        Effect effect = Create(SPINE_PATH, res, isProjectile ? fromAI.Position : destination, order);
+        SkeletonGraphic skeleton = effect.gameObject.GetOrAddComponent<SkeletonGraphic>();
         if (skeleton.skeletonDataAsset == null)
         {
             SkeletonDataAsset asset = (SkeletonDataAsset)ScriptableObject.CreateInstance(typeof(SkeletonDataAsset).FullName);
@@ -117,25 +112,28 @@ public class EffectManager : MonoBehaviourSingleton<EffectManager>
         RectTransform rect = obj.GetComponent<RectTransform>();
         rect.anchoredPosition = position;
 
-        Canvas canvas = Get<Canvas>(obj);
+        Canvas canvas = obj.GetOrAddComponent<Canvas>();
         canvas.renderMode = RenderMode.WorldSpace;
         canvas.overrideSorting = true;
         canvas.sortingOrder = order;
 
-        Effect effect = Get<Effect>(obj);
+        Effect effect = obj.GetOrAddComponent<Effect>();
         m_EffectList.RemoveAll(e => e == null);
         m_EffectList.Add(effect);
         return effect;
     }
 
-    private static T Get<T>(GameObject obj) where T : Component
+    /// <summary>
+    /// Where an effect cast on toAI plays: on toAI, else on its caster.
+    /// </summary>
+    private static Vector2 Position(BasicAI fromAI, BasicAI toAI)
     {
-        T component = obj.GetComponent<T>();
-        if (component == null)
-        {
-            component = obj.AddComponent<T>();
-        }
-        return component;
+        return toAI != null ? toAI.Position : (fromAI != null ? fromAI.Position : Vector2.zero);
+    }
+
+    private static int OrderOver(BasicAI toAI)
+    {
+        return (toAI != null ? toAI.SortingOrder : 0) + SORTING_OFFSET;
     }
 
     private bool IsLoopEffect(string res)

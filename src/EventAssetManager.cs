@@ -24,19 +24,15 @@ public class EventAssetManager : AssetBundleManagerBase<EventAssetManager>
     /// </summary>
     public void LoadParticleEffect(string id, GameObject target, bool isCache, UnityAction onLoaded)
     {
-        System.Action<Object> apply = null;
-        if (target != null)
+        System.Action<Object> apply = Fill(target, (t, obj) =>
         {
-            apply = (obj) =>
+            GameObject prefab = obj as GameObject;
+            if (prefab != null)
             {
-                GameObject prefab = obj as GameObject;
-                if (target != null && prefab != null)
-                {
-                    GameObject effect = Instantiate(prefab, target.transform, false);
-                    effect.name = prefab.name;
-                }
-            };
-        }
+                GameObject effect = Instantiate(prefab, t.transform, false);
+                effect.name = prefab.name;
+            }
+        });
         Load(PARTICLE_PATH + id + ".prefab", typeof(GameObject), apply, isCache, onLoaded, target != null);
     }
 

@@ -21,8 +21,7 @@ public class EventListenerScroll : MonoBehaviour, IPointerClickHandler, IPointer
     /// </summary>
     public static EventListenerScroll Get(GameObject go)
     {
-        EventListenerScroll[] listeners = go.GetComponents<EventListenerScroll>();
-        return listeners.Length > 0 ? listeners[0] : go.AddComponent<EventListenerScroll>();
+        return go.GetOrAddComponent<EventListenerScroll>();
     }
 
     public void OnPointerClick(PointerEventData eventData)

@@ -139,7 +139,6 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
     public int Wave { get { return m_Wave; } }
     public int MaxWave { get { return m_MaxWave; } }
     public bool IsFinalWave { get { return m_Wave >= m_MaxWave; } }
-    public bool IsBossWave { get { return m_IsBossWave; } }
 
     public APIClass.Master_Data_Daily.Stage_Data StageData { get { return m_StageData; } }
     public APIClass.Master_Data_Sometimes.Stage_Type_Data StageTypeData { get { return m_StageTypeData; } }
@@ -178,7 +177,6 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
     public bool IsSlowMo { get { return m_IsSlowMo; } }
     public float Speed { get { return m_Speed; } }
     public bool IsArena { get { return m_StageType == StageType.Arena; } }
-    public int ClearTime { get { return m_ClearTime; } }
 
     /// <summary>
     /// The guardian fighting with the party; empty when none.
@@ -250,8 +248,7 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
         // One count per part still loading; the first one is this method's own, released at its
         // end, so a part that loads at once cannot finish the battle's setup early.
         int pending = 1;
-        UnityAction done = null;
-        done = () =>
+        UnityAction done = () =>
         {
             pending--;
             if (pending == 0)
@@ -361,15 +358,7 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
         }
         else
         {
-            // A wave whose group is missing from the master data is skipped.
-            while (!m_LoadedWaves.Contains(m_Wave) && m_Wave < m_MaxWave)
-            {
-                m_Wave++;
-            }
-            if (m_LoadedWaves.Contains(m_Wave))
-            {
-                StartCoroutine(AIManager.Instance.SortPartyPos(PlayerType.Enemy, EnemyStartX()));
-            }
+            EnterWave();
         }
 
         // The guardian comes in first, so it hears the start of the fight.
@@ -396,7 +385,15 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
         }
 
         m_Wave++;
-        // A wave whose group is missing from the master data is skipped.
+        EnterWave();
+    }
+
+    /// <summary>
+    /// The wave m_Wave comes in ahead of the camera. A wave whose group is missing from the master
+    /// data is skipped.
+    /// </summary>
+    private void EnterWave()
+    {
         while (!m_LoadedWaves.Contains(m_Wave) && m_Wave < m_MaxWave)
         {
             m_Wave++;
@@ -616,41 +613,32 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
         }
     }
 
-    /// <summary>
-    /// Each listener is called on its own, so one that fails does not keep the speed from the
-    /// others.
-    /// </summary>
     private void RaiseSpeed()
     {
-        if (onSpeed == null)
-        {
-            return;
-        }
         float speed = TimeScale;
-        foreach (SpeedDelegate listener in onSpeed.GetInvocationList())
-        {
-            try
-            {
-                listener(speed);
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-            }
-        }
+        Raise(onSpeed, listener => listener(speed));
     }
 
     private void RaiseState()
     {
-        if (onState == null)
+        Raise(onState, listener => listener(m_State));
+    }
+
+    /// <summary>
+    /// Each listener is called on its own, so one that fails does not keep the news from the
+    /// others.
+    /// </summary>
+    private static void Raise<D>(D listeners, Action<D> call) where D : Delegate
+    {
+        if (listeners == null)
         {
             return;
         }
-        foreach (StateDelegate listener in onState.GetInvocationList())
+        foreach (D listener in listeners.GetInvocationList())
         {
             try
             {
-                listener(m_State);
+                call(listener);
             }
             catch (Exception e)
             {
@@ -698,17 +686,17 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
             root = new GameObject("MainCamera");
         }
         m_Canvas = Child(root.transform, "Gameplay_Canvas");
-        Canvas canvas = Get<Canvas>(m_Canvas.gameObject);
+        Canvas canvas = m_Canvas.gameObject.GetOrAddComponent<Canvas>();
         canvas.renderMode = RenderMode.ScreenSpaceCamera;
         // The battle is drawn under the panels of MainCamera/Canvas.
         m_Canvas.SetAsFirstSibling();
 
-        Get<UnityEngine.UI.RawImage>(Child(m_Canvas, "Background").gameObject);
+        Child(m_Canvas, "Background").gameObject.GetOrAddComponent<UnityEngine.UI.RawImage>();
         m_Field = Child(m_Canvas, "Field");
         Child(m_Canvas, "Loot");
 
         m_CameraRect = (RectTransform)Child(m_Field, "Camera");
-        Get<Camera>(m_CameraRect.gameObject);
+        m_CameraRect.gameObject.GetOrAddComponent<Camera>();
         m_CameraRect.anchoredPosition = Vector2.zero;
     }
 
@@ -721,16 +709,6 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
             child.SetParent(parent, false);
         }
         return child;
-    }
-
-    private static T Get<T>(GameObject obj) where T : Component
-    {
-        T component = obj.GetComponent<T>();
-        if (component == null)
-        {
-            component = obj.AddComponent<T>();
-        }
-        return component;
     }
 
     private float EnemyStartX()
@@ -818,7 +796,7 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
             string unitId = id.ToString();
             if (id != 0 && units.unit_data.ContainsKey(unitId) && !list.Exists(d => d.id == unitId))
             {
-                list.Add(stats.ConvertToData(unitId, units.unit_data.GetData(unitId)));
+                list.Add(stats.ConvertToData(unitId, DataManager.Instance.GetUnitData(unitId)));
             }
         }
         return list.ToArray();
@@ -908,7 +886,7 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
         }
         // A guardian whose row or skill is missing from the master data stays out of the battle.
         var master = GameAPI.Instance.GetMaster_Data_Sometimes().guardian_data;
-        if (!master.ContainsKey(id) || !GameAPI.Instance.GetMaster_Data_Char().skill_data.ContainsKey(master.GetData(id).guardian_skill_id))
+        if (!master.ContainsKey(id) || !GameAPI.Instance.GetMaster_Data_Char().skill_data.ContainsKey(DataManager.Instance.GetGuardian_Data(id).guardian_skill_id))
         {
             return string.Empty;
         }

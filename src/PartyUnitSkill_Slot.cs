@@ -42,7 +42,7 @@ public class PartyUnitSkill_Slot : MonoBehaviour
             return;
         }
 
-        skillData = GameAPI.Instance.GetMaster_Data_Char().skill_data.GetData(skillId);
+        skillData = DataManager.Instance.GetSkillData(skillId);
         skillLevel = DataManager.Instance.CheckHaveUnit(id) ? DataManager.Instance.GetCharacterSkillLevel(id, index) : 0;
 
         skill_image.sprite = SpriteManager.Instance.LoadSprite((string)skillData.skill_icon);

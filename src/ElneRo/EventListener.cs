@@ -35,8 +35,7 @@ namespace ElneRo
         /// </summary>
         public static EventListener Get(GameObject go)
         {
-            EventListener[] listeners = go.GetComponents<EventListener>();
-            return listeners.Length > 0 ? listeners[0] : go.AddComponent<EventListener>();
+            return go.GetOrAddComponent<EventListener>();
         }
 
         public void OnPointerClick(PointerEventData eventData)

@@ -32,6 +32,19 @@ namespace ElneRo
             return go.transform.Find(path).gameObject;
         }
 
+        /// <summary>
+        /// The T on go, added when go has none.
+        /// </summary>
+        public static T GetOrAddComponent<T>(this GameObject go) where T : Component
+        {
+            T component = go.GetComponent<T>();
+            if (component == null)
+            {
+                component = go.AddComponent<T>();
+            }
+            return component;
+        }
+
         #endregion
 
         #region Values
@@ -327,26 +340,8 @@ namespace ElneRo
         /// </summary>
         public static Color HexToColor(this string hex)
         {
-            string h = (hex ?? string.Empty).Trim().TrimStart('#');
-            if (h.Length == 3 || h.Length == 4)
-            {
-                string wide = string.Empty;
-                foreach (char c in h)
-                {
-                    wide += new string(c, 2);
-                }
-                h = wide;
-            }
-            if (h.Length != 6 && h.Length != 8)
-            {
-                return Color.white;
-            }
-            uint rgba;
-            if (!uint.TryParse(h.Length == 6 ? h + "FF" : h, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out rgba))
-            {
-                return Color.white;
-            }
-            return new Color(((rgba >> 24) & 0xFF) / 255f, ((rgba >> 16) & 0xFF) / 255f, ((rgba >> 8) & 0xFF) / 255f, (rgba & 0xFF) / 255f);
+            Color color;
+            return ColorUtility.TryParseHtmlString("#" + (hex ?? string.Empty).Trim().TrimStart('#'), out color) ? color : Color.white;
         }
 
         /// <summary>

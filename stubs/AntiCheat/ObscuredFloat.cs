@@ -5,18 +5,13 @@ using System;
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
     [Serializable]
-    public struct ObscuredFloat : IEquatable<ObscuredFloat>, IComparable<ObscuredFloat>, IComparable, IFormattable
+    public struct ObscuredFloat
     {
         private float value;
 
-        private ObscuredFloat(float value)
-        {
-            this.value = value;
-        }
-
         public static implicit operator ObscuredFloat(float value)
         {
-            return new ObscuredFloat(value);
+            return new ObscuredFloat { value = value };
         }
 
         public static implicit operator float(ObscuredFloat obscured)
@@ -24,57 +19,9 @@ namespace CodeStage.AntiCheat.ObscuredTypes
             return obscured.value;
         }
 
-        public static ObscuredFloat operator ++(ObscuredFloat obscured)
-        {
-            return new ObscuredFloat(obscured.value + 1);
-        }
-
-        public static ObscuredFloat operator --(ObscuredFloat obscured)
-        {
-            return new ObscuredFloat(obscured.value - 1);
-        }
-
-        public bool Equals(ObscuredFloat other)
-        {
-            return value.Equals(other.value);
-        }
-
-        public override bool Equals(object obj)
-        {
-            return obj is ObscuredFloat other && value.Equals(other.value);
-        }
-
-        public override int GetHashCode()
-        {
-            return value.GetHashCode();
-        }
-
-        public int CompareTo(ObscuredFloat other)
-        {
-            return value.CompareTo(other.value);
-        }
-
-        public int CompareTo(object obj)
-        {
-            if (obj == null) return 1;
-            if (obj is ObscuredFloat other) return value.CompareTo(other.value);
-            if (obj is float plain) return value.CompareTo(plain);
-            throw new ArgumentException("Argument must be ObscuredFloat");
-        }
-
         public override string ToString()
         {
             return value.ToString();
-        }
-
-        public string ToString(string format)
-        {
-            return value.ToString(format);
-        }
-
-        public string ToString(string format, IFormatProvider provider)
-        {
-            return value.ToString(format, provider);
         }
     }
 }

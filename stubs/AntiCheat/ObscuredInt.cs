@@ -5,18 +5,13 @@ using System;
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
     [Serializable]
-    public struct ObscuredInt : IEquatable<ObscuredInt>, IComparable<ObscuredInt>, IComparable, IFormattable
+    public struct ObscuredInt
     {
         private int value;
 
-        private ObscuredInt(int value)
-        {
-            this.value = value;
-        }
-
         public static implicit operator ObscuredInt(int value)
         {
-            return new ObscuredInt(value);
+            return new ObscuredInt { value = value };
         }
 
         public static implicit operator int(ObscuredInt obscured)
@@ -24,57 +19,9 @@ namespace CodeStage.AntiCheat.ObscuredTypes
             return obscured.value;
         }
 
-        public static ObscuredInt operator ++(ObscuredInt obscured)
-        {
-            return new ObscuredInt(obscured.value + 1);
-        }
-
-        public static ObscuredInt operator --(ObscuredInt obscured)
-        {
-            return new ObscuredInt(obscured.value - 1);
-        }
-
-        public bool Equals(ObscuredInt other)
-        {
-            return value == other.value;
-        }
-
-        public override bool Equals(object obj)
-        {
-            return obj is ObscuredInt other && value == other.value;
-        }
-
-        public override int GetHashCode()
-        {
-            return value.GetHashCode();
-        }
-
-        public int CompareTo(ObscuredInt other)
-        {
-            return value.CompareTo(other.value);
-        }
-
-        public int CompareTo(object obj)
-        {
-            if (obj == null) return 1;
-            if (obj is ObscuredInt other) return value.CompareTo(other.value);
-            if (obj is int plain) return value.CompareTo(plain);
-            throw new ArgumentException("Argument must be ObscuredInt");
-        }
-
         public override string ToString()
         {
             return value.ToString();
-        }
-
-        public string ToString(string format)
-        {
-            return value.ToString(format);
-        }
-
-        public string ToString(string format, IFormatProvider provider)
-        {
-            return value.ToString(format, provider);
         }
     }
 }

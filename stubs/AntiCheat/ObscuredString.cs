@@ -6,7 +6,7 @@ using System;
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
     [Serializable]
-    public sealed class ObscuredString : IEquatable<ObscuredString>, IComparable<ObscuredString>, IComparable
+    public sealed class ObscuredString : IEquatable<ObscuredString>
     {
         private readonly string value;
 
@@ -51,19 +51,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public override int GetHashCode()
         {
             return value.GetHashCode();
-        }
-
-        public int CompareTo(ObscuredString other)
-        {
-            return ReferenceEquals(other, null) ? 1 : string.CompareOrdinal(value, other.value);
-        }
-
-        public int CompareTo(object obj)
-        {
-            if (obj == null) return 1;
-            if (obj is ObscuredString other) return CompareTo(other);
-            if (obj is string plain) return string.CompareOrdinal(value, plain);
-            throw new ArgumentException("Argument must be ObscuredString");
         }
 
         public override string ToString()

@@ -19,8 +19,7 @@ namespace DG.Tweening
 
 		public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
 		{
-			float start = 0f;
-			return new Tweener(null, duration, () => start = getter(), e => setter(start + (endValue - start) * e));
+			return ShortcutExtensions.FloatTween(null, () => getter(), v => setter(v), endValue, duration, false);
 		}
 
 		public static Tweener To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration)

@@ -23,11 +23,6 @@ namespace DG.Tweening
 			return new Vector3(Of(a.x, b.x, t, snap), Of(a.y, b.y, t, snap), Of(a.z, b.z, t, snap));
 		}
 
-		internal static Vector2 Round(Vector2 v)
-		{
-			return Of(v, v, 0f, true);
-		}
-
 		internal static Vector3 Round(Vector3 v)
 		{
 			return Of(v, v, 0f, true);

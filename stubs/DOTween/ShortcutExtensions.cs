@@ -73,16 +73,7 @@ namespace DG.Tweening
 		// second, randomness (0..180 degrees) how far each shake turns from straight back.
 		public static Tweener DOShakePosition(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool snapping = false, bool fadeOut = true)
 		{
-			Vector3 start = default(Vector3);
-			Vector2[] offsets = null;
-			return new Tweener(target, duration,
-				() => { start = target.localPosition; offsets = Shake.Offsets(duration, new Vector2(strength, strength), vibrato, randomness, fadeOut); },
-				e =>
-				{
-					Vector2 o = Shake.At(offsets, e);
-					Vector3 v = new Vector3(start.x + o.x, start.y + o.y, start.z);
-					target.localPosition = snapping ? Lerp.Round(v) : v;
-				});
+			return ShakeTween(target, () => target.localPosition, v => target.localPosition = v, duration, new Vector2(strength, strength), vibrato, randomness, snapping, fadeOut);
 		}
 
 		// Moves the local position along a smooth curve from where it is through the waypoints,
@@ -146,7 +137,7 @@ namespace DG.Tweening
 			return d;
 		}
 
-		static Tweener JumpTween(object target, Func<Vector3> get, Action<Vector3> set, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping)
+		internal static Tweener JumpTween(object target, Func<Vector3> get, Action<Vector3> set, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping)
 		{
 			Vector3 start = default(Vector3);
 			return new Tweener(target, duration, () => start = get(), e =>
@@ -157,8 +148,23 @@ namespace DG.Tweening
 			});
 		}
 
+		// Shakes the value (x and y) around where it is and comes back there.
+		internal static Tweener ShakeTween(object target, Func<Vector3> get, Action<Vector3> set, float duration, Vector2 strength, int vibrato, float randomness, bool snapping, bool fadeOut)
+		{
+			Vector3 start = default(Vector3);
+			Vector2[] offsets = null;
+			return new Tweener(target, duration,
+				() => { start = get(); offsets = Shake.Offsets(duration, strength, vibrato, randomness, fadeOut); },
+				e =>
+				{
+					Vector2 o = Shake.At(offsets, e);
+					Vector3 v = new Vector3(start.x + o.x, start.y + o.y, start.z);
+					set(snapping ? Lerp.Round(v) : v);
+				});
+		}
+
 		// Height above the straight way at progress e: numJumps arcs of height jumpPower.
-		internal static float Hop(float e, float jumpPower, int numJumps)
+		static float Hop(float e, float jumpPower, int numJumps)
 		{
 			if (numJumps < 1) numJumps = 1;
 			if (e <= 0f || e >= 1f) return 0f;

@@ -52,12 +52,6 @@ namespace DG.Tweening
 			return s;
 		}
 
-		public static Sequence Insert(this Sequence s, float atPosition, Tween t)
-		{
-			if (s != null) s.Add(atPosition, t);
-			return s;
-		}
-
 		public static Sequence AppendInterval(this Sequence s, float interval)
 		{
 			if (s != null) s.AddInterval(interval);

@@ -25,10 +25,5 @@ namespace Facebook.Unity
 		public string Error { get; private set; }
 		public bool Cancelled { get { return false; } }
 		public string RawResult { get; private set; }
-
-		public override string ToString()
-		{
-			return Error ?? RawResult;
-		}
 	}
 }

@@ -58,20 +58,16 @@ namespace Firebase.Messaging
 		public string Token { get; private set; }
 	}
 
+	/// <summary>No push message arrives here, so none is ever made.</summary>
 	public sealed class MessageReceivedEventArgs : EventArgs
 	{
-		public MessageReceivedEventArgs(FirebaseMessage message)
-		{
-			Message = message;
-		}
-
-		public FirebaseMessage Message { get; private set; }
+		public FirebaseMessage Message { get; }
 	}
 
 	/// <summary>A push message: who sent it and its data payload.</summary>
 	public sealed class FirebaseMessage
 	{
-		public string From { get; set; }
-		public IDictionary<string, string> Data { get; set; }
+		public string From { get; }
+		public IDictionary<string, string> Data { get; }
 	}
 }

@@ -56,10 +56,7 @@ namespace GameServer
                 dataDir = DefaultDataDir();
             dataDir = Path.GetFullPath(dataDir);
 
-            string[] dirs = string.IsNullOrEmpty(scenario)
-                ? new[] { dataDir }
-                : new[] { Path.Combine(Path.GetDirectoryName(dataDir), "scenarios", scenario), dataDir };
-
+            string[] dirs = Server.Folders(dataDir, scenario);
             var server = new Server(port, dirs);
             var stop = new ManualResetEventSlim();
             Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };

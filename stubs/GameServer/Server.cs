@@ -9,7 +9,7 @@
 //   any other GET path     the file data/static/<path>, as it is. A missing file under
 //                          /AssetBundle/<version>/ (the game's asset host) or /contents/<env>/<user>/
 //                          (the AlmeFen samples' host) is a placeholder bundle: the text
-//                          "<its path below that folder>\n".
+//                          "<its path below that folder>\n" (the asset list, *.txt.gz, is not made up).
 // In a reply file "{server}" stands for this server's own address (http://127.0.0.1:<port>), and
 // "{now}", "{now+N}", "{now-N}" for the Unix time in seconds now, or N seconds later or earlier.
 // One line is printed per request: method, path, HTTP status (and API status), request body.
@@ -48,6 +48,15 @@ namespace GameServer
             this.dirs = dirs;
             BaseUrl = "http://127.0.0.1:" + port;
             listener.Prefixes.Add(BaseUrl + "/");
+        }
+
+        // The data folders for a data/ folder and a scenario (none when empty): the scenario's folder,
+        // scenarios/<scenario>/ beside data/, is looked in first.
+        public static string[] Folders(string dataDir, string scenario)
+        {
+            return string.IsNullOrEmpty(scenario)
+                ? new[] { dataDir }
+                : new[] { Path.Combine(Path.GetDirectoryName(dataDir), "scenarios", scenario), dataDir };
         }
 
         public void Start()
@@ -89,10 +98,10 @@ namespace GameServer
             HttpListenerRequest request = context.Request;
             string path = Uri.UnescapeDataString(request.Url.AbsolutePath);
             string line;
-            body = null;
+            byte[] reply = null;
             try
             {
-                line = path.StartsWith(API) ? Api(context, path.Substring(API.Length).Trim('/')) : Static(context, path);
+                line = path.StartsWith(API) ? Api(context, path.Substring(API.Length).Trim('/'), out reply) : Static(context, path, out reply);
             }
             catch (Exception e)
             {
@@ -103,9 +112,8 @@ namespace GameServer
             Console.WriteLine(request.HttpMethod + " " + path + " " + line);
             try
             {
-                if (body != null)
-                    context.Response.OutputStream.Write(body, 0, body.Length);
-                body = null;
+                if (reply != null)
+                    context.Response.OutputStream.Write(reply, 0, reply.Length);
                 context.Response.Close();
             }
             catch (Exception)
@@ -113,8 +121,9 @@ namespace GameServer
             }
         }
 
-        private string Api(HttpListenerContext context, string action)
+        private string Api(HttpListenerContext context, string action, out byte[] reply)
         {
+            reply = null;
             string body;
             using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
                 body = reader.ReadToEnd();
@@ -157,8 +166,8 @@ namespace GameServer
             string text = File.ReadAllText(file).Replace("{server}", BaseUrl);
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             text = Regex.Replace(text, @"\{now([+-][0-9]+)?\}", m => (now + (m.Groups[1].Success ? long.Parse(m.Groups[1].Value) : 0)).ToString());
-            JsonNode reply = JsonNode.Parse(text);
-            if (reply is JsonArray replies)
+            JsonNode node = JsonNode.Parse(text);
+            if (node is JsonArray replies)
             {
                 int turn;
                 lock (gate)
@@ -166,27 +175,28 @@ namespace GameServer
                     turns.TryGetValue(file, out turn);
                     turns[file] = turn + 1;
                 }
-                reply = replies[Math.Min(turn, replies.Count - 1)].DeepClone();
+                node = replies[Math.Min(turn, replies.Count - 1)].DeepClone();
             }
-            JsonObject answer = reply.AsObject();
+            JsonObject answer = node.AsObject();
             if (!answer.ContainsKey("status"))
                 answer.Insert(0, "status", 200);
             if (!answer.ContainsKey("message"))
                 answer.Insert(1, "message", string.Empty);
 
-            Write(context.Response, "text/plain; charset=utf-8", Encoding.UTF8.GetBytes(Crypto.Encrypt(answer.ToJsonString(Output))));
+            reply = Reply(context.Response, "text/plain; charset=utf-8", Encoding.UTF8.GetBytes(Crypto.Encrypt(answer.ToJsonString(Output))));
             return "200 status " + answer["status"].ToJsonString() + " " + Path.GetFileName(file) + shown;
         }
 
-        private string Static(HttpListenerContext context, string path)
+        private string Static(HttpListenerContext context, string path, out byte[] reply)
         {
+            reply = null;
             string file = Find(Path.Combine("static", path.TrimStart('/')));
             Match bundle = Regex.Match(path, @"^/(?:AssetBundle/[^/]+|contents/[^/]+/[^/]+)/(.+)$");
             if (context.Request.HttpMethod == "GET" && file == null && bundle.Success && !path.EndsWith(".txt.gz"))
             {
                 // The asset host's placeholder bundle: a text naming the asset, which the engine
                 // stand-in's AssetBundle turns into a blank asset of that name.
-                Write(context.Response, "application/octet-stream", Encoding.UTF8.GetBytes(bundle.Groups[1].Value + "\n"));
+                reply = Reply(context.Response, "application/octet-stream", Encoding.UTF8.GetBytes(bundle.Groups[1].Value + "\n"));
                 return "200 placeholder bundle";
             }
             if (context.Request.HttpMethod != "GET" || file == null)
@@ -194,7 +204,7 @@ namespace GameServer
                 context.Response.StatusCode = 404;
                 return "404 no file static" + path;
             }
-            Write(context.Response, "application/octet-stream", File.ReadAllBytes(file));
+            reply = Reply(context.Response, "application/octet-stream", File.ReadAllBytes(file));
             return "200";
         }
 
@@ -211,15 +221,13 @@ namespace GameServer
             return null;
         }
 
-        // The reply body waiting to be sent by Handle on this thread.
-        [ThreadStatic] private static byte[] body;
-
-        private static void Write(HttpListenerResponse response, string type, byte[] bytes)
+        // Sets the headers of a 200 answer; Handle sends its bytes once the request's line is printed.
+        private static byte[] Reply(HttpListenerResponse response, string type, byte[] bytes)
         {
             response.StatusCode = 200;
             response.ContentType = type;
             response.ContentLength64 = bytes.Length;
-            body = bytes;
+            return bytes;
         }
     }
 }

@@ -73,8 +73,7 @@ namespace ElneRo
 		#region sign-in
 		public void GalleTecAuth(string language, OnCallback callback, object userData)
 		{
-			m_UserInfo = LocalUser();
-			Log("GalleTecAuth " + language + ": signed in as " + m_UserInfo.uid);
+			Log("GalleTecAuth " + language + ": signed in as " + GetUserInfo().uid);
 			Call(callback, true, userData);
 		}
 
@@ -205,7 +204,7 @@ namespace ElneRo
 
 		public static void EventLog(string eventName, params string[] values)
 		{
-			Debug.Log("[PlatformSDK] EventLog " + eventName + (values == null || values.Length == 0 ? string.Empty : " " + string.Join(",", values)));
+			Log("EventLog " + eventName + (values == null || values.Length == 0 ? string.Empty : " " + string.Join(",", values)));
 		}
 		#endregion
 

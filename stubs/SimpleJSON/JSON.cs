@@ -9,7 +9,7 @@ namespace SimpleJSON
     {
         public static JSONNode Parse(string text)
         {
-            if (string.IsNullOrEmpty(text) || text.Trim().Length == 0)
+            if (string.IsNullOrWhiteSpace(text))
                 return null;
             using (JsonDocument document = JsonDocument.Parse(text))
                 return Node(document.RootElement);

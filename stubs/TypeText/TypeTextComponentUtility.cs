@@ -12,7 +12,6 @@ public static class TypeTextComponentUtility
 	{
 		public string text;
 		public UnityAction onComplete;
-		public Coroutine routine;
 	}
 
 	private class Typer : MonoBehaviour { }
@@ -24,8 +23,7 @@ public static class TypeTextComponentUtility
 		SkipTypeText(label);
 		var entry = new Typing { text = text, onComplete = onComplete };
 		typing[label] = entry;
-		Typer typer = label.GetComponent<Typer>() ?? label.gameObject.AddComponent<Typer>();
-		entry.routine = typer.StartCoroutine(Run(label, entry, interval));
+		label.GetComponent<Typer>().StartCoroutine(Run(label, entry, interval));
 	}
 
 	public static bool IsSkippable(this Text label)
@@ -37,8 +35,7 @@ public static class TypeTextComponentUtility
 	{
 		if (label == null || !typing.TryGetValue(label, out Typing entry))
 			return;
-		if (entry.routine != null)
-			label.GetComponent<Typer>().StopAllCoroutines();
+		label.GetComponent<Typer>().StopAllCoroutines();
 		Finish(label, entry);
 	}
 
@@ -49,7 +46,6 @@ public static class TypeTextComponentUtility
 			label.text = entry.text.Substring(0, i);
 			yield return new WaitForSeconds(interval);
 		}
-		entry.routine = null;
 		Finish(label, entry);
 	}
 

@@ -10,8 +10,6 @@ namespace UnityEngine.UI.Extensions
 		/// <summary>Raised with the new page index (0-based) when the page changes.</summary>
 		public event PageSnapChange onPageChange;
 
-		int m_CurrentPage;
-
 		/// <summary>
 		/// The number of pages: the active children of the scroll view's content (the child
 		/// "Viewport/Content", as in Unity's scroll view), at least 1. Counted when asked, since the
@@ -31,12 +29,11 @@ namespace UnityEngine.UI.Extensions
 			}
 		}
 
-		/// <summary>Shows the page and raises onPageChange; an index outside 0..MaxPage-1 is ignored.</summary>
+		/// <summary>Raises onPageChange with the page; an index outside 0..MaxPage-1 is ignored (nothing is scrolled).</summary>
 		public void ChangePage(int page)
 		{
 			if (page < 0 || page >= MaxPage) return;
-			m_CurrentPage = page;
-			if (onPageChange != null) onPageChange(m_CurrentPage);
+			if (onPageChange != null) onPageChange(page);
 		}
 	}
 }

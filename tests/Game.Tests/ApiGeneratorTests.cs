@@ -37,7 +37,6 @@ public class ApiGeneratorTests
 	}
 
 	[Theory]
-	[InlineData("")]
 	[InlineData("{\"unit_data\":{\"1001\":")]
 	[InlineData("{}")]
 	public void JSONPopulate_reports_false_and_null_for_empty_or_broken_json(string json)

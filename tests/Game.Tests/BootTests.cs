@@ -1,6 +1,6 @@
 using Xunit;
 
-// J1-J10: from the first scene through the title to the lobby.
+// J1-J3, J5 and J9 for a player who has a character: from the first scene through the title to the lobby.
 [Collection("engine")]
 public class BootTests
 {
@@ -9,7 +9,7 @@ public class BootTests
 	{
 		using var game = new Session();
 		game.Do("wait 6");
-		Assert.Contains("Title_Main/touchButton_Obj", game.Show(Session.Title.TrimEnd('/')));
+		Assert.Contains("Title_Main/touchButton_Obj", game.Show(Session.Title));
 		game.Do("tap " + Session.Title + "touchButton_Obj", "wait 5", "tap " + Session.Title + "touchButton_Obj", "wait 5");
 		string prompt = game.Show("MainCamera/Canvas/Popup/Popup_CommonMessage");
 		Assert.Contains("KB", prompt);

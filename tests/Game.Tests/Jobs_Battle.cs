@@ -1,49 +1,34 @@
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Session;
 
-// J9, J32-J33, J39, J43, J50 and the battle (census B): each kind of fight is fought by the
+// J32-J33, J39, J43, J50 and the battle (census B): each kind of fight is started, fought by the
 // units on the field, reported to the server with what they did, and its result popup shows the
-// server's reward; a lost fight and a fight left from the pause button.
+// server's reward; a lost fight and a fight left from the pause button. (The prologue's fight, J9: Jobs_Boot.)
 [Collection("engine")]
 public class Jobs_Battle
 {
-	const string Main = "MainCamera/Canvas/Main/";
-	const string Popup = "MainCamera/Canvas/Popup/";
-	const string Hub = Main + "ImproveMenu_Main/";
 	const string Battle = Main + "Gameplay_Main/";
 
-	static Session ToLobby(string scenario = null)
+	/// <summary>The stage map, then the confirm popup of stage S-4.</summary>
+	static Session AtStageConfirm(string scenario = null)
 	{
-		var game = new Session(scenario);
-		game.ToLobby();
+		var game = InStages(scenario);
+		game.Do("tap " + Main + "Stage_Main/s1004", "wait 2");
 		return game;
-	}
-
-	// Lobby improve button, then the mode's button in the challenge hub.
-	static Session ToMode(string mode)
-	{
-		var game = ToLobby();
-		game.Do("tap " + Main + "GameLobby_Main/improve_btn", "wait 3", "tap " + Hub + mode, "wait 3");
-		return game;
-	}
-
-	static void ToStageConfirm(Session game)
-	{
-		game.Do("tap " + Main + "GameLobby_Main/story_btn", "wait 3", "tap " + Main + "Stage_Main/s1004", "wait 2");
 	}
 
 	[Fact] // J32, J33
 	public void Story_stage_fought_with_a_friends_helper_reports_its_stars_and_shows_the_servers_drops()
 	{
-		using var game = ToLobby();
-		ToStageConfirm(game);
+		using var game = AtStageConfirm();
 		game.Do("tap " + Popup + "Popup_EnterStageConfirm/enterStageBtnObj", "wait 3");
 		string helpers = game.Show(Popup + "Popup_SelectedFriendSupport");
 		Assert.Contains("friendCharLayoutObj(Clone)/0/nameText  \"Aki\"", helpers);
 		Assert.Contains("friendCharLayoutObj(Clone)/2/nameText  \"Mio\"", helpers);
 		game.Do("tap " + Popup + "Popup_SelectedFriendSupport/friendCharLayoutObj(Clone)/0", "wait 8");
 		Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
-		Assert.Contains(Battle + "support_Frame", game.Show(Battle.TrimEnd('/')));
+		Assert.Contains(Battle + "support_Frame", game.Show(Battle));
 		game.Do("wait 40");
 		string server = game.Output.ToString();
 		Assert.Contains("POST /api/player/enter_stage 200 status 200 enter_stage.support_uid=100002.json {\"stage_id\":\"s1004\",\"party_num\":1,\"support_uid\":\"100002\"}", server);
@@ -65,10 +50,9 @@ public class Jobs_Battle
 	[Fact] // J32: too little AP opens the AP purchase instead of the helpers
 	public void Story_stage_with_too_little_AP_offers_to_buy_AP_and_does_not_enter()
 	{
-		using var game = ToLobby("low-ap");
-		ToStageConfirm(game);
+		using var game = AtStageConfirm("low-ap");
 		game.Do("tap " + Popup + "Popup_EnterStageConfirm/enterStageBtnObj", "wait 3");
-		string popups = game.Show(Popup.TrimEnd('/'));
+		string popups = game.Show(Popup);
 		Assert.Contains("Popup_BuyAp", popups);
 		Assert.DoesNotContain("Popup_SelectedFriendSupport", popups);
 		Assert.DoesNotContain("/api/player/enter_stage", game.Output.ToString());
@@ -77,8 +61,11 @@ public class Jobs_Battle
 	[Fact] // J39
 	public void Dungeon_fight_reports_its_stars_and_shows_the_start_loot_and_victory_bonus()
 	{
-		using var game = ToMode("exp_challenge_btn");
-		game.Do("tap " + Main + "SPStage_Main/stageOneSlot_obj(Clone)/start_btn", "wait 40");
+		using var game = InChallenge("exp_challenge_btn");
+		const string Start = Main + "SPStage_Main/stageOneSlot_obj(Clone)/start_btn";
+		Assert.Contains(Start + "/Text  \"挑戰\"", game.Show(Main + "SPStage_Main"));
+		game.Do("tap " + Start, "wait 40");
+		Assert.Contains("POST /api/dungeon/fight_start 200 status 200 fight_start.json {\"type\":2,\"difficult\":1}", game.Output.ToString());
 		Assert.Contains("POST /api/dungeon/fight_victory 200 status 200 fight_victory.json {\"star\":3}", game.Output.ToString());
 		string finish = game.Show(Popup + "Popup_SPStageFinish");
 		Assert.Contains("gold_text  \"+9500\"", finish);
@@ -92,8 +79,9 @@ public class Jobs_Battle
 	[Fact] // J50
 	public void Cave_floor_won_shows_the_floor_loot_and_back_in_the_cave_a_box_holds_the_buff_won()
 	{
-		using var game = ToMode("cave_btn");
+		using var game = InChallenge("cave_btn");
 		game.Do("tap " + Main + "Cave_Main/start_Btn", "wait 40");
+		Assert.Contains("GET /api/cave/fight_start 200 status 200 fight_start.json", game.Output.ToString());
 		Assert.Contains("POST /api/cave/fight_end 200 status 200 fight_end.json {\"is_win\":1}", game.Output.ToString());
 		game.Do("tap " + Popup + "Popup_BattleWin/continueObj", "wait 5");
 		string finish = game.Show(Popup + "Popup_CaveFinish");
@@ -108,9 +96,12 @@ public class Jobs_Battle
 	[Fact] // J43
 	public void Arena_challenge_reports_the_win_and_shows_both_ranks_the_reward_and_drops()
 	{
-		using var game = ToMode("arena_btn");
+		using var game = InChallenge("arena_btn");
 		game.Do("tap " + Main + "Arena_Main/100003", "wait 40");
-		Assert.Contains("POST /api/player/ranking_realtime_challengeresult 200 status 200 ranking_realtime_challengeresult.json {\"battle_results\":true}", game.Output.ToString());
+		string server = game.Output.ToString();
+		Assert.Contains("POST /api/player/ranking_realtime_challengetarget 200 status 200 ranking_realtime_challengetarget.json {\"target_player_uid\":\"100003\"}", server);
+		Assert.Contains("POST /api/player/user_teaminfo 200 status 200 user_teaminfo.json {\"uid\":\"100003\",\"team_id\":5}", server);
+		Assert.Contains("POST /api/player/ranking_realtime_challengeresult 200 status 200 ranking_realtime_challengeresult.json {\"battle_results\":true}", server);
 		string result = game.Show(Popup + "Popup_ArenaBattleResult");
 		Assert.Contains("resultImage  image=common_icon_winner", result);
 		Assert.Contains("selfRankText  \"競技場排名 41\"", result);
@@ -123,42 +114,24 @@ public class Jobs_Battle
 		Assert.Contains(Main + "Arena_Main/bottomNodeObj/changeBatchBtnObj", game.Show(Main + "Arena_Main"));
 	}
 
-	[Fact] // J9
-	public void New_players_prologue_is_won_by_its_heroes_long_before_the_time_limit_and_the_lobby_follows()
-	{
-		var game = new Session("new-player");
-		using (game)
-		{
-			game.Do("wait 6", "tap " + Session.Title + "touchButton_Obj", "wait 5", "tap " + Session.Title + "touchButton_Obj", "wait 5",
-				"tap " + Popup + "Popup_CommonMessage/right_Button", "wait 20");
-			Assert.Equal("GameplayPrologue", SceneManager.GetActiveScene().name);
-			Assert.Contains(Battle + "wave_Text  \"1 / 1\"", game.Show(Battle.TrimEnd('/')));
-			// the limit is 3 minutes; the fight is over well inside it
-			game.Do("wait 60");
-			Assert.Equal("Menu", SceneManager.GetActiveScene().name);
-			Assert.Contains("GameLobby_Top/name_Text  \"Tester\"", game.Show("MainCamera/Canvas/Top/GameLobby_Top"));
-			Assert.DoesNotContain("stage_victory", game.Output.ToString());
-		}
-	}
-
 	[Fact] // census B: a fight the party loses
 	public void Fight_against_a_too_strong_enemy_is_lost_and_the_lose_popup_leads_back_to_the_cave()
 	{
-		using var game = ToMode("cave_btn");
+		using var game = InChallenge("cave_btn");
 		game.Do("tap " + Main + "Cave_Main/enemy_Btn", "wait 1", "tap " + Popup + "Popup_CaveStrongEnemy/strongEnemy_Obj(Clone)/start_Btn", "wait 40");
 		Assert.Contains("POST /api/cave/fight_end 200 status 200 fight_end.is_win=0.json {\"is_win\":0}", game.Output.ToString());
 		string lose = game.Show(Popup + "Popup_BattleLose");
 		Assert.Contains("continue_Text  \"點擊繼續\"", lose);
-		Assert.DoesNotContain("Popup_BattleWin", game.Show(Popup.TrimEnd('/')));
+		Assert.DoesNotContain("Popup_BattleWin", game.Show(Popup));
 		game.Do("tap " + Popup + "Popup_BattleLose/continue_Obj", "wait 10");
 		Assert.Contains(Main + "Cave_Main/start_Btn", game.Show(Main + "Cave_Main"));
-		Assert.DoesNotContain("Popup_CaveBuffSelect", game.Show(Popup.TrimEnd('/')));
+		Assert.DoesNotContain("Popup_CaveBuffSelect", game.Show(Popup));
 	}
 
 	[Fact] // census B: pause, then leave without a result
 	public void Pausing_a_fight_and_leaving_goes_back_without_reporting_a_result()
 	{
-		using var game = ToMode("cave_btn");
+		using var game = InChallenge("cave_btn");
 		game.Do("tap " + Main + "Cave_Main/start_Btn", "wait 6", "tap " + Battle + "pause_Obj", "wait 1");
 		Assert.Contains("message_Text  \"確定要離開戰鬥嗎？離開不會獲得獎勵。\"", game.Show(Popup + "Popup_CommonMessage"));
 		game.Do("tap " + Popup + "Popup_CommonMessage/right_Button", "wait 10");

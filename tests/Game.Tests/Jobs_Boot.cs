@@ -1,20 +1,17 @@
 using System.IO;
-using System.Text.RegularExpressions;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Session;
 
 // J4-J10: the title's other buttons, the new player's way to the lobby, the lobby home.
 [Collection("engine")]
 public class Jobs_Boot
 {
-	const string Popup = "MainCamera/Canvas/Popup/";
-	const string Lobby = "MainCamera/Canvas/Main/GameLobby_Main/";
-
 	/// <summary>Signs in at the title, so its buttons show (server name, news, account, clear save).</summary>
 	static Session AtTitle(string scenario = null)
 	{
 		var game = new Session(scenario);
-		game.Do("wait 6", "tap " + Session.Title + "touchButton_Obj", "wait 5");
+		game.Do("wait 6", "tap " + Title + "touchButton_Obj", "wait 5");
 		return game;
 	}
 
@@ -23,17 +20,17 @@ public class Jobs_Boot
 	public void Choosing_a_server_row_shows_it_on_the_title_and_logs_in_there()
 	{
 		using var game = AtTitle();
-		game.Do("tap " + Session.Title + "serverButton_Obj", "wait 2");
+		game.Do("tap " + Title + "serverButton_Obj", "wait 2");
 		string rows = game.Show(Popup + "Popup_ChoiceServer");
 		Assert.Contains("Popup_ChoiceServer/2/serverNameText  \"楓葉\"", rows);
 		Assert.Contains("Popup_ChoiceServer/3/serverNameText  \"明月\"", rows);
 		game.Do("tap " + Popup + "Popup_ChoiceServer/2", "wait 2");
-		Assert.DoesNotContain("Popup_ChoiceServer", game.Show("MainCamera/Canvas/Popup"));
-		Assert.Contains("Server_Text  \"2 楓葉\"", game.Show(Session.Title + "info_Obj"));
+		Assert.DoesNotContain("Popup_ChoiceServer", game.Show(Popup));
+		Assert.Contains("Server_Text  \"2 楓葉\"", game.Show(Title + "info_Obj"));
 		// closing without a pick keeps the choice
-		game.Do("tap " + Session.Title + "serverButton_Obj", "wait 2", "tap " + Popup + "Popup_ChoiceServer/closeBtn", "wait 2");
-		Assert.DoesNotContain("Popup_ChoiceServer", game.Show("MainCamera/Canvas/Popup"));
-		game.Do("tap " + Session.Title + "touchButton_Obj", "wait 2");
+		game.Do("tap " + Title + "serverButton_Obj", "wait 2", "tap " + Popup + "Popup_ChoiceServer/closeBtn", "wait 2");
+		Assert.DoesNotContain("Popup_ChoiceServer", game.Show(Popup));
+		game.Do("tap " + Title + "touchButton_Obj", "wait 2");
 		Assert.Contains("POST /api/login 200 status 200 login.json {\"platform_id\":\"local-user\",\"server_number\":\"2\"", game.Output.ToString());
 	}
 
@@ -42,7 +39,7 @@ public class Jobs_Boot
 	public void Notices_open_from_the_title_switch_tabs_and_close()
 	{
 		using var game = AtTitle();
-		game.Do("tap " + Session.Title + "newsButton_Obj", "wait 2");
+		game.Do("tap " + Title + "newsButton_Obj", "wait 2");
 		string news = game.Show(Popup + "Popup_News");
 		Assert.Contains("title_text  \"公告\"", news);
 		Assert.Contains("gameNewsTab_btn/Image  image=common_tab_horizontal02", news);
@@ -51,7 +48,7 @@ public class Jobs_Boot
 		Assert.Contains("systemTab_btn/Image  image=common_tab_horizontal02", game.Show(Popup + "Popup_News"));
 		Assert.Contains("type=2&language=zh-TW", game.Output.ToString());
 		game.Do("tap " + Popup + "Popup_News/close_btn", "wait 2");
-		Assert.DoesNotContain("Popup_News", game.Show("MainCamera/Canvas/Popup"));
+		Assert.DoesNotContain("Popup_News", game.Show(Popup));
 	}
 
 	// J7
@@ -59,42 +56,35 @@ public class Jobs_Boot
 	public void Binding_the_account_asks_for_a_restart_that_goes_back_through_the_logo_to_the_title()
 	{
 		using var game = AtTitle();
-		game.Do("tap " + Session.Title + "accountButton_Obj", "wait 2");
+		game.Do("tap " + Title + "accountButton_Obj", "wait 2");
 		Assert.Contains("[PlatformSDK] AccountSwitchAndBind: local-user bound", game.Output.ToString());
-		Assert.Contains("message_Text  \"帳號已綁定，請重新啟動遊戲。\"", game.Show(Popup + "Popup_CommonMessage"));
-		game.Do("tap " + Popup + "Popup_CommonMessage/middle_Button", "wait 8");
-		Assert.DoesNotContain("Popup_CommonMessage", game.Show("MainCamera/Canvas/Popup"));
+		Assert.Contains("message_Text  \"帳號已綁定，請重新啟動遊戲。\"", game.Show(Message));
+		game.Do("tap " + Message + "middle_Button", "wait 8");
+		Assert.DoesNotContain("Popup_CommonMessage", game.Show(Popup));
 		Assert.Equal("Title", SceneManager.GetActiveScene().name);
 		// the restarted title signs in again, logs in and loads the lobby
-		game.Do("tap " + Session.Title + "touchButton_Obj", "wait 5", "tap " + Session.Title + "touchButton_Obj", "wait 5",
-			"tap " + Popup + "Popup_CommonMessage/right_Button", "wait 20");
-		Assert.Equal(2, Regex.Matches(game.Output.ToString(), "GalleTecAuth cht: signed in").Count);
-		Assert.Contains("GameLobby_Top/name_Text  \"Tester\"", game.Show("MainCamera/Canvas/Top/GameLobby_Top"));
+		game.ToLobby();
+		Assert.Equal(2, game.Count("GalleTecAuth cht: signed in"));
 	}
 
 	// J8
 	[Fact]
 	public void Clearing_the_local_save_asks_first_then_empties_the_saved_data_and_reloads_the_title()
 	{
-		using var game = new Session();
-		game.ToLobby();
+		using var game = InLobby();
 		string prefs = Path.Combine(Engine.DataDir, "playerprefs.json");
 		Assert.Contains("Event_CheckPoint_100001", File.ReadAllText(prefs));
 		// a later start of the app, with what it saved
-		var again = new Player(Path.Combine(Engine.Root, "Resources"), Engine.DataDir);
-		again.LoadScene("GalleTecLogo");
-		foreach (string c in new[] { "wait 6", "tap " + Session.Title + "touchButton_Obj", "wait 5", "tap " + Session.Title + "clearSaveButton_Obj", "wait 2" })
-			again.Command(c, game.Output);
-		Assert.Contains("message_Text  \"確定要清除本機存檔嗎？\"", string.Join("\n", again.Show(Popup + "Popup_CommonMessage")));
+		game.Launch();
+		game.Do("wait 6", "tap " + Title + "touchButton_Obj", "wait 5", "tap " + Title + "clearSaveButton_Obj", "wait 2");
+		Assert.Contains("message_Text  \"確定要清除本機存檔嗎？\"", game.Show(Message));
 		// cancel keeps everything
-		foreach (string c in new[] { "tap " + Popup + "Popup_CommonMessage/left_Button", "wait 2" })
-			again.Command(c, game.Output);
+		game.Do("tap " + Message + "left_Button", "wait 2");
 		Assert.Contains("Event_CheckPoint_100001", File.ReadAllText(prefs));
-		foreach (string c in new[] { "tap " + Session.Title + "clearSaveButton_Obj", "wait 2", "tap " + Popup + "Popup_CommonMessage/right_Button", "wait 8" })
-			again.Command(c, game.Output);
+		game.Do("tap " + Title + "clearSaveButton_Obj", "wait 2", "tap " + Message + "right_Button", "wait 8");
 		Assert.DoesNotContain("Event_CheckPoint_100001", File.ReadAllText(prefs));
 		Assert.Equal("Title", SceneManager.GetActiveScene().name);
-		Assert.Contains("Title_Main/touchButton_Obj", string.Join("\n", again.Show(Session.Title.TrimEnd('/'))));
+		Assert.Contains("Title_Main/touchButton_Obj", game.Show(Title));
 	}
 
 	// J9, a new player
@@ -102,26 +92,27 @@ public class Jobs_Boot
 	public void A_new_player_is_created_plays_the_prologue_battle_and_reaches_the_lobby()
 	{
 		using var game = AtTitle("new-player");
-		game.Do("tap " + Session.Title + "touchButton_Obj", "wait 5", "tap " + Popup + "Popup_CommonMessage/right_Button", "wait 20");
+		game.Do("tap " + Title + "touchButton_Obj", "wait 5", "tap " + Message + "right_Button", "wait 20");
 		string log = game.Output.ToString();
 		Assert.Contains("POST /api/login 200 status 601", log);
 		Assert.Contains("POST /api/player/create 200 status 200", log);
-		Assert.Equal(2, Regex.Matches(log, "POST /api/login 200").Count);
+		Assert.Equal(2, Count(log, "POST /api/login 200"));
 		Assert.Equal("GameplayPrologue", SceneManager.GetActiveScene().name);
-		Assert.Contains("Gameplay_Main/wave_Text  \"1 / 1\"", game.Show("MainCamera/Canvas/Main"));
-		// the battle ends by its result or at its 3-minute limit; the prologue has no result screen
-		game.Do("wait 190");
+		Assert.Contains(Main + "Gameplay_Main/wave_Text  \"1 / 1\"", game.Show(Main));
+		// the limit is 3 minutes; its heroes win well inside it, and the prologue has no result
+		// screen and reports no result
+		game.Do("wait 60");
 		Assert.Equal("Menu", SceneManager.GetActiveScene().name);
-		Assert.Contains("GameLobby_Top/name_Text  \"Tester\"", game.Show("MainCamera/Canvas/Top/GameLobby_Top"));
+		Assert.Contains("GameLobby_Top/name_Text  \"Tester\"", game.Show(LobbyTop));
+		Assert.DoesNotContain("stage_victory", game.Output.ToString());
 	}
 
 	// J10
 	[Fact]
 	public void Lobby_home_shows_red_dots_banners_guardian_lines_marquee_and_stage_tip()
 	{
-		using var game = new Session();
-		game.ToLobby();
-		string home = game.Show("MainCamera/Canvas/Main/GameLobby_Main");
+		using var game = InLobby();
+		string home = game.Show(Lobby);
 		Assert.Contains(Lobby + "improve_red_point_obj", home);
 		Assert.DoesNotContain(Lobby + "gacha_red_point_obj", home);
 		Assert.Contains("practice_btn/RedPoint_Image", game.Show("MainCamera/Canvas/Bottom"));
@@ -131,9 +122,9 @@ public class Jobs_Boot
 
 		// first entry: today's big banners, then the sign-in board; closing them starts the marquee
 		game.Do("tap " + Popup + "Popup_BigBanner/close_btn", "wait 1", "tap " + Popup + "Popup_BigBanner/close_btn", "wait 2");
-		Assert.Contains("SignIn_Main/confirmBtnObj/Text  \"簽到\"", game.Show("MainCamera/Canvas/Main"));
-		game.Do("tap MainCamera/Canvas/Top/Equip_Top/Back_Btn", "wait 1");
-		home = game.Show("MainCamera/Canvas/Main/GameLobby_Main");
+		Assert.Contains("SignIn_Main/confirmBtnObj/Text  \"簽到\"", game.Show(Main));
+		game.Do(Back, "wait 1");
+		home = game.Show(Lobby);
 		Assert.Contains("GET /api/system/get_marquee 200", game.Output.ToString());
 		Assert.Contains("marqueeTextOneSlot(Clone)  \"歡迎來到測試伺服器！\"", home);
 		Assert.Contains("marqueeTextOneSlot(Clone)  \"Aki 召喚到了 Kaede！\"", home);
@@ -144,9 +135,9 @@ public class Jobs_Boot
 
 		// banners act by their move: 5 notices, 6 the stage map
 		game.Do("tap " + Lobby + "bannerList/0", "wait 2");
-		Assert.Contains("Popup_News/title_text", game.Show("MainCamera/Canvas/Popup"));
+		Assert.Contains("Popup_News/title_text", game.Show(Popup));
 		game.Do("tap " + Popup + "Popup_News/close_btn", "wait 2", "tap " + Lobby + "bannerList/2", "wait 3");
 		Assert.Contains("GET /api/player/stage 200", game.Output.ToString().Substring(game.Output.ToString().LastIndexOf("bannerList/2")));
-		Assert.Contains("MainCamera/Canvas/Main/Stage_Main", game.Show("MainCamera/Canvas/Main"));
+		Assert.Contains(Main + "Stage_Main", game.Show(Main));
 	}
 }

@@ -1,32 +1,20 @@
 using System.Linq;
 using Xunit;
+using static Session;
 
 // J11-J25: the lobby's first-entry popups, top bar, main buttons, back key, chat, options.
 [Collection("engine")]
 public class Jobs_Lobby
 {
-	const string Main = "MainCamera/Canvas/Main";
-	const string Popup = "MainCamera/Canvas/Popup/";
-	const string Toast = "MainCamera/Canvas/Toast";
-	const string Top = "MainCamera/Canvas/Top/GameLobby_Top/";
-	const string Lobby = "MainCamera/Canvas/Main/GameLobby_Main/";
-	const string Chat = "MainCamera/Canvas/Popup/Popup_Chat/";
-	const string Options = "MainCamera/Canvas/Popup/Popup_Options/buttons_obj";
-	const string Message = "MainCamera/Canvas/Popup/Popup_CommonMessage/";
-
-	static Session InLobby(string scenario = null)
-	{
-		var game = new Session(scenario);
-		game.ToLobby();
-		return game;
-	}
+	const string Chat = Popup + "Popup_Chat/";
+	const string Options = Popup + "Popup_Options/buttons_obj";
 
 	/// <summary>In the lobby with its first-entry popups gone: both big banners closed, back from the sign-in.</summary>
 	static Session InQuietLobby()
 	{
 		var game = InLobby();
 		game.Do("tap " + Popup + "Popup_BigBanner/close_btn", "wait 1", "tap " + Popup + "Popup_BigBanner/close_btn", "wait 3",
-			"tap MainCamera/Canvas/Top/Equip_Top/Back_Btn", "wait 3");
+			Back, "wait 3");
 		Assert.Contains("GameLobby_Main", game.Show(Main));
 		return game;
 	}
@@ -43,13 +31,13 @@ public class Jobs_Lobby
 	{
 		using var game = InLobby("event-offer");
 		const string banner = Popup + "Popup_BigBanner/";
-		Assert.Contains("Popup_BigBanner/skipToday_Toggle  toggle=off", game.Show(banner.TrimEnd('/')));
+		Assert.Contains("Popup_BigBanner/skipToday_Toggle  toggle=off", game.Show(banner));
 		game.Do("tap " + banner + "close_btn", "wait 1");
 		Assert.Contains("GET /Banner/banner_1_2.png 200", game.Output.ToString());
 		game.Do("tap " + banner + "skipToday_Toggle", "tap " + banner + "close_btn", "wait 3");
-		Assert.DoesNotContain("Popup_BigBanner", game.Show("MainCamera/Canvas/Popup"));
+		Assert.DoesNotContain("Popup_BigBanner", game.Show(Popup));
 		Assert.Contains("SignIn_Main", game.Show(Main));
-		game.Do("tap MainCamera/Canvas/Top/Equip_Top/Back_Btn", "wait 3");
+		game.Do(Back, "wait 3");
 		Assert.Contains("GET /api/event/check_activity_event 200", game.Output.ToString());
 		Assert.Contains("EventIAP_Main", game.Show(Main));
 	}
@@ -60,8 +48,8 @@ public class Jobs_Lobby
 	{
 		using var game = InLobby();
 		const string info = Popup + "Popup_PlayerInfo/";
-		game.Do("tap " + Top + "playerInfo_btn", "wait 2");
-		string profile = game.Show(info.TrimEnd('/'));
+		game.Do("tap " + LobbyTop + "playerInfo_btn", "wait 2");
+		string profile = game.Show(info);
 		Assert.Contains("name_Text  \"Tester\"", profile);
 		Assert.Contains("level_Text  \"等級 30\"", profile);
 		Assert.Contains("rank_Text  \"競技場排名 57\"", profile);
@@ -72,7 +60,7 @@ public class Jobs_Lobby
 			"type " + Popup + "Popup_ChangeName/name_InputField Explorer", "tap " + Popup + "Popup_ChangeName/confirm_btn", "wait 2");
 		Assert.Contains("POST /api/player/modify_nickname 200 status 200 modify_nickname.json {\"new_nickname\":\"Explorer\"}", game.Output.ToString());
 		Assert.Contains("name_Text  \"Explorer\"", game.Show(info + "name_Text"));
-		Assert.Contains("name_Text  \"Explorer\"", game.Show(Top + "name_Text"));
+		Assert.Contains("name_Text  \"Explorer\"", game.Show(LobbyTop + "name_Text"));
 	}
 
 	// J13
@@ -80,16 +68,16 @@ public class Jobs_Lobby
 	public void Currency_shortcuts_open_the_gold_stamina_and_quartz_shops()
 	{
 		using var game = InQuietLobby();
-		game.Do("tap " + Top + "gold_btn", "wait 2");
-		Assert.Contains("Popup_BuyGold", game.Show("MainCamera/Canvas/Popup"));
-		game.Do("tap " + Popup + "Popup_BuyGold/closeBtn", "wait 1", "tap " + Top + "stamina_btn/Plus_Btn", "wait 2");
-		Assert.Contains("Popup_BuyAp", game.Show("MainCamera/Canvas/Popup"));
-		game.Do("tap " + Popup + "Popup_BuyAp/closeBtn", "wait 1", "tap " + Top + "vipCollider", "wait 3");
+		game.Do("tap " + LobbyTop + "gold_btn", "wait 2");
+		Assert.Contains("Popup_BuyGold", game.Show(Popup));
+		game.Do("tap " + Popup + "Popup_BuyGold/closeBtn", "wait 1", "tap " + LobbyTop + "stamina_btn/Plus_Btn", "wait 2");
+		Assert.Contains("Popup_BuyAp", game.Show(Popup));
+		game.Do("tap " + Popup + "Popup_BuyAp/closeBtn", "wait 1", "tap " + LobbyTop + "vipCollider", "wait 3");
 		Assert.Contains("IAP_Main", game.Show(Main));
 		Assert.Contains("Equip_Top/GemAmount_Text  \"1,500\"", game.Show("MainCamera/Canvas/Top"));
 		game.Do("tap MainCamera/Canvas/Top/Equip_Top/GetGold_Button", "wait 2");
-		Assert.Contains("Popup_BuyGold", game.Show("MainCamera/Canvas/Popup"));
-		game.Do("tap " + Popup + "Popup_BuyGold/closeBtn", "wait 1", "tap MainCamera/Canvas/Top/Equip_Top/Back_Btn", "wait 3");
+		Assert.Contains("Popup_BuyGold", game.Show(Popup));
+		game.Do("tap " + Popup + "Popup_BuyGold/closeBtn", "wait 1", Back, "wait 3");
 		Assert.Contains("GameLobby_Main", game.Show(Main));
 	}
 
@@ -101,12 +89,12 @@ public class Jobs_Lobby
 		string[] screens = { "iap_btn", "EventIAP_Main", "mission_btn", "Mission_Main", "firstpay_btn", "FirstPurchase_Main", "login_btn", "SignIn_Main" };
 		for (int i = 0; i < screens.Length; i += 2)
 		{
-			game.Do("tap " + Top + screens[i], "wait 3");
+			game.Do("tap " + LobbyTop + screens[i], "wait 3");
 			Assert.Contains(screens[i + 1], game.Show(Main));
-			game.Do("tap MainCamera/Canvas/Top/Equip_Top/Back_Btn", "wait 3");
+			game.Do(Back, "wait 3");
 		}
-		game.Do("tap " + Top + "event_stage_button", "wait 2");
-		Assert.Contains("Popup_ChoiceEventStage", game.Show("MainCamera/Canvas/Popup"));
+		game.Do("tap " + LobbyTop + "event_stage_button", "wait 2");
+		Assert.Contains("Popup_ChoiceEventStage", game.Show(Popup));
 	}
 
 	// J14: every event stage over
@@ -114,10 +102,10 @@ public class Jobs_Lobby
 	public void Event_stage_shortcut_hides_with_a_notice_when_every_event_has_ended()
 	{
 		using var game = InLobby("event-ended");
-		game.Do("wait 2", "tap " + Top + "event_stage_button", "wait 0.5");
+		game.Do("wait 2", "tap " + LobbyTop + "event_stage_button", "wait 0.5");
 		Assert.Contains("\"活動關卡已結束\"", game.Show(Toast));
-		Assert.DoesNotContain("event_stage_button", game.Show(Top.TrimEnd('/')));
-		Assert.DoesNotContain("Popup_ChoiceEventStage", game.Show("MainCamera/Canvas/Popup"));
+		Assert.DoesNotContain("event_stage_button", game.Show(LobbyTop));
+		Assert.DoesNotContain("Popup_ChoiceEventStage", game.Show(Popup));
 	}
 
 	// J15
@@ -130,14 +118,14 @@ public class Jobs_Lobby
 		{
 			game.Do("tap " + Lobby + screens[i], "wait 3");
 			Assert.Contains(screens[i + 1], game.Show(Main));
-			game.Do("tap MainCamera/Canvas/Top/Equip_Top/Back_Btn", "wait 3");
+			game.Do(Back, "wait 3");
 		}
 		game.Do("tap " + Lobby + "news_btn", "wait 2");
-		Assert.Contains("Popup_News", game.Show("MainCamera/Canvas/Popup"));
+		Assert.Contains("Popup_News", game.Show(Popup));
 		game.Do("tap " + Popup + "Popup_News/close_btn", "wait 1", "tap " + Lobby + "options_btn", "wait 2");
-		Assert.Contains("Popup_Options/uid_text  \"UID：100001\"", game.Show("MainCamera/Canvas/Popup"));
+		Assert.Contains("Popup_Options/uid_text  \"UID：100001\"", game.Show(Popup));
 		game.Do("tap " + Popup + "Popup_Options/close_obj", "wait 1", "tap " + Lobby + "chat_btn", "wait 2");
-		Assert.Contains("Popup_Chat/Tab_World/Text  \"世界\"", game.Show("MainCamera/Canvas/Popup"));
+		Assert.Contains("Popup_Chat/Tab_World/Text  \"世界\"", game.Show(Popup));
 	}
 
 	// J15: below the unlock level
@@ -159,7 +147,7 @@ public class Jobs_Lobby
 		using (var game = InQuietLobby())
 		{
 			game.Do("tap " + Lobby + "news_btn", "wait 2", "key Escape", "wait 1");
-			Assert.DoesNotContain("Popup_News", game.Show("MainCamera/Canvas/Popup"));
+			Assert.DoesNotContain("Popup_News", game.Show(Popup));
 			game.Do("tap " + Lobby + "improve_btn", "wait 3");
 			Assert.Contains("ImproveMenu_Main", game.Show(Main));
 			game.Do("key Escape", "wait 3");
@@ -180,7 +168,7 @@ public class Jobs_Lobby
 	{
 		using var game = InLobby();
 		game.Do("tap " + Lobby + "chat_btn", "wait 3");
-		string chat = game.Show(Chat.TrimEnd('/'));
+		string chat = game.Show(Chat);
 		Assert.Contains("\"Aki : \"", chat);
 		Assert.Contains("\"Kai : \"", chat);
 		Assert.DoesNotContain("Noisy", chat);
@@ -188,12 +176,12 @@ public class Jobs_Lobby
 		Assert.DoesNotContain("[PhotonChat] World", game.Output.ToString());
 		game.Do("type " + Chat + "chat_InputField Hello world", "tap " + Chat + "send_Button", "wait 1",
 			"type " + Chat + "chat_InputField Again", "tap " + Chat + "send_Button", "wait 1");
-		chat = game.Show(Chat.TrimEnd('/'));
+		chat = game.Show(Chat);
 		Assert.Contains("message_Text  \"Hello world\"", chat);
 		Assert.Contains("system_Text  \"發言過於頻繁，請於 ", chat);
 		Assert.DoesNotContain("[PhotonChat] World <- Tester: Again", game.Output.ToString());
 		game.Do("tap " + Chat + "Tab_System", "wait 1");
-		chat = game.Show(Chat.TrimEnd('/'));
+		chat = game.Show(Chat);
 		Assert.Contains("chat_InputField  input=\"系統頻道無法發言\"", chat);
 		Assert.Contains("system_Text  \"Maintenance ends at 15:00\"", chat);
 	}
@@ -206,7 +194,7 @@ public class Jobs_Lobby
 		game.Do("tap " + Lobby + "chat_btn", "wait 3", "tap " + Chat + "Tab_Guild", "wait 1",
 			"type " + Chat + "chat_InputField Hello guild", "tap " + Chat + "send_Button", "wait 1");
 		Assert.Contains("[PhotonChat] 1Lantern <- Tester: Hello guild", game.Output.ToString());
-		string chat = game.Show(Chat.TrimEnd('/'));
+		string chat = game.Show(Chat);
 		Assert.Contains("message_Text  \"Guild boss at nine tonight\"", chat);
 		Assert.Contains("message_Text  \"Hello guild\"", chat);
 		Assert.DoesNotContain("Anyone for the forest stages?", chat);
@@ -225,7 +213,7 @@ public class Jobs_Lobby
 		string log = game.Output.ToString();
 		Assert.Contains("POST /api/player/chatroom_check 200 status 200 chatroom_check.json {\"nickname\":\"Aki\"}", log);
 		Assert.Contains("[PhotonChat] private Tester:Aki: Hi there", log);
-		Assert.Contains("name_Text  \"私訊給 Aki : \"", game.Show(Chat.TrimEnd('/')));
+		Assert.Contains("name_Text  \"私訊給 Aki : \"", game.Show(Chat));
 	}
 
 	// J19
@@ -234,7 +222,7 @@ public class Jobs_Lobby
 	{
 		using var game = InLobby();
 		game.Do("tap " + Lobby + "chat_btn", "wait 3");
-		string chat = game.Show(Chat.TrimEnd('/'));
+		string chat = game.Show(Chat);
 		string kai = PathOf(chat, "\"Kai : \"");
 		string aki = PathOf(chat, "\"Aki : \"");
 		game.Do("tap " + kai, "wait 1");
@@ -246,7 +234,7 @@ public class Jobs_Lobby
 		Assert.Contains("POST /api/player/blacklist_add 200 status 200 blacklist_add.json {\"uid\":\"100005\"}", game.Output.ToString());
 		// Aki is a friend already: no friend request, but the profile and a whisper
 		game.Do("tap " + Message + "middle_Button", "wait 1", "tap " + aki, "wait 1");
-		Assert.DoesNotContain("addFriend_Button", game.Show(Chat.TrimEnd('/')));
+		Assert.DoesNotContain("addFriend_Button", game.Show(Chat));
 		game.Do("tap " + Chat + "playerInfo_Button", "wait 2");
 		Assert.Contains("name_Text  \"Aki\"", game.Show(Popup + "Popup_LeaderboardPlayerInfo"));
 		game.Do("tap " + Popup + "Popup_LeaderboardPlayerInfo/close_btn", "wait 1", "tap " + aki, "wait 1", "tap " + Chat + "privateMessage_Button", "wait 1");
@@ -320,7 +308,7 @@ public class Jobs_Lobby
 		using var game = InLobby();
 		const string page = Popup + "Popup_Setting/webLogin_obj/";
 		game.Do("tap " + Lobby + "options_btn", "wait 2", "tap " + Options + "[4]", "wait 2");
-		string login = game.Show(page.TrimEnd('/'));
+		string login = game.Show(page);
 		Assert.Contains("account_input  input=\"local-user\"", login);
 		Assert.Contains("loginCode_input  input=\"local-token\"", login);
 		game.Do("tap " + page + "loginCodeCopy_btn", "wait 0.3");

@@ -1,12 +1,10 @@
 using Xunit;
+using static Session;
 
 // J60-J80: party, roster, character profile, gifts, collection, forging, equipment.
 [Collection("engine")]
 public class Jobs_Party
 {
-	const string Main = "MainCamera/Canvas/Main/";
-	const string Popup = "MainCamera/Canvas/Popup/";
-	const string Toast = "MainCamera/Canvas/Toast";
 	const string Party = Main + "Party_Main/";
 	const string PartyBot = "MainCamera/Canvas/Bottom/Party_Bot/";
 	const string Roster = Main + "PartyUnitSelect_Main/";
@@ -15,26 +13,19 @@ public class Jobs_Party
 	const string Board = Main + "Equip_Main/EquipUpgradeBoard/";
 	const string Gifts = Popup + "Popup_Relationship2/";
 
-	static Session ToLobby(string scenario = null)
-	{
-		var game = new Session(scenario);
-		game.ToLobby();
-		return game;
-	}
-
 	// Lobby party button, then a member of the bottom bar (0 the leader .. 4).
 	static Session ToParty(int member = 0)
 	{
-		var game = ToLobby();
-		game.Do("tap MainCamera/Canvas/Bottom/GameLobby_Bottom/party_btn", "wait 3", "tap " + PartyBot + member, "wait 1");
+		var game = InLobby();
+		game.Do("tap " + LobbyBottom + "party_btn", "wait 3", "tap " + PartyBot + member, "wait 1");
 		return game;
 	}
 
 	// Lobby roster button, then the detail frame of a card (party members first: 105 101 107 108 115, then 117).
 	static Session ToRosterCard(int card, string scenario = null)
 	{
-		var game = ToLobby(scenario);
-		game.Do("tap MainCamera/Canvas/Bottom/GameLobby_Bottom/unit_btn", "wait 3", "tap " + Roster + card + "/charDetail_Btn", "wait 1");
+		var game = InLobby(scenario);
+		game.Do("tap " + LobbyBottom + "unit_btn", "wait 3", "tap " + Roster + card + "/charDetail_Btn", "wait 1");
 		return game;
 	}
 
@@ -65,7 +56,7 @@ public class Jobs_Party
 	public void Party_screen_shows_the_leader_with_fates_and_equipment_switches_parties_and_saves_them_on_leaving()
 	{
 		using var game = ToParty();
-		string party = game.Show(Party.TrimEnd('/'));
+		string party = game.Show(Party);
 		Assert.Contains("name_Text  \"Sora\"", party);
 		Assert.Contains("fate_105_6  \"fate_name_105_6\"", party);
 		Assert.Contains(Party + "5/EquipIcon_RawImage  rawimage=icon_equip_seal", party);
@@ -81,7 +72,7 @@ public class Jobs_Party
 		Assert.Contains("partyNumber_Text  \"隊伍 2\"", game.Show(PartyBot + "partyNumber_Text"));
 		Assert.Contains("power_text  \"戰力5400\"", game.Show(PartyBot + "power_text"));
 
-		game.Do("tap MainCamera/Canvas/Top/Equip_Top/Back_Btn", "wait 2");
+		game.Do(Back, "wait 2");
 		Assert.Contains("POST /api/player/set_party_all 200 status 200 set_party_all.json {\"party_list\":{\"1\":[105,101,107,108,115],\"2\":[101,107,0,0,0]", game.Output.ToString());
 		Assert.Contains("\"use_party\":2}", game.Output.ToString());
 	}
@@ -93,11 +84,11 @@ public class Jobs_Party
 		Assert.Contains("name_Text  \"Yuki\"", game.Show(Party + "name_Text"));
 		game.Do("tap " + Party + "changeChar_btn", "wait 3");
 		Assert.Contains("5/name_Text  \"Mei+2\"", game.Show(Roster + "5"));
-		Assert.DoesNotContain(Roster + "uncollected_Obj", game.Show(Roster.TrimEnd('/')));
+		Assert.DoesNotContain(Roster + "uncollected_Obj", game.Show(Roster));
 
 		game.Do("tap " + Roster + "5/use_Obj", "wait 3");
 		Assert.Contains("name_Text  \"Mei\"", game.Show(Party + "name_Text"));
-		game.Do("tap MainCamera/Canvas/Top/Equip_Top/Back_Btn", "wait 2");
+		game.Do(Back, "wait 2");
 		Assert.Contains("{\"party_list\":{\"1\":[105,101,107,117,115]", game.Output.ToString());
 	}
 
@@ -105,7 +96,7 @@ public class Jobs_Party
 	public void Roster_lists_owned_and_not_owned_characters_and_a_card_opens_its_detail_frame()
 	{
 		using var game = ToRosterCard(1);
-		string roster = game.Show(Roster.TrimEnd('/'));
+		string roster = game.Show(Roster);
 		Assert.Contains("0/name_Text  \"Sora+4\"", roster);
 		Assert.Contains("1/powerRect_Obj/Value_Text  \"2900\"", roster);
 		Assert.Contains("5/level_Text  \"Lv.20\"", roster);
@@ -115,8 +106,8 @@ public class Jobs_Party
 		game.Do("tap " + Roster + "detail_Btn", "wait 3");
 		Assert.Contains("unitInfo/name_text  \"Hana\"", game.Show(Info + "unitInfo/name_text"));
 
-		game.Do("tap MainCamera/Canvas/Top/Equip_Top/Back_Btn", "wait 3", "tap " + Roster + "uncollected_Obj", "wait 2");
-		roster = game.Show(Roster.TrimEnd('/'));
+		game.Do(Back, "wait 3", "tap " + Roster + "uncollected_Obj", "wait 2");
+		roster = game.Show(Roster);
 		Assert.Contains("0/uncollected_Obj/FragmentBar/Amount_Text  \"24/20\"", roster);
 		Assert.Contains("1/uncollected_Obj/FragmentBar/Amount_Text  \"18/20\"", roster);
 		Assert.Contains("2/uncollected_Obj/FragmentBar/Amount_Text  \"4/20\"", roster);
@@ -128,12 +119,12 @@ public class Jobs_Party
 		using var game = ToRosterCard(1, "party-low-level");
 		Assert.Contains("玩家等級 10 開放", ToastAfter(game, Roster + "relationship_Btn"));
 		Assert.Contains("玩家等級 25 開放", ToastAfter(game, Roster + "collection_Btn"));
-		Assert.DoesNotContain("Collection_Main", game.Show("MainCamera/Canvas/Main"));
+		Assert.DoesNotContain("Collection_Main", game.Show(Main));
 
 		game.Do("tap " + Roster + "1/charDetail_Btn", "wait 1", "tap " + Roster + "enchance_Btn", "wait 3");
 		Assert.Contains("玩家等級不足，無法強化技能", ToastAfter(game, Forging + "skillUp_btn"));
 
-		game.Do("tap MainCamera/Canvas/Top/Equip_Top/Back_Btn", "wait 3", "tap " + Roster + "1/charDetail_Btn", "wait 1", "tap " + Roster + "equip_Btn", "wait 3");
+		game.Do(Back, "wait 3", "tap " + Roster + "1/charDetail_Btn", "wait 1", "tap " + Roster + "equip_Btn", "wait 3");
 		Assert.Contains("玩家等級不足，無法強化裝備", ToastAfter(game, Board + "enhance_Btn"));
 		Assert.Contains("尚未開放", ToastAfter(game, Main + "Equip_Main/Equip_obj[4]"));
 		Assert.DoesNotContain("POST /api/player/equip_strengthen", game.Output.ToString());
@@ -142,8 +133,8 @@ public class Jobs_Party
 	[Fact] // J63
 	public void A_not_owned_character_with_enough_fragments_is_summoned_and_one_with_too_few_is_refused()
 	{
-		using var game = ToLobby();
-		game.Do("tap MainCamera/Canvas/Bottom/GameLobby_Bottom/unit_btn", "wait 3", "tap " + Roster + "uncollected_Obj", "wait 2");
+		using var game = InLobby();
+		game.Do("tap " + LobbyBottom + "unit_btn", "wait 3", "tap " + Roster + "uncollected_Obj", "wait 2");
 		Assert.Contains("數量不足", ToastAfter(game, Roster + "2/lock_Obj"));
 		Assert.DoesNotContain("unit_merge_fragment", game.Output.ToString());
 
@@ -158,7 +149,7 @@ public class Jobs_Party
 	{
 		using var game = ToParty();
 		game.Do("tap " + Party + "charInfo_btn", "wait 3");
-		string info = game.Show(Info.TrimEnd('/'));
+		string info = game.Show(Info);
 		Assert.Contains("POST /api/player/query_fate 200", game.Output.ToString());
 		Assert.Contains("測試聲優\"", info);
 		Assert.Contains("intimate_btn/Title_Text  \"intimacy_grade_1\"", info);
@@ -179,14 +170,14 @@ public class Jobs_Party
 	{
 		using var game = ToParty();
 		game.Do("tap " + Party + "charInfo_btn", "wait 3", "tap " + Info + "intimate_btn", "wait 2");
-		string gifts = game.Show(Gifts.TrimEnd('/'));
+		string gifts = game.Show(Gifts);
 		Assert.Contains("gift_box_2/countText  \"4\"", gifts);
 		Assert.Contains("gift_exp_text[2]  \"+ 400\"", gifts);
 		Assert.Contains("bar_max_exp_text  \"400\"", gifts);
 
 		game.Do("tap " + Gifts + "gift_box_3", "wait 1", "tap " + Gifts + "gift_box_3", "wait 1");
 		Assert.Contains("POST /api/player/unit_intimacy_up 200 status 200 unit_intimacy_up.json {\"unit_id\":105,\"material_index\":2}", game.Output.ToString());
-		gifts = game.Show(Gifts.TrimEnd('/'));
+		gifts = game.Show(Gifts);
 		Assert.Contains("level_text  \"3\"", gifts);
 		Assert.Contains("gift_box_3/countText  \"0\"", gifts);
 		Assert.Contains("數量不足", ToastAfter(game, Gifts + "gift_box_3"));
@@ -198,8 +189,8 @@ public class Jobs_Party
 	[Fact] // J66
 	public void Collection_claims_a_complete_set_shares_for_a_reward_and_sends_an_incomplete_set_to_the_gacha()
 	{
-		using var game = ToLobby();
-		game.Do("tap MainCamera/Canvas/Bottom/GameLobby_Bottom/unit_btn", "wait 3", "tap " + Roster + "collection_Btn", "wait 3");
+		using var game = InLobby();
+		game.Do("tap " + LobbyBottom + "unit_btn", "wait 3", "tap " + Roster + "collection_Btn", "wait 3");
 		string collection = game.Show(Main + "Collection_Main");
 		Assert.Contains("0/Btn_Text  \"collection_1\"", collection);
 		Assert.Contains("1/RedPoint", collection);
@@ -207,7 +198,7 @@ public class Jobs_Party
 
 		game.Do("tap " + Main + "Collection_Main/1", "wait 1", "tap " + Main + "Collection_Main/goGacha_Btn", "wait 2");
 		Assert.Contains("POST /api/system/receive_collectreward 200 status 200 receive_collectreward.json {\"group_id\":\"2\"}", game.Output.ToString());
-		Assert.Contains("Popup_CommonObtain", game.Show(Popup.TrimEnd('/')));
+		Assert.Contains("Popup_CommonObtain", game.Show(Popup));
 		Assert.Contains("goGacha_Btn/Btn_Text  \"已領取\"", game.Show(Main + "Collection_Main/goGacha_Btn"));
 
 		game.Do("tap " + Main + "Collection_Main/share_Btn", "wait 2");
@@ -216,7 +207,7 @@ public class Jobs_Party
 		game.Do("tap " + Main + "Collection_Main/2", "wait 1");
 		Assert.Contains("gachaTip_Obj/Grid/Item_RawImage  rawimage=icon_exp_water_03", game.Show(Main + "Collection_Main/gachaTip_Obj"));
 		game.Do("tap " + Main + "Collection_Main/goGacha_Btn", "wait 3");
-		Assert.Contains("GachaInfo_Main", game.Show("MainCamera/Canvas/Main"));
+		Assert.Contains("GachaInfo_Main", game.Show(Main));
 	}
 
 	[Fact] // J67
@@ -328,8 +319,8 @@ public class Jobs_Party
 		Assert.Contains("GET /api/player/buy_skill_point 200", game.Output.ToString());
 		Assert.Contains("skill_obj/Value_Text  \"20/20\"", game.Show(Forging + "charSkillUp/skill_obj"));
 
-		using var spent = ToLobby("party-sp-spent");
-		spent.Do("tap MainCamera/Canvas/Bottom/GameLobby_Bottom/unit_btn", "wait 3", "tap " + Roster + "3/charDetail_Btn", "wait 1",
+		using var spent = InLobby("party-sp-spent");
+		spent.Do("tap " + LobbyBottom + "unit_btn", "wait 3", "tap " + Roster + "3/charDetail_Btn", "wait 1",
 			"tap " + Roster + "enchance_Btn", "wait 3", "tap " + Forging + "skillUp_btn", "wait 2",
 			"tap " + Forging + "charSkillUp/skills_btn[3]/up_btn", "wait 1");
 		Assert.Contains("今日購買次數已用完", ToastAfter(spent, Popup + "Popup_BuySkillPoint/buy_btn"));
@@ -413,7 +404,7 @@ public class Jobs_Party
 		// 80 stones: 20 for the second star, 30 for the third, and the fourth needs 40
 		game.Do("tap " + Board + "starUp_Btn", "wait 3");
 		Assert.Contains("材料不足", ToastAfter(game, Board + "starUp_Btn"));
-		Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(game.Output.ToString(), "POST /api/player/equip_star_up 200").Count);
+		Assert.Equal(2, game.Count("POST /api/player/equip_star_up 200"));
 	}
 
 	[Fact] // J80

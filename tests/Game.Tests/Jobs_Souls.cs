@@ -1,12 +1,10 @@
 using Xunit;
+using static Session;
 
 // J81-J93: practice, souls, soul weapons, guardians; reached from the lobby's bottom bar.
 [Collection("engine")]
 public class Jobs_Souls
 {
-	const string Main = "MainCamera/Canvas/Main/";
-	const string Popup = "MainCamera/Canvas/Popup/";
-	const string Toast = "MainCamera/Canvas/Toast";
 	const string Practice = Main + "Practice_Main/";
 	const string Soul = Main + "Soul_Main/";
 	const string Select = Popup + "Popup_SoulSelect/";
@@ -17,17 +15,15 @@ public class Jobs_Souls
 	/// <summary>The lobby, then the practice menu from the bottom bar, then one of its three buttons.</summary>
 	static Session InPracticeMenu(string button)
 	{
-		var game = new Session();
-		game.ToLobby();
-		game.Do("tap MainCamera/Canvas/Bottom/GameLobby_Bottom/practice_btn", "wait 2", "tap " + Main + "PracticeMenu_Main/" + button, "wait 3");
+		var game = InLobby();
+		game.Do("tap " + LobbyBottom + "practice_btn", "wait 2", "tap " + Main + "PracticeMenu_Main/" + button, "wait 3");
 		return game;
 	}
 
 	static Session InGuardians()
 	{
-		var game = new Session();
-		game.ToLobby();
-		game.Do("tap MainCamera/Canvas/Bottom/GameLobby_Bottom/guardian_btn", "wait 3");
+		var game = InLobby();
+		game.Do("tap " + LobbyBottom + "guardian_btn", "wait 3");
 		return game;
 	}
 
@@ -39,7 +35,7 @@ public class Jobs_Souls
 		Assert.Contains("practiceLvText  \"Level 3 / 10\"", game.Show(Practice + "practiceLvText"));
 		game.Do("tap " + Practice + "State/2", "wait 1", "tap " + Practice + "practiceBtnObj", "wait 2", "tap " + Practice + "practiceBtnObj", "wait 2");
 		Assert.Contains("POST /api/player/practice_lv_up 200 status 200 practice_lv_up.json {\"unit_id\":105,\"type\":2}", game.Output.ToString());
-		string shown = game.Show(Practice.TrimEnd('/'));
+		string shown = game.Show(Practice);
 		Assert.Contains("practiceLvText  \"Level 4 / 10\"", shown);
 		Assert.Contains("soulMineHaveText  \"85\"", shown);
 		Assert.Contains("soulMineCostText  \" / 25\"", shown);
@@ -117,7 +113,7 @@ public class Jobs_Souls
 		Assert.Contains("soul_101/countText  \"2\"", confirm);
 		game.Do("tap " + Popup + "Popup_SoulExchangeConfirm/confirm_Btn", "wait 2");
 		Assert.Contains("POST /api/player/soul_frag_mixing 200 status 200 soul_frag_mixing.json {\"item_id\":\"soul_101\",\"number\":6,\"star\":1}", game.Output.ToString());
-		Assert.DoesNotContain("Popup_SoulExchangeConfirm", game.Show("MainCamera/Canvas/Popup"));
+		Assert.DoesNotContain("Popup_SoulExchangeConfirm", game.Show(Popup));
 	}
 
 	// J86
@@ -176,14 +172,14 @@ public class Jobs_Souls
 	{
 		using var game = InGuardians();
 		Assert.Contains("GET /api/player/guardian 200", game.Output.ToString());
-		string shown = game.Show(Guardian.TrimEnd('/'));
+		string shown = game.Show(Guardian);
 		Assert.Contains("10105/level_Text  \"Lv.5\"", shown);
 		Assert.Contains("10105/name_Text  \"Sora\"", shown);
 		Assert.Contains("10107/level_Text  \"Lv.30\"", shown);
 		Assert.Contains("10108/release_Obj/Button_Image  image=guardian_icon_release", shown);
 		Assert.Contains("plusValue_Obj(Clone)/beforeValue_Text  \"+630\"", shown);
 		game.Do("tap " + Guardian + "stat_Btn", "wait 1", "tap " + Guardian + "helpBtnObj", "wait 1");
-		Assert.Contains("Popup_Information", game.Show("MainCamera/Canvas/Popup"));
+		Assert.Contains("Popup_Information", game.Show(Popup));
 	}
 
 	// J90

@@ -5,17 +5,16 @@ using AlmeFen;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Session;
 
 // Census section D: the developer tools (battle test scene, data converter, FPS overlay) and the
 // AlmeFen asset-bundle library's samples, each run from its scene; GUI buttons by tap gui:<label>.
 [Collection("engine")]
 public class Jobs_Tools
 {
-	const string Editor = "MainCamera/Canvas/Popup/Popup_EditorTest/main_Obj/";
+	const string Editor = Popup + "Popup_EditorTest/main_Obj/";
 	const string Character = Editor + "info/characterInfo/";
 	const string Textures = "Assets/AlmeFen/Samples/Textures/";
-
-	static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
 
 	// A sample from its scene; AlmeFen keeps its index in statics, empty when a program starts.
 	static Session Sample(string scene, string scenario = null)
@@ -28,18 +27,16 @@ public class Jobs_Tools
 	[Fact] // D: GameplayTest, Gameplay_Test, GameplayTestManager, Popup_EditorTest, EditorTest_Character, StatDisplay
 	public void F1_in_a_battle_opens_the_test_editor_whose_saved_party_fights_the_stage()
 	{
-		using var game = new Session();
-		game.ToLobby();
-		game.Do("tap MainCamera/Canvas/Main/GameLobby_Main/story_btn", "wait 3", "tap MainCamera/Canvas/Popup/Popup_ChapterTip/close_btn", "wait 1",
-			"tap MainCamera/Canvas/Main/Stage_Main/leftArrowObj", "wait 2", "tap MainCamera/Canvas/Main/Stage_Main/s1001", "wait 2",
-			"tap MainCamera/Canvas/Popup/Popup_EnterStageConfirm/enterStageBtnObj", "wait 3",
-			"tap MainCamera/Canvas/Popup/Popup_SelectedFriendSupport/confirmBtnObj", "wait 5", "key F1", "wait 8");
+		using var game = InStages();
+		game.Do("tap " + Main + "Stage_Main/leftArrowObj", "wait 2", "tap " + Main + "Stage_Main/s1001", "wait 2",
+			"tap " + Popup + "Popup_EnterStageConfirm/enterStageBtnObj", "wait 3",
+			"tap " + Popup + "Popup_SelectedFriendSupport/confirmBtnObj", "wait 5", "key F1", "wait 8");
 		Assert.Equal("GameplayTest", SceneManager.GetActiveScene().name);
 
 		game.Do("tap " + Editor + "top_Obj/character_Frames[0]", "wait 1", "type " + Character + "id_Field 105",
 			"type " + Character + "level_Field 30", "type " + Character + "star_Field 12", "type " + Character + "quality_Field 3");
 		// a star above 10 is put back to 1
-		Assert.Contains("star_Field  input=\"1\"", game.Show(Character.TrimEnd('/')));
+		Assert.Contains("star_Field  input=\"1\"", game.Show(Character));
 		game.Do("tap " + Character + "load_Obj", "wait 1", "tap " + Editor + "info/detailInfo/cancel_Obj", "wait 1");
 		string party = PlayerPrefs.GetString("party");
 		Assert.Contains("\"level\":30", party);
@@ -47,9 +44,9 @@ public class Jobs_Tools
 
 		// F1 hides the editor and shows it again
 		game.Do("key F1", "wait 1");
-		Assert.DoesNotContain("main_Obj", game.Show("MainCamera/Canvas/Popup/Popup_EditorTest"));
+		Assert.DoesNotContain("main_Obj", game.Show(Popup + "Popup_EditorTest"));
 		game.Do("key F1", "wait 1", "tap " + Editor + "top_Obj/start_btn", "wait 5");
-		string battle = game.Show("MainCamera/Canvas/Main/Gameplay_Main");
+		string battle = game.Show(Main + "Gameplay_Main");
 		Assert.Contains("Gameplay_Main/105/quality_Text  \"+3\"", battle);
 		Assert.DoesNotContain("Gameplay_Main/101", battle);
 		// StatDisplay, put on a fighter as a developer does in the editor, follows its numbers
@@ -61,7 +58,7 @@ public class Jobs_Tools
 
 		// the battle's end brings the editor back
 		game.Do("wait 60");
-		Assert.Contains(Editor + "top_Obj/start_btn", game.Show("MainCamera/Canvas/Popup"));
+		Assert.Contains(Editor + "top_Obj/start_btn", game.Show(Popup));
 	}
 
 	[Fact] // D: ConvertData
@@ -94,7 +91,7 @@ public class Jobs_Tools
 		using var game = Sample("Sample1", "assets-2.2.8");
 		game.Do("wait 1", "tap gui:Load", "wait 1");
 		Assert.Contains("gui: texture a\ngui: texture b\ngui: texture c\ngui: button \"Load\"", game.Show());
-		Assert.Equal(3, Count(game.Output.ToString(), "placeholder bundle"));
+		Assert.Equal(3, game.Count("placeholder bundle"));
 		game.Do("tap gui:Release", "wait 1");
 		Assert.False(Manager.GetData(Textures + "a.png").IsLoaded);
 		Assert.Equal(Data.State.Exists, Manager.GetData(Textures + "c.png").state);
@@ -125,7 +122,7 @@ public class Jobs_Tools
 		Assert.Equal(600, total);
 		Assert.All(tiles, l => Assert.Matches(@"^gui: texture [abc]( |$)", l));
 		Assert.Contains("Sample3/texture_19_29", game.Show("Sample3"));
-		Assert.Equal(3, Count(game.Output.ToString(), "placeholder bundle"));
+		Assert.Equal(3, game.Count("placeholder bundle"));
 	}
 
 	[Fact] // D: Sample4
@@ -148,7 +145,7 @@ public class Jobs_Tools
 		game.Do("tap gui:Load", "wait 1");
 		Assert.Contains("gui: texture a\ngui: texture b\ngui: texture c", game.Show());
 		// the files came from the cache, not again from the host
-		Assert.Equal(3, Count(game.Output.ToString(), "placeholder bundle"));
+		Assert.Equal(3, game.Count("placeholder bundle"));
 		game.Do("tap gui:Release", "wait 1");
 		Assert.DoesNotContain("gui: texture", game.Show());
 	}

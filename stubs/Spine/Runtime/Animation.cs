@@ -15,9 +15,5 @@ namespace Spine {
 		}
 
 		public string Name { get { return name; } }
-
-		public override string ToString () {
-			return name;
-		}
 	}
 }

@@ -6,10 +6,6 @@ namespace Spine {
 		}
 
 		public string Name { get; private set; }
-
-		public override string ToString () {
-			return Name;
-		}
 	}
 
 	public class RegionAttachment : Attachment {

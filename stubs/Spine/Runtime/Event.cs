@@ -8,10 +8,6 @@ namespace Spine {
 		}
 
 		public string Name { get { return name; } }
-
-		public override string ToString () {
-			return name;
-		}
 	}
 
 	public class Event {
@@ -25,9 +21,5 @@ namespace Spine {
 		}
 
 		public EventData Data { get { return data; } }
-
-		public override string ToString () {
-			return data.name;
-		}
 	}
 }

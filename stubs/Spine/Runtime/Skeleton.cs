@@ -20,7 +20,7 @@ namespace Spine {
 			if (string.IsNullOrEmpty(boneName)) return null;
 			Bone bone;
 			if (!bones.TryGetValue(boneName, out bone)) {
-				bone = new Bone(boneName);
+				bone = new Bone();
 				bones[boneName] = bone;
 			}
 			return bone;
@@ -31,15 +31,10 @@ namespace Spine {
 			if (string.IsNullOrEmpty(slotName)) return null;
 			Slot slot;
 			if (!slots.TryGetValue(slotName, out slot)) {
-				data.FindSlotIndex(slotName);
-				slot = new Slot(slotName);
+				slot = new Slot();
 				slots[slotName] = slot;
 			}
 			return slot;
-		}
-
-		public override string ToString () {
-			return data.name ?? base.ToString();
 		}
 	}
 }

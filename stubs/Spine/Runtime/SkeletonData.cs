@@ -8,16 +8,14 @@ namespace Spine {
 		/// <summary>Seconds an animation lasts when the data gives it no length (or there is no data).</summary>
 		public const float DefaultDuration = 1f;
 
-		internal string name;
 		internal Skin defaultSkin;
 		readonly Dictionary<string, Animation> animations = new Dictionary<string, Animation>();
 		readonly Dictionary<string, EventData> events = new Dictionary<string, EventData>();
 		readonly Dictionary<string, Skin> skins = new Dictionary<string, Skin>();
 		readonly List<string> slotNames = new List<string>();
 
-		public SkeletonData (string name) {
-			this.name = name;
-			defaultSkin = new Skin("default");
+		public SkeletonData () {
+			defaultSkin = new Skin();
 			skins["default"] = defaultSkin;
 		}
 
@@ -50,7 +48,7 @@ namespace Spine {
 			if (string.IsNullOrEmpty(skinName)) return null;
 			Skin skin;
 			if (!skins.TryGetValue(skinName, out skin)) {
-				skin = new Skin(skinName);
+				skin = new Skin();
 				skins[skinName] = skin;
 			}
 			return skin;
@@ -72,7 +70,7 @@ namespace Spine {
 		/// animations (every animation then lasts DefaultDuration and has no events).
 		/// </summary>
 		internal static SkeletonData ReadJson (string name, string json) {
-			SkeletonData data = new SkeletonData(name);
+			SkeletonData data = new SkeletonData();
 			if (string.IsNullOrWhiteSpace(json)) return data;
 			try {
 				using (JsonDocument doc = JsonDocument.Parse(json)) {
@@ -116,10 +114,6 @@ namespace Spine {
 					last = Math.Max(last, LastTime(item));
 			}
 			return last;
-		}
-
-		public override string ToString () {
-			return name ?? base.ToString();
 		}
 	}
 }

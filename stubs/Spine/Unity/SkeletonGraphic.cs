@@ -1,5 +1,4 @@
 // Stand-in for spine-unity's Spine.Unity.SkeletonGraphic: a Spine art shown as a UI Graphic; it owns a Skeleton and an AnimationState and advances the animations each frame (nothing is drawn).
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -10,8 +9,7 @@ namespace Spine.Unity {
 		/// <summary>Multiplies the frame time the animations advance by.</summary>
 		public float timeScale = 1f;
 
-		[NonSerialized] Skeleton skeleton;
-		[NonSerialized] AnimationState state;
+		readonly SkeletonInstance instance = new SkeletonInstance();
 
 		public SkeletonDataAsset SkeletonDataAsset { get { return skeletonDataAsset; } }
 
@@ -19,52 +17,37 @@ namespace Spine.Unity {
 		public Skeleton Skeleton {
 			get {
 				Initialize(false);
-				return skeleton;
+				return instance.skeleton;
 			}
 		}
 
-		/// <summary>The animation state; null until a skeletonDataAsset has been set and initialized.</summary>
+		/// <summary>The animation state, built as Skeleton is; null without a skeletonDataAsset.</summary>
 		public AnimationState AnimationState {
 			get {
 				Initialize(false);
-				return state;
+				return instance.state;
 			}
-		}
-
-		/// <summary>Whether the skeleton was built from the data of the current skeletonDataAsset.</summary>
-		bool IsValid {
-			get { return skeleton != null && skeletonDataAsset != null && skeletonDataAsset.GetSkeletonData(true) == skeleton.data; }
 		}
 
 		/// <summary>The name of the animation on track 0, or null.</summary>
 		public string AnimationName {
 			get {
-				TrackEntry entry = state != null ? state.GetCurrent(0) : null;
+				TrackEntry entry = instance.state != null ? instance.state.GetCurrent(0) : null;
 				return entry != null ? entry.Animation.name : null;
 			}
 		}
 
-		/// <summary>
-		/// Builds a new Skeleton and AnimationState from skeletonDataAsset (handlers added to the old
-		/// state are not carried over). Without overwrite nothing happens while IsValid. Without a
-		/// skeletonDataAsset nothing happens.
-		/// </summary>
+		/// <summary>As SkeletonInstance.Initialize.</summary>
 		public void Initialize (bool overwrite) {
-			if (IsValid && !overwrite) return;
-			if (skeletonDataAsset == null) return;
-			SkeletonData data = skeletonDataAsset.GetSkeletonData(false);
-			if (data == null) return;
-			skeleton = new Skeleton(data);
-			state = new AnimationState(data);
+			instance.Initialize(skeletonDataAsset, overwrite);
 		}
 
 		void Awake () {
-			if (skeletonDataAsset != null) Initialize(false);
+			Initialize(false);
 		}
 
 		void Update () {
-			if (state == null) return;
-			state.Update(Time.deltaTime * timeScale);
+			instance.Update(Time.deltaTime * timeScale);
 		}
 	}
 }

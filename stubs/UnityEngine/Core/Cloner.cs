@@ -117,7 +117,7 @@ namespace UnityEngine
 			if (map.TryGetValue(value, out mapped)) return mapped;
 			if (value is Object) return value;
 			Type type = value.GetType();
-			if (type.IsPrimitive || type.IsEnum || value is string || type.IsValueType) return value;
+			if (type.IsValueType || value is string) return value;
 			if (value is Delegate) { ok = false; return null; }
 			if (depth >= MaxDepth) { ok = engine; return value; }
 

@@ -49,7 +49,6 @@ namespace UnityEngine
 		static bool Ready(Coroutine c)
 		{
 			object w = c.waitOn;
-			if (w == null) return Time.frameCount > c.waitFrame;
 			if (w is WaitForSeconds) return Time.frameCount > c.waitFrame && Time.time + 1e-4f >= c.waitUntil;
 			if (w is WaitForEndOfFrame) return c.endOfFrame;
 			Coroutine other = w as Coroutine;

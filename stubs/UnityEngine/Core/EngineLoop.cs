@@ -1,4 +1,4 @@
-// Stand-in for the Unity player loop: the host's hooks (Configure, RegisterScene, Frame, Run, Roots, TrackRealtime, Reset) and the frame order Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, destroys, OnGUI, end of frame.
+// Stand-in for the Unity player loop: the host's hooks (Configure, RegisterScene, Frame, Run, Roots, Reset), TrackRealtime for web requests, and the frame order Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, destroys, OnGUI, end of frame.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -16,8 +16,6 @@ namespace UnityEngine
 
 		/// <summary>Raised at the start of each frame, after time advanced.</summary>
 		public static event Action BeforeFrame;
-		/// <summary>Raised at the end of each frame.</summary>
-		public static event Action AfterFrame;
 		/// <summary>Raised by Reset, after the objects are gone, so other stand-in parts can clear their own state.</summary>
 		public static event Action Resetting;
 
@@ -38,7 +36,7 @@ namespace UnityEngine
 			SceneManager.Register(sceneName, rootScripts);
 		}
 
-		/// <summary>Root objects of the active scene (and of other loaded scenes) and of DontDestroyOnLoad.</summary>
+		/// <summary>Root objects of the active scene and of DontDestroyOnLoad.</summary>
 		public static IEnumerable<GameObject> Roots()
 		{
 			return SceneManager.AllRoots();
@@ -82,7 +80,6 @@ namespace UnityEngine
 				RunDestroys();
 				Lifecycle.GUIPass(behaviours.ToArray());
 				Coroutines.Pass(true);
-				Raise(AfterFrame);
 				behaviours.RemoveAll(b => b.destroyed);
 			}
 			finally

@@ -171,12 +171,10 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		void CollectInChildren<T>(bool includeInactive, List<T> list)
+		/// <summary>The components of type T here and below, going only into children that are active themselves unless includeInactive.</summary>
+		internal void CollectInChildren<T>(bool includeInactive, List<T> list)
 		{
-			foreach (Component c in components)
-			{
-				if (!c.destroyed && c is T) list.Add((T)(object)c);
-			}
+			list.AddRange(GetComponents<T>());
 			foreach (Transform child in tf.children)
 			{
 				if (includeInactive || child.go.activeSelfFlag) child.go.CollectInChildren(includeInactive, list);

@@ -125,30 +125,11 @@ namespace UnityEngine
 			if (b.enabledFlag) Enable(mb); else Disable(mb);
 		}
 
-		/// <summary>The behaviours of go and of its descendants whose own activeSelf chain down from go is on.</summary>
-		static List<MonoBehaviour> Subtree(GameObject go)
-		{
-			List<MonoBehaviour> list = new List<MonoBehaviour>();
-			Collect(go, list);
-			return list;
-		}
-
-		static void Collect(GameObject go, List<MonoBehaviour> list)
-		{
-			foreach (Component c in go.components)
-			{
-				MonoBehaviour mb = c as MonoBehaviour;
-				if ((object)mb != null && !mb.destroyed) list.Add(mb);
-			}
-			foreach (Transform child in go.transform.children)
-			{
-				if (child.go.activeSelfFlag) Collect(child.go, list);
-			}
-		}
-
 		internal static void HierarchyActiveChanged(GameObject go, bool active)
 		{
-			List<MonoBehaviour> list = Subtree(go);
+			// the behaviours of go and of its descendants whose own activeSelf chain down from go is on
+			List<MonoBehaviour> list = new List<MonoBehaviour>();
+			go.CollectInChildren(false, list);
 			if (active)
 			{
 				foreach (MonoBehaviour mb in list)
@@ -172,20 +153,9 @@ namespace UnityEngine
 		/// <summary>OnDisable and OnDestroy for the behaviours of a hierarchy that is going away.</summary>
 		internal static void Destroying(GameObject go)
 		{
-			List<MonoBehaviour> list = new List<MonoBehaviour>();
-			CollectAll(go, list);
+			MonoBehaviour[] list = go.GetComponentsInChildren<MonoBehaviour>(true);
 			foreach (MonoBehaviour mb in list) Disable(mb);
 			foreach (MonoBehaviour mb in list) DestroyingOne(mb);
-		}
-
-		static void CollectAll(GameObject go, List<MonoBehaviour> list)
-		{
-			foreach (Component c in go.components)
-			{
-				MonoBehaviour mb = c as MonoBehaviour;
-				if ((object)mb != null && !mb.destroyed) list.Add(mb);
-			}
-			foreach (Transform child in go.transform.children) CollectAll(child.go, list);
 		}
 
 		internal static void DestroyingOne(MonoBehaviour mb)

@@ -20,8 +20,6 @@ namespace UnityEngine
 		internal virtual string GetName() { return objName; }
 		internal virtual void SetName(string value) { objName = value ?? ""; }
 
-		public int GetInstanceID() { return id; }
-
 		internal void NewId() { id = ++nextId; }
 
 		static bool IsAlive(Object o) { return !o.destroyed; }
@@ -107,10 +105,8 @@ namespace UnityEngine
 			foreach (GameObject go in EngineLoop.AllSceneObjects())
 			{
 				if (!go.activeInHierarchy) continue;
-				foreach (Component c in go.components)
-				{
-					if (!c.destroyed && type.IsInstanceOfType(c)) return c;
-				}
+				Component c = go.Find(type);
+				if ((object)c != null) return c;
 			}
 			return null;
 		}
@@ -125,11 +121,7 @@ namespace UnityEngine
 			List<T> list = new List<T>();
 			foreach (GameObject go in EngineLoop.AllSceneObjects())
 			{
-				if (!go.activeInHierarchy) continue;
-				foreach (Component c in go.components)
-				{
-					if (!c.destroyed && c is T) list.Add((T)(Object)c);
-				}
+				if (go.activeInHierarchy) list.AddRange(go.GetComponents<T>());
 			}
 			return list.ToArray();
 		}

@@ -51,8 +51,6 @@ namespace UnityEngine
 
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
-		public static int GetInt(string key) { return GetInt(key, 0); }
-
 		public static int GetInt(string key, int defaultValue)
 		{
 			JsonElement e;

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	public static class Resources
 	{
-		static readonly string[] textExtensions = { ".txt", ".json", ".bytes", ".csv", ".xml", ".html", ".htm", ".yaml", ".fnt" };
+		static readonly string[] textExtensions = { ".txt", ".json", ".bytes" };
 		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 
 		internal static void Reset() { cache.Clear(); }
@@ -137,8 +137,8 @@ namespace UnityEngine
 			Debug.LogError("Resources: no field '" + field[0] + "' for " + path);
 		}
 
-		/// <summary>The scripts a view lists, one a line; a line "field[N]" gives an array field of the scripts N elements instead of the usual number; a line "field: a b c" names an array field's elements (as many as named) or puts scripts on a field's object.</summary>
-		/// A line "field in a/b" makes the field's objects (of any script the view adds) under that script's child a/b, as the prefab nests them.
+		/// <summary>The scripts a view lists, one a line; a line "field[N]" gives an array field of the scripts N elements instead of the usual number; a line "field: a b c" names an array field's elements (as many as named) or puts scripts on a field's object.
+		/// A line "field in a/b" makes the field's objects (of any script the view adds) under that script's child a/b, as the prefab nests them.</summary>
 		static List<Type> ReadView(string file, string path, Dictionary<string, int> sizes, List<string[]> fields, Dictionary<string, string> parents)
 		{
 			List<Type> scripts = new List<Type>();

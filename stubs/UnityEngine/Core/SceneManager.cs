@@ -1,11 +1,9 @@
-// Stand-in for Unity's UnityEngine.SceneManagement (SceneManager, Scene, LoadSceneMode): scenes come from the host's table (EngineLoop.RegisterScene); loading one destroys the old roots not kept by DontDestroyOnLoad and creates the scene's root scripts.
+// Stand-in for Unity's UnityEngine.SceneManagement (SceneManager, Scene): scenes come from the host's table (EngineLoop.RegisterScene); loading one destroys the old roots not kept by DontDestroyOnLoad and creates the scene's root scripts.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single, Additive }
-
 	internal sealed class SceneData
 	{
 		public string name;
@@ -27,7 +25,6 @@ namespace UnityEngine.SceneManagement
 		static SceneData active, dontDestroy;
 		static readonly List<KeyValuePair<AsyncOperation, string>> pending = new List<KeyValuePair<AsyncOperation, string>>();
 
-		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 		public static event Action<Scene, Scene> activeSceneChanged;
 
 		public static Scene GetActiveScene() { return new Scene(Active); }
@@ -93,7 +90,6 @@ namespace UnityEngine.SceneManagement
 				new GameObject(script.Name).AddComponent(script);
 			}
 			EngineLoop.Raise(activeSceneChanged, new Scene(old), new Scene(scene));
-			EngineLoop.Raise(sceneLoaded, new Scene(scene), LoadSceneMode.Single);
 		}
 
 		// ---- roots ----
@@ -145,7 +141,6 @@ namespace UnityEngine.SceneManagement
 			table.Clear();
 			pending.Clear();
 			active = dontDestroy = null;
-			sceneLoaded = null;
 			activeSceneChanged = null;
 		}
 	}

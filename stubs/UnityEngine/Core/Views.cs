@@ -94,9 +94,7 @@ namespace UnityEngine
 					Transform at = level == 0 && parents != null && parents.TryGetValue(f.Name, out parent) ? owner.Find(parent) : owner;
 					int count;
 					if (sizes == null || !sizes.TryGetValue(f.Name, out count)) count = ListSize;
-					// a GameObject field that another field's "in" already made (as its parent) is that object
-					object value = f.FieldType == typeof(GameObject) && (object)at == owner && parents != null && parents.ContainsValue(f.Name)
-						? owner.Find(f.Name).gameObject : Make(f.FieldType, f.Name, at, level, count);
+					object value = Make(f.FieldType, f.Name, at, level, count);
 					if (value != null) f.SetValue(target, value);
 					continue;
 				}
@@ -144,14 +142,11 @@ namespace UnityEngine
 			return null;
 		}
 
+		/// <summary>The field's object is owner's child of that name: one already there (made for a view's "in" path) or a new one.</summary>
 		static Object MakeObject(Type type, string name, Transform owner)
 		{
-			// a child of that name already there (made for a view's "in" path) is the field's object
-			Transform existing = null;
-			foreach (Transform child in owner.children)
-				if (child.name == name) { existing = child; break; }
-			if (type == typeof(GameObject)) return (existing ?? MakeChild(owner, name)).gameObject;
-			if (typeof(Transform).IsAssignableFrom(type)) return existing ?? MakeChild(owner, name);
+			if (type == typeof(GameObject)) return owner.Find(name).gameObject;
+			if (typeof(Transform).IsAssignableFrom(type)) return owner.Find(name);
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				// a field of an abstract engine type (LayoutGroup) holds some concrete one in the prefab
@@ -166,8 +161,8 @@ namespace UnityEngine
 						if ((object)mine != null) return mine;
 					}
 				}
-				if ((object)existing != null) return existing.go.Find(type) ?? existing.gameObject.AddComponent(type);
-				return MakeChild(owner, name).gameObject.AddComponent(type);
+				Transform child = owner.Find(name);
+				return child.go.Find(type) ?? child.gameObject.AddComponent(type);
 			}
 			return Placeholder(type, name);
 		}

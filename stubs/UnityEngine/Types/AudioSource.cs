@@ -1,21 +1,11 @@
-// Stand-in for Unity's UnityEngine.AudioSource: plays nothing audible, but keeps its clip, volume and loop, knows
-// whether it is still playing (a clip lasts one second of unscaled virtual time) and records every clip it starts.
-using System.Collections.Generic;
-
+// Stand-in for Unity's UnityEngine.AudioSource: plays nothing audible, but keeps its clip, volume and loop, and knows
+// whether it is still playing (a clip lasts one second of unscaled virtual time).
 namespace UnityEngine
 {
 	public class AudioSource : Behaviour
 	{
 		/// <summary>How long a clip plays: the clips here are blank placeholders without a length of their own.</summary>
 		const float ClipSeconds = 1f;
-
-		/// <summary>Every clip started by any source, oldest first, as "object name: clip name" (host and tests read it).</summary>
-		public static readonly List<string> PlayLog = new List<string>();
-
-		static AudioSource()
-		{
-			EngineLoop.Resetting += () => PlayLog.Clear();
-		}
 
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
@@ -55,7 +45,6 @@ namespace UnityEngine
 			paused = false;
 			playingClip = clip;
 			startTime = Time.unscaledTime;
-			PlayLog.Add(gameObject.name + ": " + clip.name);
 		}
 
 		public void Stop()

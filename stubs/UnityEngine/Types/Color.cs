@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Color and Color32: float and byte RGBA colours, the named colours and the conversions between them.
+// Stand-in for Unity's UnityEngine.Color and Color32: float and byte RGBA colours, the named colours, Color32 to Color, and ColorUtility's HTML colours.
 using System;
 
 namespace UnityEngine
@@ -44,17 +44,10 @@ namespace UnityEngine
 
 		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 
-		public static implicit operator Color32(Color c)
-		{
-			return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-		}
-
 		public static implicit operator Color(Color32 c)
 		{
 			return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
 		}
-
-		static byte ToByte(float f) { return (byte)Math.Round(Mathf.Clamp01(f) * 255f); }
 
 		public override string ToString() { return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a); }
 	}

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0,
 		Escape = 27,
 		F1 = 282,
 	}
@@ -11,22 +10,13 @@ namespace UnityEngine
 	public enum TextAnchor
 	{
 		UpperLeft = 0,
-		UpperCenter = 1,
-		UpperRight = 2,
-		MiddleLeft = 3,
 		MiddleCenter = 4,
 		MiddleRight = 5,
-		LowerLeft = 6,
-		LowerCenter = 7,
-		LowerRight = 8,
 	}
 
 	public enum FontStyle
 	{
 		Normal = 0,
-		Bold = 1,
-		Italic = 2,
-		BoldAndItalic = 3,
 	}
 
 	public enum PlayMode

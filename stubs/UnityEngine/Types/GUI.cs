@@ -41,7 +41,8 @@ namespace UnityEngine
 			pressed = null;
 		}
 
-		static string Quote(string s)
+		/// <summary>s in double quotes, with line breaks and quotes escaped (also for the host's show).</summary>
+		internal static string Quote(string s)
 		{
 			return "\"" + (s ?? "").Replace("\r", "").Replace("\n", "\\n").Replace("\"", "\\\"") + "\"";
 		}

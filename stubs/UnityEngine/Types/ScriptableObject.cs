@@ -11,13 +11,10 @@ namespace UnityEngine
 		/// </summary>
 		public static ScriptableObject CreateInstance(string className)
 		{
-			foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+			Type t = Views.FindType(className);
+			if (t != null && typeof(ScriptableObject).IsAssignableFrom(t) && !t.IsAbstract)
 			{
-				Type t = asm.GetType(className, false);
-				if (t != null && typeof(ScriptableObject).IsAssignableFrom(t) && !t.IsAbstract)
-				{
-					return (ScriptableObject)Activator.CreateInstance(t, true);
-				}
+				return (ScriptableObject)Activator.CreateInstance(t, true);
 			}
 			Debug.LogError("Instance of " + className + " couldn't be created because there is no script with that name.");
 			return null;

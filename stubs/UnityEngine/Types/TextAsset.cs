@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.TextAsset: a text or binary file loaded as an asset (text and bytes).
+// Stand-in for Unity's UnityEngine.TextAsset: a text file loaded as an asset.
 using System.Text;
 
 namespace UnityEngine
@@ -9,14 +9,12 @@ namespace UnityEngine
 
 		public TextAsset() { }
 
-		/// <summary>Used by the loaders for .bytes files, whose content is not text.</summary>
+		/// <summary>The content of a file Resources found; text reads it as UTF-8.</summary>
 		public TextAsset(byte[] bytes)
 		{
 			data = bytes ?? new byte[0];
 		}
 
 		public string text { get { return Encoding.UTF8.GetString(data); } }
-
-		public byte[] bytes { get { return (byte[])data.Clone(); } }
 	}
 }

@@ -61,18 +61,15 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>A form's fields are not kept: the only form the game fills goes to the Facebook stand-in, which sends nothing.</summary>
 	public class WWWForm
 	{
-		readonly List<KeyValuePair<string, object>> fields = new List<KeyValuePair<string, object>>();
-
 		public void AddField(string fieldName, string value)
 		{
-			fields.Add(new KeyValuePair<string, object>(fieldName, value));
 		}
 
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName)
 		{
-			fields.Add(new KeyValuePair<string, object>(fieldName, contents));
 		}
 	}
 }

@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+	public enum RenderMode { ScreenSpaceCamera = 1, WorldSpace = 2 }
 
 	public sealed class Canvas : Behaviour
 	{
@@ -26,9 +26,9 @@ namespace UnityEngine.UI
 {
 	public class CanvasScaler : UIBehaviour
 	{
-		public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
+		public enum ScaleMode { ScaleWithScreenSize = 1 }
 
-		public enum ScreenMatchMode { MatchWidthOrHeight = 0, Expand = 1, Shrink = 2 }
+		public enum ScreenMatchMode { MatchWidthOrHeight = 0 }
 
 		public ScaleMode uiScaleMode { get; set; }
 

@@ -1,6 +1,4 @@
-// Stand-in for Unity's UnityEngine.EventSystems core: UIBehaviour, EventSystem, BaseEventData, PointerEventData.
-using System.Collections.Generic;
-
+// Stand-in for Unity's UnityEngine.EventSystems core: UIBehaviour, BaseEventData, PointerEventData.
 namespace UnityEngine.EventSystems
 {
 	/// <summary>Base of the UI components; gets the MonoBehaviour lifecycle.</summary>
@@ -9,36 +7,13 @@ namespace UnityEngine.EventSystems
 		public virtual bool IsActive() { return isActiveAndEnabled; }
 	}
 
-	/// <summary>The scene's event system; the host's taps go through HostUI, so it only names the current one.</summary>
-	public class EventSystem : UIBehaviour
-	{
-		static readonly List<EventSystem> systems = new List<EventSystem>();
-
-		/// <summary>The first enabled event system, or null when the scene has none.</summary>
-		public static EventSystem current
-		{
-			get { return systems.Count > 0 ? systems[0] : null; }
-		}
-
-		protected virtual void OnEnable() { systems.Add(this); }
-
-		protected virtual void OnDisable() { systems.Remove(this); }
-	}
-
 	public class BaseEventData
 	{
-		public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
-
-		public EventSystem eventSystem { get; private set; }
 	}
 
+	/// <summary>The host's taps (HostUI) do not move: delta stays zero.</summary>
 	public class PointerEventData : BaseEventData
 	{
-		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-
-		public GameObject pointerEnter { get; set; }
-		public GameObject pointerPress { get; set; }
-		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
 	}
 }

@@ -15,8 +15,6 @@ namespace UnityEngine.EventSystems
 			return result;
 		}
 
-		public static readonly EventFunction<IPointerEnterHandler> pointerEnterHandler = (h, d) => h.OnPointerEnter(ValidateEventData<PointerEventData>(d));
-		public static readonly EventFunction<IPointerExitHandler> pointerExitHandler = (h, d) => h.OnPointerExit(ValidateEventData<PointerEventData>(d));
 		public static readonly EventFunction<IPointerDownHandler> pointerDownHandler = (h, d) => h.OnPointerDown(ValidateEventData<PointerEventData>(d));
 		public static readonly EventFunction<IPointerUpHandler> pointerUpHandler = (h, d) => h.OnPointerUp(ValidateEventData<PointerEventData>(d));
 		public static readonly EventFunction<IPointerClickHandler> pointerClickHandler = (h, d) => h.OnPointerClick(ValidateEventData<PointerEventData>(d));
@@ -57,11 +55,9 @@ namespace UnityEngine.EventSystems
 		/// <summary>Executes on root or on the first parent that handles T; returns the object that handled it.</summary>
 		public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
 		{
-			for (Transform t = root == null ? null : root.transform; t != null; t = t.parent)
-			{
-				if (Execute(t.gameObject, eventData, callbackFunction)) return t.gameObject;
-			}
-			return null;
+			GameObject handler = GetEventHandler<T>(root);
+			Execute(handler, eventData, callbackFunction);
+			return handler;
 		}
 
 		public static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler

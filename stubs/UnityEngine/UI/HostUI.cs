@@ -1,7 +1,6 @@
 // Host hooks of the UI stand-in (not a Unity type): the host's tap, type and show commands act on UI objects (and on the
 // immediate-mode GUI's buttons) through these, the way the Unity player's input module and screen would.
 using System.Collections.Generic;
-using System.Text;
 using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
@@ -9,7 +8,7 @@ namespace UnityEngine.EventSystems
 	public static class HostUI
 	{
 		/// <summary>
-		/// A finger press and release on go: pointer enter, down, up, click and exit, as Unity's touch input sends them
+		/// A finger press and release on go: pointer down, up and click, as Unity's touch input sends them
 		/// (down and click go to go or the first parent handling them, so a Button, Toggle or the game's listeners answer).
 		/// A tap does not land when go's elements all have raycastTarget off. Scripts on go itself get OnMouseDown and OnMouseUp.
 		/// </summary>
@@ -21,27 +20,16 @@ namespace UnityEngine.EventSystems
 				Debug.Log("HostUI: tap on " + go.name + " lands on nothing (raycastTarget is off)");
 				return false;
 			}
-			List<GameObject> hovered = new List<GameObject>();
-			for (Transform t = go.transform; t != null; t = t.parent) hovered.Add(t.gameObject);
-
-			Vector3 world = go.transform.position;
-			PointerEventData data = new PointerEventData(EventSystem.current)
-			{
-				position = new Vector2(world.x, world.y),
-				pointerEnter = go,
-			};
-			foreach (GameObject h in hovered) ExecuteEvents.Execute(h, data, ExecuteEvents.pointerEnterHandler);
-
+			PointerEventData data = new PointerEventData();
 			// down goes to the first handler up from go; the press belongs to it, or else to the click handler
 			GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
-			data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler) ?? clickHandler;
-			if (data.pointerPress == null) Debug.Log("HostUI: nothing at " + go.name + " or above answers a tap");
+			GameObject press = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler) ?? clickHandler;
+			if (press == null) Debug.Log("HostUI: nothing at " + go.name + " or above answers a tap");
 
-			ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
-			if (data.pointerPress != null && data.pointerPress == clickHandler)
-				ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerClickHandler);
+			ExecuteEvents.Execute(press, data, ExecuteEvents.pointerUpHandler);
+			if (press != null && press == clickHandler)
+				ExecuteEvents.Execute(press, data, ExecuteEvents.pointerClickHandler);
 
-			foreach (GameObject h in hovered) ExecuteEvents.Execute(h, data, ExecuteEvents.pointerExitHandler);
 			// the mouse messages Unity sends to the scripts of a pressed object with a collider (a rope to pull)
 			foreach (string message in new[] { "OnMouseDown", "OnMouseUp" })
 			{
@@ -63,7 +51,7 @@ namespace UnityEngine.EventSystems
 			return false;
 		}
 
-		/// <summary>Types text into the InputField on go (or its first parent having one): onValueChanged if it changes, then onEndEdit.</summary>
+		/// <summary>Types text into the InputField on go (or its first parent having one), then raises onEndEdit.</summary>
 		public static bool Type(GameObject go, string text)
 		{
 			InputField field = go == null ? null : go.GetComponentInParent<InputField>();
@@ -94,8 +82,8 @@ namespace UnityEngine.EventSystems
 			{
 				Behaviour b = c as Behaviour;
 				if ((object)b != null && !b.enabled) continue;
-				if (c is InputField) parts.Add("input=" + Quote(((InputField)c).text));
-				else if (c is Text) parts.Add(Quote(((Text)c).text));
+				if (c is InputField) parts.Add("input=" + GUI.Quote(((InputField)c).text));
+				else if (c is Text) parts.Add(GUI.Quote(((Text)c).text));
 				else if (c is Toggle) parts.Add(((Toggle)c).isOn ? "toggle=on" : "toggle=off");
 				else if (c is Button) parts.Add(((Button)c).IsInteractable() ? "button" : "button=disabled");
 				else if (c is Image && ((Image)c).sprite != null) parts.Add("image=" + ((Image)c).sprite.name);
@@ -121,22 +109,9 @@ namespace UnityEngine.EventSystems
 		/// <summary>Presses the immediate-mode GUI button of that label for the next OnGUI pass; false when the last pass drew none.</summary>
 		public static bool TapGUI(string label)
 		{
-			if (!GUI.Drawn.Contains("button " + Quote(label))) return false;
+			if (!GUI.Drawn.Contains("button " + GUI.Quote(label))) return false;
 			GUI.Press(label);
 			return true;
-		}
-
-		static string Quote(string s)
-		{
-			StringBuilder sb = new StringBuilder("\"");
-			foreach (char ch in s)
-			{
-				if (ch == '\n') sb.Append("\\n");
-				else if (ch == '\r') continue;
-				else if (ch == '"') sb.Append("\\\"");
-				else sb.Append(ch);
-			}
-			return sb.Append('"').ToString();
 		}
 	}
 }

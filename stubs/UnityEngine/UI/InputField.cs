@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI.InputField: the text typed in a field, onValueChanged when it changes and onEndEdit when editing ends.
+// Stand-in for Unity's UnityEngine.UI.InputField: the text typed in a field and onEndEdit when editing ends.
 using System;
 using UnityEngine.Events;
 
@@ -9,18 +9,12 @@ namespace UnityEngine.UI
 		[Serializable]
 		public class SubmitEvent : UnityEvent<string> { }
 
-		[Serializable]
-		public class OnChangeEvent : UnityEvent<string> { }
-
 		[SerializeField] string m_Text = "";
 		[SerializeField] bool m_ReadOnly;
 		[SerializeField] Text m_TextComponent;
 		SubmitEvent m_OnEndEdit = new SubmitEvent();
-		OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
 		public SubmitEvent onEndEdit { get { return m_OnEndEdit; } }
-
-		public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } }
 
 		/// <summary>A read-only field takes no typing (HostUI.Type honours it); code may still set its text.</summary>
 		public bool readOnly
@@ -48,7 +42,6 @@ namespace UnityEngine.UI
 			set { m_TextComponent = value; }
 		}
 
-		/// <summary>Setting a different text raises onValueChanged.</summary>
 		public string text
 		{
 			get { return m_Text; }
@@ -58,7 +51,6 @@ namespace UnityEngine.UI
 				if (m_Text == value) return;
 				m_Text = value;
 				if (m_TextComponent != null || GetComponents<Text>().Length > 0) textComponent.text = m_Text;
-				m_OnValueChanged.Invoke(m_Text);
 			}
 		}
 	}

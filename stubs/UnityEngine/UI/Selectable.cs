@@ -18,19 +18,11 @@ namespace UnityEngine.UI
 		public virtual bool IsInteractable() { return m_Interactable; }
 	}
 
+	/// <summary>A button takes the click on it (its parents' handlers do not get it); the game listens through its own EventListener, not onClick.</summary>
 	public class Button : Selectable, IPointerClickHandler
 	{
-		[Serializable]
-		public class ButtonClickedEvent : UnityEvent { }
-
-		ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-		public ButtonClickedEvent onClick { get { return m_OnClick; } }
-
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
-			if (!IsActive() || !IsInteractable()) return;
-			m_OnClick.Invoke();
 		}
 	}
 

@@ -33,17 +33,6 @@ namespace UnityEngine.Events
 	}
 
 	[Serializable]
-	public class UnityEvent : UnityEventBase
-	{
-		public void AddListener(UnityAction call) { AddCall(call); }
-
-		public void Invoke()
-		{
-			foreach (Delegate call in Calls()) ((UnityAction)call)();
-		}
-	}
-
-	[Serializable]
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { AddCall(call); }

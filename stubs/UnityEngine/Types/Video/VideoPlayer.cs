@@ -4,10 +4,8 @@ namespace UnityEngine.Video
 {
 	public enum VideoAudioOutputMode
 	{
-		None = 0,
 		AudioSource = 1,
 		Direct = 2,
-		APIOnly = 3,
 	}
 
 	public class VideoPlayer : Behaviour
