@@ -470,7 +470,9 @@ public class Jobs_Social
 		Assert.Contains("1/countText  \"10000\"", obtained);
 		Assert.Contains("mat_weapon_1/countText  \"5\"", obtained);
 
-		game.Do("tap " + Popup + "Popup_CommonObtain/confirm_Obj", "wait 1", "tap " + Items + "mat_cloth_1", "wait 1",
+		game.Do("tap " + Popup + "Popup_CommonObtain/confirm_Obj", "wait 1");
+		Assert.Contains("gift_box_1/countText  \"2\"", game.Show(Items));
+		game.Do("tap " + Items + "mat_cloth_1", "wait 1",
 			"tap " + Popup + "Popup_ItemInfo/sell_btn", "wait 1", "tap " + Popup + "Popup_UniversalExchange/addBtnObj", "wait 0.2");
 		Assert.Contains("exchangeAmountText  \"2\"", game.Show(Popup + "Popup_UniversalExchange"));
 		// at the most held, + takes no tap

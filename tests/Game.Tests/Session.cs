@@ -35,8 +35,7 @@ public sealed class Session : IDisposable
 	{
 		Engine.Boot();
 		Console.SetOut(Output);
-		string data = Path.Combine(Engine.Root, "stubs", "GameServer", "data");
-		string[] dirs = scenario == null ? new[] { data } : new[] { Path.Combine(Engine.Root, "stubs", "GameServer", "scenarios", scenario), data };
+		string[] dirs = GameServer.Server.Folders(Path.Combine(Engine.Root, "stubs", "GameServer", "data"), scenario);
 		var probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
