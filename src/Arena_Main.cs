@@ -249,6 +249,7 @@ public class Arena_Main : GamePanel, IReset {
             // 沒挑戰次數
             if (buyCount >= vipChallengeCount)
             {
+                PanelManager.Instance.SetPopPanelInfo(ENUM.PopPanelType.VIPTips, Localization.GetString("016000012"));
                 PanelManager.Instance.ShowPopPanel(ENUM.PopPanelType.VIPTips);
             }
             else if(totalCoin >= costValue)

@@ -356,7 +356,7 @@ public class Collection_Main : GamePanel
             {
                 obtainItemList[i] = new CLASS.ItemInfo(rewardArray[i].reward_id, (ENUM.ItemOneSlotType)rewardArray[i].reward_type, rewardArray[i].quantity, rewardArray[i].reward_lv);
             }
-            MonoBehaviourSingleton<GameManager>.Instance.ShowCommonObtain(obtainItemList);
+            MonoBehaviourSingleton<GameManager>.Instance.ShowCommonObtain(obtainItemList, true);
 
             // Refreshes claimed keys from the server before ResetState redraws the button state.
             MonoBehaviourSingleton<GameAPI>.Instance.System_Collect_Info(ResetState);

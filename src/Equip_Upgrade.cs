@@ -233,7 +233,7 @@ public class Equip_Upgrade : MonoBehaviourExtend
                 {
                     // Only the counts change here; the slot objects are the ones built in
                     // SetEnchantInfo.
-                    specialitemlist[i].GetComponent<Item_OneSlot2>().UpdateCountText(MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(expName + (i + 1)));
+                    specialitemlist[i].GetComponent<Item_OneSlot2>().UpdateCountText(MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(expName + (i + 1)), true);
                 }
 
                 RefreshSpecialEquipExpUI();
@@ -464,7 +464,7 @@ public class Equip_Upgrade : MonoBehaviourExtend
                     // Update ITEM ONE SLOT UI
                     for (int i = 0; i < specialitemlist.Count; i++)
                     {
-                        specialitemlist[i].GetComponent<Item_OneSlot2>().UpdateCountText(MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(expName + (i + 1)));
+                        specialitemlist[i].GetComponent<Item_OneSlot2>().UpdateCountText(MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(expName + (i + 1)), true);
                     }
                 }
             }
@@ -590,9 +590,8 @@ public class Equip_Upgrade : MonoBehaviourExtend
         }
         starUpbeforeName.text = Localization.GetString(MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Data_Seldom().equip_data.GetData(beforeEquip.name).name);
         starUpafterName.text = Localization.GetString(MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Data_Seldom().equip_data.GetData(afterEquip.name).name);
-        // The stone slot reads the cost column for the equipment's own type. OnClickStarUp instead
-        // charges stone_cost through EquipType.Count.
-        starUpItem2.GetComponent<Item_OneSlot2>().SetInfo(RARITY_STONE, MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(RARITY_STONE), GetRarityUpCost(m_EquipInfo.type, GetRarityUpLevel(m_EquipInfo.star_level))).EnableLongPressShowItemDetail();
+        // The stone slot reads stone_cost through EquipType.Count, as OnClickStarUp charges it.
+        starUpItem2.GetComponent<Item_OneSlot2>().SetInfo(RARITY_STONE, MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(RARITY_STONE), GetRarityUpCost(ENUM.EquipType.Count, GetRarityUpLevel(m_EquipInfo.star_level))).EnableLongPressShowItemDetail();
         EventListener.Get(starUpItem2).onClick = OnClickMaterial;
     }
     /// <summary>
@@ -968,7 +967,7 @@ public class Equip_Upgrade : MonoBehaviourExtend
     /// <summary>
     /// 接受降星的請求
     /// </summary>
-    public void AcceptDownGrade()
+    public void AcceptDownGrade(UnityEngine.Events.UnityAction refund)
     {
         // The cost is read from the rarity row of the current star level.
         int cost = (int)m_EquipRarityData.GetData(m_EquipInfo.star_level.ToString()).quartz_cost;
@@ -982,7 +981,7 @@ public class Equip_Upgrade : MonoBehaviourExtend
         // star-down cost. A total exactly equal to the cost is refused.
         if (totalQuartz > cost)
         {
-            MonoBehaviourSingleton<GameAPI>.Instance.Player_Equip_Star_Down(Utility.LoadInt(m_EquipInfo.charID), (int)m_EquipInfo.type, OnPlayerEquipStarDown);
+            MonoBehaviourSingleton<GameAPI>.Instance.Player_Equip_Star_Down(Utility.LoadInt(m_EquipInfo.charID), (int)m_EquipInfo.type, OnPlayerEquipStarDown, true, refund);
         }
         else
             MonoBehaviourSingleton<PanelManager>.Instance.ShowToastMessage(Localization.GetString("1007"), 1f);
@@ -996,6 +995,8 @@ public class Equip_Upgrade : MonoBehaviourExtend
     {
         if (isSuccess)
         {
+            // The confirm popup's refund is granted only once the server reports success.
+            ((UnityEngine.Events.UnityAction)userData)();
             // The star level is only lowered after the server reports success.
             m_EquipInfo.star_level -= 1;
             // Index 2 of equip_info is the star level, written before SetEquipInfo redraws.

@@ -96,10 +96,10 @@ public class Event_ReceiveAP_OneSlot : MonoBehaviour, IReset
 		{
 			if (isSuccess)
 			{
-				// Every successful claim, normal or paid, bumps reclaim_count, so the next paid
-				// claim costs the next array entry. Sibling slots only show the new price once
-				// they are refreshed.
-				GameAPI.Instance.GetEvent_Get_Ap_List().reclaim_count += 1;
+				// Only a paid make-up bumps reclaim_count, so the next paid claim costs the next
+				// array entry. Sibling slots only show the new price once they are refreshed.
+				if (buttonReceiveStatus == BUTTON_RECEVIE_STATUS.PATCH_RECEIVE)
+					GameAPI.Instance.GetEvent_Get_Ap_List().reclaim_count += 1;
 				eventApRewardListData.status = (int)BUTTON_RECEVIE_STATUS.RECEIVED;
 				PanelManager.Instance.GetPanelScript<Event_Main>(ENUM.GamePanelType.Event, ENUM.PanelType.Main).RefreshTabRedPoint(eventType, eventId);
 				RefreshButtonUIByStatus();

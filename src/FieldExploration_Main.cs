@@ -173,8 +173,8 @@ public class FieldExploration_Main : GamePanel
             }
             GameObject fieldAreaObj = MonoBehaviourSingleton<PoolManager>.Instance.SpawnInList(FIELD_AREA_OBJ_TAG, this.fieldAreaObj, m_FieldAreaObjList);
             fieldAreaObj.transform.SetParent(fieldAreaItem.transform);
-            fieldAreaObj.GetComponent<FieldArea_OneSlot>().SetInfo((index + 1).ToString());
             fieldAreaObj.SetActive(true);
+            fieldAreaObj.GetComponent<FieldArea_OneSlot>().SetInfo((index + 1).ToString());
             index++;
         }
     }

@@ -93,7 +93,8 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
     #region Properties
 
     /// <summary>
-    /// The screen shown last (or being shown); null before the first ShowPanel and after Clear.
+    /// The screen shown last; a screen being shown becomes current once its parts come in, after
+    /// the parts of the screen before it are out. Null before the first ShowPanel and after Clear.
     /// </summary>
     public GamePanelInfo CurrentPanel { get { return m_CurrentPanel; } }
 
@@ -368,7 +369,6 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
         {
             AddPastPanel(from.type);
         }
-        m_CurrentPanel = target;
 
         List<GamePanel> incoming = new List<GamePanel>();
         foreach (GamePanel panel in target.panels.Values)
@@ -397,11 +397,13 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
             pending--;
             if (pending == 0 && transition == m_Transition)
             {
+                m_CurrentPanel = target;
                 BringIn(incoming, transition);
             }
         };
         if (pending == 0)
         {
+            m_CurrentPanel = target;
             BringIn(incoming, transition);
             return;
         }

@@ -57,9 +57,8 @@ public class Popup_BuySkillPoint : GamePanel {
         if (btn == buy_btn)
         {
             MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_con02");
-            // Only refused once the count already bought is strictly above the VIP allowance. A
-            // player with count equal to the allowance can still buy.
-            if (MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Data_Seldom().vip_data.GetData(MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.vip_level.ToString()).sp_buy_count < MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Vip_Status().vip_status.buy_sp_count)
+            // Refused once the count already bought has reached the VIP allowance.
+            if (MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Data_Seldom().vip_data.GetData(MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.vip_level.ToString()).sp_buy_count <= MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Vip_Status().vip_status.buy_sp_count)
             {
                 MonoBehaviourSingleton<PanelManager>.Instance.ShowToastMessage(Localization.GetString("015000057"), 1);
             }

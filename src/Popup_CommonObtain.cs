@@ -518,7 +518,7 @@ public class Popup_CommonObtain : GamePanel
                 // this loop runs.
                 if (val.IsPlaying())
                 {
-                    val.Complete();
+                    val.Complete(true);
                 }
             }
         }
@@ -530,7 +530,7 @@ public class Popup_CommonObtain : GamePanel
     {
         if (m_IsSkip && targetSequence.IsPlaying())
         {
-            targetSequence.Complete();
+            targetSequence.Complete(true);
         }
     }
 

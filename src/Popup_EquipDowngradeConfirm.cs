@@ -50,21 +50,22 @@ public class Popup_EquipDowngradeConfirm : GamePanel
 
         else if (obj == confirmBtn)
         {
-            // The downgrade is applied before the materials are returned. If the board named
-            // "EquipUpgradeBoard" is not in the scene, Find returns null, and the materials are
-            // never granted.
+            // The materials are returned only when the star-down succeeds: the board runs this
+            // refund from the server's answer. If the board named "EquipUpgradeBoard" is not in
+            // the scene, Find returns null, and the materials are never granted.
             AudioManager.Instance.PlayEffect("sys_ui_con02");
             //換
-            GameObject.Find("EquipUpgradeBoard").GetComponent<Equip_Upgrade>().AcceptDownGrade();
-
-            //給予返還的素材
-            DataManager.Instance.AddPlayerItem(m1_id, m1_back);
-            // The second material is granted only when its count is nonzero, which also covers the
-            // case where SetInfo found no second id.
-            if (m2_back != 0)
+            GameObject.Find("EquipUpgradeBoard").GetComponent<Equip_Upgrade>().AcceptDownGrade(() =>
             {
-                DataManager.Instance.AddPlayerItem(m2_id, m2_back);
-            }
+                //給予返還的素材
+                DataManager.Instance.AddPlayerItem(m1_id, m1_back);
+                // The second material is granted only when its count is nonzero, which also covers the
+                // case where SetInfo found no second id.
+                if (m2_back != 0)
+                {
+                    DataManager.Instance.AddPlayerItem(m2_id, m2_back);
+                }
+            });
 
             PanelManager.Instance.ClosePopPanel(ENUM.PopPanelType.EquipDowngradeConfirm);
         }

@@ -174,7 +174,7 @@ public class Popup_SoulCombine : GamePanel
         }
     }
 
-    void OnRefresh(bool isSucess, int errorCode, object mobj)
+    public void OnRefresh(bool isSucess, int errorCode, object mobj)
     {
         if (isSucess)
         {

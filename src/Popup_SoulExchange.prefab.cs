@@ -140,7 +140,7 @@ public class Popup_SoulExchange : GamePanel
         this.itmeForExchange.GetComponent<Item_OneSlot2>().SetInfo("soul_universal", DataManager.Instance.GetPlayerItem("soul_universal"), ENUM.ItemOneSlotType.Item, null);
         this.getSoul.GetComponent<Item_OneSlot2>().SetInfo(mainSoulID, 0, targetStar, ENUM.ItemOneSlotType.Item, null);
         this.ExchangeAmountText.text = this.exchangeCount.ToString();
-        this.exchangeRate = (int)Math.Pow(2, targetStar);
+        this.exchangeRate = (int)Math.Pow(2, (targetStar - 1)) * Utility.LoadInt(DataManager.Instance.GetItemData(mainSoulID).plus_img, 0);
         this.exchangeRateText.text = exchangeRate + ":1";
     }
 

@@ -77,12 +77,16 @@ public class Popup_SoulExchangeConfirm : GamePanel
 
     /// <summary>
     /// The panel closes only on success; on failure it stays open so the player can retry or
-    /// cancel.
+    /// cancel. On success the spent souls are deducted, the exchange popup is redrawn and the soul
+    /// list is fetched again for the combine popup.
     /// </summary>
     void OnExchange(bool isSuccess, int errorCode, object mobj)
     {
         if (isSuccess)
         {
+            DataManager.Instance.DeductPlayerItem(this.ItemId, this.exchangeCount);
+            PanelManager.Instance.GetPopPanelScript<Popup_SoulExchange>(ENUM.PopPanelType.SoulExchange).ResetInfo();
+            GameAPI.Instance.Player_Get_Soul_List(PanelManager.Instance.GetPopPanelScript<Popup_SoulCombine>(ENUM.PopPanelType.SoulCombine).OnRefresh);
             PanelManager.Instance.ClosePopPanel(ENUM.PopPanelType.ExchangeSoulConfirm);
         }
     }

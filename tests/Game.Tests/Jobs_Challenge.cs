@@ -121,7 +121,7 @@ public class Jobs_Challenge
 		using (var game = InChallenge("arena_btn", "arena-capped"))
 		{
 			game.Do("tap " + Arena + "bottomNodeObj/changeBatchBtnObj", "wait 1");
-			Assert.Contains("Popup_VIPTips/UpText", game.Show(Popup));
+			Assert.Contains("Popup_VIPTips/titleText  \"系統訊息\"", game.Show(Popup));
 			Assert.DoesNotContain("/api/player/ranking_realtime_challengebuy", game.Output.ToString());
 		}
 	}
@@ -285,6 +285,10 @@ public class Jobs_Challenge
 		Assert.Contains(Area + "2/timeLeftText  \"<color=#FFFF00FF>1小時 29分</color>\"", areas);
 		Assert.Contains(Area + "3/exploreObj/Status/Text  \"探索完成\"", areas);
 		Assert.Contains(Area + "4/unlockHintObj/Btn/Text  \"500 鑽石解鎖\"", areas);
+
+		// back from an area, the exploring area's walking character starts again
+		game.Do("tap " + Area + "1", "wait 3", Back, "wait 3");
+		Assert.DoesNotContain("Coroutine couldn't be started", game.Output.ToString());
 	}
 
 	[Fact] // J55

@@ -92,6 +92,18 @@ public class Jobs_Party
 		Assert.Contains("{\"party_list\":{\"1\":[105,101,107,117,115]", game.Output.ToString());
 	}
 
+	[Fact] // J61
+	public void An_empty_slot_of_the_bar_offers_the_owned_characters_and_the_chosen_one_fills_it()
+	{
+		using var game = ToParty();
+		game.Do("tap " + PartyBot + "ArrowR_Btn", "wait 2", "tap " + PartyBot + "3", "wait 3");
+		Assert.DoesNotContain(Roster + "uncollected_Obj", game.Show(Roster));
+		game.Do("tap " + Roster + "5/use_Obj", "wait 3");
+		Assert.Contains("name_Text  \"Mei\"", game.Show(Party + "name_Text"));
+		game.Do(Back, "wait 2");
+		Assert.Contains("\"2\":[101,107,117,0,0]", game.Output.ToString());
+	}
+
 	[Fact] // J62
 	public void Roster_lists_owned_and_not_owned_characters_and_a_card_opens_its_detail_frame()
 	{
@@ -208,6 +220,11 @@ public class Jobs_Party
 		Assert.Contains("gachaTip_Obj/Grid/Item_RawImage  rawimage=icon_exp_water_03", game.Show(Main + "Collection_Main/gachaTip_Obj"));
 		game.Do("tap " + Main + "Collection_Main/goGacha_Btn", "wait 3");
 		Assert.Contains("GachaInfo_Main", game.Show(Main));
+
+		// the set's three gift boxes are held: 4 before the claim
+		game.Do(Back, "wait 3", "tap " + Main + "Collection_Main/back_Btn", "wait 3", "tap " + Roster + "0/charDetail_Btn", "wait 1",
+			"tap " + Roster + "detail_Btn", "wait 3", "tap " + Info + "intimate_btn", "wait 2");
+		Assert.Contains("gift_box_2/countText  \"7\"", game.Show(Gifts));
 	}
 
 	[Fact] // J67
@@ -372,6 +389,8 @@ public class Jobs_Party
 		Assert.Contains("token_exp_02/countText  \"<color=white>6</color>\"", game.Show(Board + "token_exp_02"));
 		game.Do("tap " + Board + "token_exp_01", "wait 1", "tap " + Board + "token_exp_02", "wait 1");
 		Assert.Contains("POST /api/player/special_equip_strengthen 200 status 200 special_equip_strengthen.json {\"unit_id\":108,\"equip_type\":4,\"item_list\":{\"token_exp_02\":1}}", game.Output.ToString());
+		Assert.Contains("token_exp_01/countText  \"<color=white>19</color>\"", game.Show(Board + "token_exp_01"));
+		Assert.Contains("token_exp_02/countText  \"<color=white>5</color>\"", game.Show(Board + "token_exp_02"));
 		Assert.Contains("ExpValue_Text  \"70/90\"", game.Show(Board + "expNode"));
 		Assert.Contains("Level_Text  \"LV.2\"", game.Show(Main + "Equip_Main/Equip_obj[4]"));
 		Assert.Contains("材料不足", ToastAfter(game, Board + "token_exp_04"));
@@ -396,7 +415,7 @@ public class Jobs_Party
 	{
 		using var game = ToEquip(3, 0);
 		game.Do("tap " + Board + "upgradeTab_Obj", "wait 1");
-		Assert.Contains("rarity_stone/countText  \"<color=#3FFF87FF>80</color><color=#3FFF87FF>/</color><color=#3FFF87FF>10</color>\"", game.Show(Board + "rarity_stone"));
+		Assert.Contains("rarity_stone/countText  \"<color=#3FFF87FF>80</color><color=#3FFF87FF>/</color><color=#3FFF87FF>20</color>\"", game.Show(Board + "rarity_stone"));
 		game.Do("tap " + Board + "starUp_Btn", "wait 3");
 		Assert.Contains("POST /api/player/equip_star_up 200 status 200 equip_star_up.json {\"unit_id\":108,\"equip_type\":0}", game.Output.ToString());
 		Assert.Contains("Popup_EquipStarUp/name_text", game.Show(Popup + "Popup_EquipStarUp"));
@@ -418,8 +437,18 @@ public class Jobs_Party
 		game.Do("tap " + Popup + "Popup_EquipDowngradeConfirm/confirmBtn", "wait 2");
 		Assert.Contains("POST /api/player/equip_star_down 200 status 200 equip_star_down.json {\"unit_id\":108,\"equip_type\":0}", game.Output.ToString());
 		Assert.DoesNotContain("Star_Control/0", game.Show(Main + "Equip_Main/Equip_obj[0]"));
+		Assert.Contains("rarity_stone/countText  \"<color=#3FFF87FF>90</color>", game.Show(Board + "rarity_stone"));
 
 		game.Do("tap " + Main + "Equip_Main/Equip_obj[2]", "wait 1");
 		Assert.Contains("裝備沒有星級可降", ToastAfter(game, Board + "starDown_Btn"));
+
+		// too little quartz: nothing is sent, the star stays and no stones come back
+		using var poor = InLobby("low-quartz");
+		poor.Do("tap " + LobbyBottom + "party_btn", "wait 3", "tap " + PartyBot + "3", "wait 1", "tap " + Party + "0", "wait 3",
+			"tap " + Board + "upgradeTab_Obj", "wait 1", "tap " + Board + "starDown_Btn", "wait 1");
+		Assert.Contains("鑽石不足", ToastAfter(poor, Popup + "Popup_EquipDowngradeConfirm/confirmBtn"));
+		Assert.DoesNotContain("equip_star_down", poor.Output.ToString());
+		poor.Do("tap " + Main + "Equip_Main/Equip_obj[2]", "wait 1");
+		Assert.Contains("rarity_stone/countText  \"<color=#3FFF87FF>80</color>", poor.Show(Board + "rarity_stone"));
 	}
 }

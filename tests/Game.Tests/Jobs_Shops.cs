@@ -400,7 +400,7 @@ public class Jobs_Shops
 		game.Do(CloseObtain, "wait 1", "tap " + Meals + "[1]/confirmBtnObj", "wait 1");
 		Assert.Equal(1, game.Count("POST /api/event/ap_receive"));
 		game.Do("tap " + Meals + "[0]/patchBtnObj", "wait 1");
-		Assert.Contains("message_Text  \"是否花費 <color=#60fdfbff>30</color> 鑽石補領？\"", game.Show(Message));
+		Assert.Contains("message_Text  \"是否花費 <color=#60fdfbff>20</color> 鑽石補領？\"", game.Show(Message));
 		game.Do("tap " + Message + "right_Button", "wait 2");
 		Assert.Contains("ap_receive.json {\"activity_id\":\"9\",\"receive_id\":\"0\"}", game.Output.ToString());
 	}

@@ -515,7 +515,7 @@ public class Jobs_Social
 		Assert.DoesNotContain("Popup_Information", game.Show(Popup));
 
 		game.Do(Back, "wait 2", "tap " + LobbyTop + "mission_btn", "wait 3",
-			"tap " + Main + "Mission_Main/oneKeyGetMission_Btn", "wait 4");
+			"tap " + Main + "Mission_Main/oneKeyGetMission_Btn", "wait 0.5", "tap " + Popup + "Popup_CommonObtain/skip_Obj", "wait 0.3");
 		string obtained = game.Show(Popup + "Popup_CommonObtain");
 		Assert.Contains("8/countText  \"20\"", obtained);
 		Assert.Contains("Popup_CommonObtain/confirm_Obj", obtained);

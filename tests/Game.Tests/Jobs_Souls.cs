@@ -13,9 +13,9 @@ public class Jobs_Souls
 	const string Guardian = Main + "Guardian_Main/";
 
 	/// <summary>The lobby, then the practice menu from the bottom bar, then one of its three buttons.</summary>
-	static Session InPracticeMenu(string button)
+	static Session InPracticeMenu(string button, string scenario = null)
 	{
-		var game = InLobby();
+		var game = InLobby(scenario);
 		game.Do("tap " + LobbyBottom + "practice_btn", "wait 2", "tap " + Main + "PracticeMenu_Main/" + button, "wait 3");
 		return game;
 	}
@@ -101,7 +101,7 @@ public class Jobs_Souls
 	[Fact]
 	public void Universal_souls_are_exchanged_for_a_chosen_soul()
 	{
-		using var game = InPracticeMenu("soul_btn");
+		using var game = InPracticeMenu("soul_btn", "soul-exchange");
 		game.Do("tap " + Soul + "SoulBoard_Obj[2]/emptyorLock_Obj", "wait 2", "tap " + Select + "soul_Obj(Clone)/soul_101", "wait 1", "tap " + Select + "combine_Btn", "wait 2",
 			"tap " + Popup + "Popup_SoulCombine/universal_Btn", "wait 2");
 		string exchange = game.Show(Popup + "Popup_SoulExchange");
@@ -114,6 +114,13 @@ public class Jobs_Souls
 		game.Do("tap " + Popup + "Popup_SoulExchangeConfirm/confirm_Btn", "wait 2");
 		Assert.Contains("POST /api/player/soul_frag_mixing 200 status 200 soul_frag_mixing.json {\"item_id\":\"soul_101\",\"number\":6,\"star\":1}", game.Output.ToString());
 		Assert.DoesNotContain("Popup_SoulExchangeConfirm", game.Show(Popup));
+		string log = game.Output.ToString();
+		Assert.Contains("GET /api/player/get_soul_list 200", log.Substring(log.IndexOf("soul_frag_mixing.json")));
+		Assert.Contains("exchangeRateText  \"3:1\"", game.Show(Popup + "Popup_SoulExchange/exchangeRateText"));
+		game.Do("tap " + Popup + "Popup_SoulExchange/close_Btn", "wait 1");
+		Assert.Contains("ownCount_Text  \"Owned: 5\"", game.Show(Popup + "Popup_SoulCombine"));
+		game.Do("tap " + Popup + "Popup_SoulCombine/universal_Btn", "wait 2");
+		Assert.Contains("soul_universal/countText  \"34\"", game.Show(Popup + "Popup_SoulExchange"));
 	}
 
 	// J86
