@@ -95,8 +95,10 @@ public class AssetBundleManager : AssetBundleManagerBase<AssetBundleManager>
 /// What the asset managers share. A Load call with a target or a callback starts at once; one with
 /// neither only names an asset for the next Preload. Preload starts the named ones and calls back
 /// when everything asked for before it has finished. Loaded objects asked for with isCache, or for
-/// a Preload, stay in a cache until UnloadUnusedAsset, and a cached asset is handed out at once.
-/// A failed load leaves the target as it was, but its callback still runs.
+/// a Preload, stay in a cache until UnloadUnusedAsset, and a cached asset is handed out in the
+/// next frame (a Preload does not wait for it), so that what the caller does to the target after
+/// asking comes first. A picture shows the RawImage it fills. A failed load leaves the target as
+/// it was, but its callback still runs.
 /// </summary>
 public abstract class AssetBundleManagerBase<T> : MonoBehaviourSingleton<T> where T : MonoBehaviour
 {
@@ -244,7 +246,7 @@ public abstract class AssetBundleManagerBase<T> : MonoBehaviourSingleton<T> wher
 
     protected void LoadTexture(string folder, string id, RawImage target, bool isCache, UnityAction onLoaded, bool showLoadingUI = false)
     {
-        Load(folder + id + ".png", typeof(Texture2D), Fill(target, (t, obj) => t.texture = obj as Texture), isCache, onLoaded, target != null, false, showLoadingUI);
+        Load(folder + id + ".png", typeof(Texture2D), Fill(target, (t, obj) => { t.texture = obj as Texture; t.gameObject.SetActive(true); }), isCache, onLoaded, target != null, false, showLoadingUI);
     }
 
     protected void LoadSkeleton(string folder, string id, SkeletonGraphic target, bool isCache, UnityAction onLoaded)
@@ -286,7 +288,10 @@ public abstract class AssetBundleManagerBase<T> : MonoBehaviourSingleton<T> wher
         Object cached;
         if (m_Cache.TryGetValue(path, out cached) && cached != null)
         {
-            Deliver(cached, apply, onLoaded);
+            if (apply != null || onLoaded != null)
+            {
+                StartCoroutine(DeliverCached(cached, apply, onLoaded));
+            }
             return;
         }
 
@@ -508,6 +513,12 @@ public abstract class AssetBundleManagerBase<T> : MonoBehaviourSingleton<T> wher
         {
             Debug.LogException(e);
         }
+    }
+
+    private IEnumerator DeliverCached(Object obj, System.Action<Object> apply, UnityAction onLoaded)
+    {
+        yield return null;
+        Deliver(obj, apply, onLoaded);
     }
 
     private IEnumerator WaitBatch(List<Request> batch, UnityAction callback, bool showLoading)

@@ -284,7 +284,7 @@ public class Party_Main : GamePanel
 			charName_Texture.SetNativeSize();
 		});
 		char_Texture.transform.localPosition =defaultPosi;//前菜位置
-		// The texture stays hidden here. SetCharTexture places and shows the wide portrait.
+		// The texture stays hidden until the loader has filled it, which shows it. SetCharTexture places the wide portrait.
 		char_Texture.gameObject.SetActive(false);
 		GameManager.Instance.SetCharTexture(ENUM.CharDisplayType.wide , char_id.ToString() , char_Texture);
 

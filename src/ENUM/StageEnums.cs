@@ -37,10 +37,11 @@ namespace ENUM
         Cave,
         Prologue,
         /// <summary>
-        /// The arena stage ("pk_001") under its other name, and the event stages in the unused 3.
+        /// The arena stage ("pk_001") under its other name, and the event stages: the first bonus
+        /// map type (bonus_map_type_min), the key of their event in Player_Event_Stage.
         /// </summary>
         PK = Arena,
-        Event = 3,
+        Event = 12,
         /// <summary>
         /// The main story, as the key "1" of Player_Stage.stage_data.
         /// </summary>

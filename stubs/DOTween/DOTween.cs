@@ -1,5 +1,6 @@
 // Stand-in for DOTween's static DG.Tweening.DOTween: creates tweens and sequences and moves every
-// playing tween once per engine frame (EngineLoop.BeforeFrame) by Time.deltaTime times its timeScale.
+// playing tween once per engine frame (EngineLoop.BeforeFrame) by Time.deltaTime times its timeScale
+// (not at all while that is 0).
 using System;
 using System.Collections.Generic;
 using DG.Tweening.Core;
@@ -97,6 +98,8 @@ namespace DG.Tweening
 					t.DoKill();
 					continue;
 				}
+				// As DOTween: a tween whose time does not move this frame (timeScale 0) is not updated, so its OnUpdate does not run.
+				if (dt * t.timeScale == 0f) continue;
 				try
 				{
 					t.Goto(t.position + dt * t.timeScale, true);

@@ -131,12 +131,20 @@ public class Jobs_Battle
 	[Fact] // census B: pause, then leave without a result
 	public void Pausing_a_fight_and_leaving_goes_back_without_reporting_a_result()
 	{
-		using var game = InChallenge("cave_btn");
-		game.Do("tap " + Main + "Cave_Main/start_Btn", "wait 6", "tap " + Battle + "pause_Obj", "wait 1");
+		using var game = AtStageConfirm();
+		game.Do("tap " + Popup + "Popup_EnterStageConfirm/enterStageBtnObj", "wait 3",
+			"tap " + Popup + "Popup_SelectedFriendSupport/friendCharLayoutObj(Clone)/0", "wait 8");
+		// paused while loot flies to its counter
+		for (int i = 0; i < 20 && !game.Show("MainCamera/Gameplay_Canvas/Loot").Contains("Loot(Clone)"); i++)
+			game.Do("wait 0.5");
+		game.Do("wait 1.5", "tap " + Battle + "pause_Obj", "wait 1");
 		Assert.Contains("message_Text  \"確定要離開戰鬥嗎？離開不會獲得獎勵。\"", game.Show(Popup + "Popup_CommonMessage"));
+		int left = game.Output.ToString().Length;
 		game.Do("tap " + Popup + "Popup_CommonMessage/right_Button", "wait 10");
 		Assert.Equal("Menu", SceneManager.GetActiveScene().name);
-		Assert.Contains(Main + "Cave_Main/start_Btn", game.Show(Main + "Cave_Main"));
-		Assert.DoesNotContain("/api/cave/fight_end", game.Output.ToString());
+		Assert.Contains(Main + "Stage_Main/s1004", game.Show(Main + "Stage_Main"));
+		Assert.DoesNotContain("/api/player/stage_victory", game.Output.ToString());
+		// the loot left flying gets no more updates
+		Assert.DoesNotContain("LootManager", game.Output.ToString().Substring(left));
 	}
 }

@@ -58,6 +58,7 @@ public class Jobs_Party
 		using var game = ToParty();
 		string party = game.Show(Party);
 		Assert.Contains("name_Text  \"Sora\"", party);
+		Assert.Contains(Party + "char_Texture  rawimage=105", party);
 		Assert.Contains("fate_105_6  \"fate_name_105_6\"", party);
 		Assert.Contains(Party + "5/EquipIcon_RawImage  rawimage=icon_equip_seal", party);
 		Assert.Contains("power_text  \"戰力13900\"", game.Show(PartyBot + "power_text"));

@@ -488,7 +488,13 @@ public class Jobs_Social
 	public void A_level_story_plays_in_the_lobby_and_skipping_claims_its_reward()
 	{
 		using var game = InLobby("level-story");
+		// the first line, typed out, waits for a tap
 		string story = game.Show(Story + "Dialog");
+		Assert.Contains("Dialog/Text  \"Tester，你已經到達三十級了！\"", story);
+		Assert.Contains("Name_Text  \"Sora\"", story);
+		Assert.Contains("Dialog/Next_Button", story);
+		game.Do("tap " + Story + "Touch_Obj", "wait 2");
+		story = game.Show(Story + "Dialog");
 		Assert.Contains("Dialog/Text  \"接下來的路會更難走。\"", story);
 		Assert.Contains("Name_Text  \"Kaede\"", story);
 		game.Do("tap " + Story + "Touch_Obj", "wait 2");

@@ -67,7 +67,9 @@ public class Jobs_Stages
 		Assert.DoesNotContain("Popup_ChapterTip", game.Show(Popup));
 
 		game.Do("tap " + Map + "chapterTipBtn", "wait 2");
-		Assert.Contains("title_text  \"通關第二章\"", game.Show(Popup + "Popup_ChapterTip"));
+		tip = game.Show(Popup + "Popup_ChapterTip");
+		Assert.Contains("title_text  \"通關第二章\"", tip);
+		Assert.Contains("unit_rawImage  rawimage=105", tip);
 		game.Do("tap " + Popup + "Popup_ChapterTip/close_btn", "wait 1");
 
 		// The next visit offers the previous chapter's reward unit.
@@ -243,7 +245,13 @@ public class Jobs_Stages
 		game.Do("tap " + Confirm + "closeBtnObj", "wait 1");
 
 		game.Do("tap " + Event + "v1205", "wait 0.3");
-		Assert.Contains("需先通關  V-4 Night Garden", game.Show(Toast));
+		Assert.Contains("需先通關 菁英 V-4 Night Garden", game.Show(Toast));
 		Assert.DoesNotContain("Popup_EnterStageConfirm", game.Show(Popup));
+
+		// an event stage takes the friend's helper into the fight
+		game.Do("wait 2", "tap " + Event + "v1204", "wait 2", "tap " + Confirm + "enterStageBtnObj", "wait 3",
+			"tap " + Popup + "Popup_SelectedFriendSupport/friendCharLayoutObj(Clone)/0", "wait 8");
+		Assert.Contains("{\"stage_id\":\"v1204\",\"party_num\":1,\"support_uid\":\"100002\"}", game.Output.ToString());
+		Assert.Contains("support_Frame/char_RawImage  rawimage=107", game.Show(Main + "Gameplay_Main"));
 	}
 }

@@ -69,16 +69,17 @@ namespace UnityEngine
 			Dictionary<string, int> sizes = new Dictionary<string, int>();
 			List<string[]> fields = new List<string[]>();
 			Dictionary<string, string> parents = new Dictionary<string, string>();
+			List<string> inactive = new List<string>();
 			string file = FindFile(path, new[] { ".prefab" });
 			if (file != null)
-				scripts.AddRange(ReadView(file, path, sizes, fields, parents));
+				scripts.AddRange(ReadView(file, path, sizes, fields, parents, inactive));
 			else
 			{
 				Type t = Views.FindType(LastSegment(path));
 				// Art prefabs with no file of their own take their folder's view, <folder>/_folder.prefab.
 				string folder = path.Contains("/") ? FindFile(path.Substring(0, path.LastIndexOf('/')) + "/_folder", new[] { ".prefab" }) : null;
 				if (t != null && typeof(Component).IsAssignableFrom(t)) scripts.Add(t);
-				else if (folder != null) scripts.AddRange(ReadView(folder, path, sizes, fields, parents));
+				else if (folder != null) scripts.AddRange(ReadView(folder, path, sizes, fields, parents, inactive));
 				else return null;
 			}
 			GameObject go = new GameObject(LastSegment(path), true);
@@ -88,6 +89,7 @@ namespace UnityEngine
 			{
 				foreach (Type t in scripts) go.AddComponent(t);
 				foreach (string[] field in fields) SetField(go, field, path);
+				foreach (string child in inactive) go.transform.Find(child).gameObject.SetActive(false);
 			}
 			finally { Views.sizes = null; Views.parents = null; }
 			cache[key] = go;
@@ -138,14 +140,20 @@ namespace UnityEngine
 		}
 
 		/// <summary>The scripts a view lists, one a line; a line "field[N]" gives an array field of the scripts N elements instead of the usual number; a line "field: a b c" names an array field's elements (as many as named) or puts scripts on a field's object.
-		/// A line "field in a/b" makes the field's objects (of any script the view adds) under that script's child a/b, as the prefab nests them.</summary>
-		static List<Type> ReadView(string file, string path, Dictionary<string, int> sizes, List<string[]> fields, Dictionary<string, string> parents)
+		/// A line "field in a/b" makes the field's objects (of any script the view adds) under that script's child a/b, as the prefab nests them.
+		/// A line "a/b inactive" makes the child a/b inactive, as the prefab has it until the code shows it.</summary>
+		static List<Type> ReadView(string file, string path, Dictionary<string, int> sizes, List<string[]> fields, Dictionary<string, string> parents, List<string> inactive)
 		{
 			List<Type> scripts = new List<Type>();
 			foreach (string line in File.ReadAllLines(file))
 			{
 				string name = line.Trim();
 				if (name.Length == 0 || name.StartsWith("#")) continue;
+				if (name.EndsWith(" inactive"))
+				{
+					inactive.Add(name.Substring(0, name.Length - " inactive".Length).Trim());
+					continue;
+				}
 				int under = name.IndexOf(" in ");
 				if (under > 0)
 				{
