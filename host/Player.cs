@@ -111,11 +111,11 @@ public class Player
 	public List<string> Show(string path = "")
 	{
 		var lines = new List<string>();
-		IEnumerable<Transform> tops = path.Length == 0
-			? EngineLoop.Roots().Where(g => g != null && g.activeInHierarchy).Select(g => g.transform)
-			: new[] { Find(path) }.Where(g => g != null).Select(g => g.transform);
-		foreach (Transform t in tops)
-			Walk(t, path.Length == 0 ? t.name : path, lines);
+		IEnumerable<KeyValuePair<string, Transform>> tops = path.Length == 0
+			? Named(Roots())
+			: new[] { Find(path) }.Where(g => g != null).Select(g => new KeyValuePair<string, Transform>(path, g.transform));
+		foreach (var t in tops)
+			Walk(t.Value, t.Key, lines);
 		// the whole screen also has what the scripts' OnGUI drew in the last frame
 		if (path.Length == 0)
 			lines.AddRange(HostUI.GUIDrawn().Select(g => "gui: " + g));
@@ -126,39 +126,42 @@ public class Player
 	{
 		string shown = HostUI.Describe(t.gameObject);
 		lines.Add(shown.Length == 0 ? path : path + "  " + shown);
-		for (int i = 0; i < t.childCount; i++)
-		{
-			Transform c = t.GetChild(i);
-			if (c.gameObject.activeSelf)
-				Walk(c, path + "/" + c.name, lines);
-		}
+		foreach (var c in Named(Children(t)))
+			Walk(c.Value, path + "/" + c.Key, lines);
 	}
 
-	/// <summary>The active object at a path of names joined by '/', as show prints them.</summary>
+	static IEnumerable<Transform> Roots() => EngineLoop.Roots().Where(g => g != null).Select(g => g.transform);
+
+	static IEnumerable<Transform> Children(Transform t) => Enumerable.Range(0, t.childCount).Select(t.GetChild);
+
+	/// <summary>The active ones of these siblings by the name show gives them: the second and later of one name as name#2, name#3...</summary>
+	static List<KeyValuePair<string, Transform>> Named(IEnumerable<Transform> siblings)
+	{
+		var named = new List<KeyValuePair<string, Transform>>();
+		var counts = new Dictionary<string, int>();
+		foreach (Transform t in siblings.Where(t => t.gameObject.activeSelf))
+		{
+			counts[t.name] = counts.TryGetValue(t.name, out int n) ? n + 1 : 1;
+			named.Add(new KeyValuePair<string, Transform>(counts[t.name] == 1 ? t.name : t.name + "#" + counts[t.name], t));
+		}
+		return named;
+	}
+
+	/// <summary>The active object at a path of names joined by '/', as show prints them (name#2 the second of that name; a plain
+	/// name the first of that name that has the rest of the path).</summary>
 	public GameObject Find(string path)
 	{
-		string[] names = path.Split('/');
-		foreach (GameObject root in EngineLoop.Roots())
-		{
-			if (root == null || !root.activeInHierarchy || root.name != names[0])
-				continue;
-			Transform found = Descend(root.transform, names, 1);
-			if (found != null)
-				return found.gameObject;
-		}
-		return null;
+		Transform found = Descend(Roots(), path.Split('/'), 0);
+		return found == null ? null : found.gameObject;
 	}
 
-	static Transform Descend(Transform t, string[] names, int index)
+	static Transform Descend(IEnumerable<Transform> siblings, string[] names, int index)
 	{
-		if (index == names.Length)
-			return t;
-		for (int i = 0; i < t.childCount; i++)
+		foreach (var c in Named(siblings))
 		{
-			Transform c = t.GetChild(i);
-			if (c.name != names[index] || !c.gameObject.activeSelf)
+			if (c.Key != names[index] && c.Value.name != names[index])
 				continue;
-			Transform found = Descend(c, names, index + 1);
+			Transform found = index + 1 == names.Length ? c.Value : Descend(Children(c.Value), names, index + 1);
 			if (found != null)
 				return found;
 		}

@@ -42,7 +42,7 @@ public class Jobs_Challenge
 	{
 		using var game = InChallenge("gold_challenge_btn");
 		string list = game.Show(Dungeon);
-		Assert.Equal(4, Count(list, "stageOneSlot_obj(Clone)/stageName_text"));
+		Assert.Equal(4, Rows(list, "stageOneSlot_obj(Clone)", "/stageName_text"));
 		Assert.Contains("stageName_text  \"金幣洞 困難\"", list);
 		Assert.Contains("stagePower_text  \"戰力12500\"", list);
 		Assert.Contains("stagePower_text  \"通關「困難」後開放\"", list);
@@ -201,7 +201,7 @@ public class Jobs_Challenge
 		Assert.Contains("rule_Text  \"Sora 出戰時全隊攻擊提升 2 成\"", cave);
 		Assert.Contains("pass_Text  \"全員存活\"", cave);
 		Assert.Contains("powerValue_Text  \"6600\"", cave);
-		Assert.Equal(3, Count(cave, "enemy_Obj(Clone)/lv_Text  \"Lv.16\""));
+		Assert.Equal(3, Rows(cave, "enemy_Obj(Clone)", "/lv_Text  \"Lv.16\""));
 		Assert.Contains("partyPowerValue_Text  \"13900\"", cave);
 		game.Do("tap " + Cave + "buff_Btn", "wait 1");
 		Assert.Contains("info_Text  \"生命提升 3 層\"", game.Show(Popup + "Popup_CaveBuffList"));
@@ -209,7 +209,7 @@ public class Jobs_Challenge
 		Assert.Contains("Popup_CaveDrop/mat_cloth_1/countText  \"2\"", game.Show(Popup + "Popup_CaveDrop"));
 		game.Do("tap " + Popup + "Popup_CaveDrop/confirm_Btn", "wait 1", "tap " + Cave + "reward_Btn", "wait 1");
 		string list = game.Show(Popup + "Popup_CaveRewardList");
-		Assert.Equal(3, Count(list, "rewardList_Obj(Clone)/title_Text"));
+		Assert.Equal(3, Rows(list, "rewardList_Obj(Clone)", "/title_Text"));
 		Assert.Contains("title_Text  \"第 15 層\"", list);
 	}
 
@@ -240,7 +240,7 @@ public class Jobs_Challenge
 		{
 			game.Do("tap " + Cave + "sweep_Btn", "wait 5");
 			string sweep = game.Show(Popup + "Popup_CaveSweepResult");
-			Assert.Equal(5, Count(sweep, "sweepOneSlotObj(Clone)/Title/Text"));
+			Assert.Equal(5, Rows(sweep, "sweepOneSlotObj(Clone)", "/Title/Text"));
 			Assert.Contains("ScrollView/Content/1/countText  \"7000\"", sweep);
 			Assert.Contains("sweepCompleteObj(Clone)/Text  \"掃蕩完成\"", sweep);
 			game.Do("tap " + Popup + "Popup_CaveSweepResult/confirmBtnObj", "wait 2");

@@ -36,6 +36,11 @@ public class Jobs_Shops
 		string rewards = game.Show(Popup + "Popup_GachaInfo");
 		Assert.Contains("nameText  \"Silk Thread\"", rewards);
 		Assert.Contains("nameText  \"Sora Fragment\"", rewards);
+		game.Do("tap " + Popup + "Popup_GachaInfo/tab_Objs[2]", "wait 1");
+		string fragments = game.Show(Popup + "Popup_GachaInfo");
+		Assert.Contains("tab_Objs[2]/Label  \"碎片\"", fragments);
+		Assert.Contains("nameText  \"Sora Fragment\"", fragments);
+		Assert.DoesNotContain("nameText  \"Silk Thread\"", fragments);
 	}
 
 	// J95
@@ -314,7 +319,9 @@ public class Jobs_Shops
 	{
 		using var game = AtEvent("3_4");
 		const string Pack = Event + "Event_TimeLimitShop/eventTimeLimitShopOneSlotObj(Clone)/";
-		game.Do("tap " + Pack + "confirmBtnObj/Text", "wait 1");
+		const string SoldOut = Event + "Event_TimeLimitShop/eventTimeLimitShopOneSlotObj(Clone)#3/";
+		Assert.Contains("titleText  \"Gold Box(0/2)\"", game.Show(SoldOut));
+		game.Do("tap " + SoldOut + "confirmBtnObj", "wait 1");
 		Assert.DoesNotContain("/api/event/shop_sale_receive", game.Output.ToString());
 		game.Do("tap " + Pack + "confirmBtnObj", "wait 4");
 		Assert.Contains("shop_sale_receive.json {\"activity_id\":\"4\",\"store_id\":\"1\",\"buy_count\":1}", game.Output.ToString());

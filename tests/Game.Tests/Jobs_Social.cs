@@ -367,6 +367,10 @@ public class Jobs_Social
 		string review = game.Show(Joined);
 		Assert.Contains("name_text  \"Rookie\"", review);
 		Assert.Contains("power_text  \"9450\"", review);
+		// the applicant rows are named 0, 1... as the member rows before them: the second applicant is 1#2
+		Assert.Contains("1#2/name_text  \"Nova\"", review);
+		game.Do("tap " + Joined + "1#2/option_btn", "wait 1", "tap " + Joined + "1#2/option_btn/guildOption/add_btn", "wait 1");
+		Assert.Contains("POST /api/system/corps_approved 200 status 200 corps_approved.json {\"id\":100042,\"type\":2}", game.Output.ToString());
 
 		game.Do("tap " + Joined + "allOK_btn", "wait 1");
 		Assert.Contains("POST /api/system/corps_approved_all 200 status 200 corps_approved_all.json {\"type\":2}", game.Output.ToString());
@@ -413,7 +417,14 @@ public class Jobs_Social
 		Assert.Contains("targetJoinTypeText  \"需審核\"", setting);
 		Assert.Contains("lvText  \"15\"", setting);
 
-		game.Do("tap " + Popup + "Popup_ApplyGuildLimitSetting/joinLimitRightBtnObj", "tap " + Popup + "Popup_ApplyGuildLimitSetting/lvLimitRightBtnObj",
+		// closed to joining: the level row goes, the popup stays
+		game.Do("tap " + Popup + "Popup_ApplyGuildLimitSetting/joinLimitLeftBtnObj", "wait 1");
+		setting = game.Show(Popup + "Popup_ApplyGuildLimitSetting");
+		Assert.Contains("targetJoinTypeText  \"不可加入\"", setting);
+		Assert.DoesNotContain("lvText", setting);
+
+		game.Do("tap " + Popup + "Popup_ApplyGuildLimitSetting/joinLimitRightBtnObj", "tap " + Popup + "Popup_ApplyGuildLimitSetting/joinLimitRightBtnObj",
+			"tap " + Popup + "Popup_ApplyGuildLimitSetting/lvLimit/lvLimitRightBtnObj",
 			"tap " + Popup + "Popup_ApplyGuildLimitSetting/confirmBtnObj", "wait 1");
 		Assert.Contains("POST /api/system/corps_setting 200 status 200 corps_setting.json {\"corps_type\":3,\"level_limit\":20}", game.Output.ToString());
 		Assert.Contains("settingTip_text  \"加入條件：<color=#60fdfb>自由加入</color>\"", game.Show(Joined + "settingTip_text"));

@@ -133,7 +133,7 @@ public class Jobs_Stages
 		Assert.Contains("leftCharacterRawImage  rawimage=110", confirm);
 		Assert.Contains("Sushi/Cost_Text  \"6\"", confirm);
 		Assert.Contains("exp_potion_2/nameText  \"Large EXP Potion\"", confirm);
-		Assert.Equal(2, Count(confirm, Confirm + "itemLayoutObj(Clone)\n"));
+		Assert.Equal(2, Rows(confirm, Confirm + "itemLayoutObj(Clone)", "\n"));
 		Assert.Contains("itemLayoutObj(Clone)/mat_gem_1/nameText  \"寶石碎片\"", confirm);
 		game.Do("tap " + Confirm + "closeBtnObj", "wait 1");
 
@@ -142,6 +142,12 @@ public class Jobs_Stages
 		Assert.Contains("需先通關 普通 S-5 River Bank", toast);
 		Assert.Contains("需要玩家等級 40", toast);
 		Assert.DoesNotContain("Popup_EnterStageConfirm", game.Show(Popup));
+
+		// a stage without a boss hides only the boss's description
+		game.Do("tap " + Map + "leftArrowObj", "wait 2", "tap " + Map + "s1001", "wait 2");
+		confirm = game.Show(Confirm);
+		Assert.Contains("stageNameLabel  \"Forest Gate\"", confirm);
+		Assert.DoesNotContain("leftCharacterDescriptionText", confirm);
 	}
 
 	[Fact] // J30

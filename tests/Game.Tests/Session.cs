@@ -72,6 +72,9 @@ public sealed class Session : IDisposable
 	/// <summary>How often part occurs in text.</summary>
 	public static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
 
+	/// <summary>How many lines of text name the same-named siblings name, name#2, name#3... followed by rest.</summary>
+	public static int Rows(string text, string name, string rest) => Regex.Matches(text, Regex.Escape(name) + "(#[0-9]+)?" + Regex.Escape(rest)).Count;
+
 	/// <summary>A new game (on the server scenario given) brought to the lobby.</summary>
 	public static Session InLobby(string scenario = null)
 	{

@@ -69,16 +69,17 @@ namespace UnityEngine
 			Dictionary<string, int> sizes = new Dictionary<string, int>();
 			List<string[]> fields = new List<string[]>();
 			Dictionary<string, string> parents = new Dictionary<string, string>();
+			List<string[]> wires = new List<string[]>();
 			string file = FindFile(path, new[] { ".prefab" });
 			if (file != null)
-				scripts.AddRange(ReadView(file, path, sizes, fields, parents));
+				scripts.AddRange(ReadView(file, path, sizes, fields, parents, wires));
 			else
 			{
 				Type t = Views.FindType(LastSegment(path));
 				// Art prefabs with no file of their own take their folder's view, <folder>/_folder.prefab.
 				string folder = path.Contains("/") ? FindFile(path.Substring(0, path.LastIndexOf('/')) + "/_folder", new[] { ".prefab" }) : null;
 				if (t != null && typeof(Component).IsAssignableFrom(t)) scripts.Add(t);
-				else if (folder != null) scripts.AddRange(ReadView(folder, path, sizes, fields, parents));
+				else if (folder != null) scripts.AddRange(ReadView(folder, path, sizes, fields, parents, wires));
 				else return null;
 			}
 			GameObject go = new GameObject(LastSegment(path), true);
@@ -88,6 +89,7 @@ namespace UnityEngine
 			{
 				foreach (Type t in scripts) go.AddComponent(t);
 				foreach (string[] field in fields) SetField(go, field, path);
+				foreach (string[] wire in wires) Wire(go, wire, path);
 			}
 			finally { Views.sizes = null; Views.parents = null; }
 			cache[key] = go;
@@ -95,13 +97,13 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// A view line "field: a b c" of a script on the root: an array or list field has the elements a, b, c (the
+		/// A view line "field: a b c" of a script in the prefab (the root's first): an array or list field has the elements a, b, c (the
 		/// names the code reads them by; an element named after a game script carries that script); a GameObject or
 		/// component field gets the scripts a, b, c on its object (a name that is no script names the object).
 		/// </summary>
 		static void SetField(GameObject go, string[] field, string path)
 		{
-			foreach (Component c in go.components.ToArray())
+			foreach (Component c in go.GetComponentsInChildren<Component>(true))
 			{
 				foreach (System.Reflection.FieldInfo f in Views.Fields(c.GetType()))
 				{
@@ -137,9 +139,25 @@ namespace UnityEngine
 			Debug.LogError("Resources: no field '" + field[0] + "' for " + path);
 		}
 
+		/// <summary>A view line "a/b on Method value": the Toggle of the prefab's child a/b, whenever it changes, calls the method of the
+		/// root's script that has it, with the value (read as the method's parameter type) or, when none is given, with the toggle.</summary>
+		static void Wire(GameObject go, string[] wire, string path)
+		{
+			UI.Toggle toggle = go.transform.Find(wire[0]).GetComponent<UI.Toggle>();
+			foreach (Component c in go.components)
+			{
+				System.Reflection.MethodInfo m = c.GetType().GetMethod(wire[1]);
+				if (m == null) continue;
+				toggle.onValueChanged.AddPersistentCall(c, wire[1], wire.Length > 2 ? Convert.ChangeType(wire[2], m.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) : toggle);
+				return;
+			}
+			Debug.LogError("Resources: no method '" + wire[1] + "' for " + path);
+		}
+
 		/// <summary>The scripts a view lists, one a line; a line "field[N]" gives an array field of the scripts N elements instead of the usual number; a line "field: a b c" names an array field's elements (as many as named) or puts scripts on a field's object.
-		/// A line "field in a/b" makes the field's objects (of any script the view adds) under that script's child a/b, as the prefab nests them.</summary>
-		static List<Type> ReadView(string file, string path, Dictionary<string, int> sizes, List<string[]> fields, Dictionary<string, string> parents)
+		/// A line "field in a/b" makes the field's objects (of any script the view adds) under that script's child a/b, as the prefab nests them.
+		/// A line "a/b on Method value" wires the toggle of the child a/b to a method (see Wire).</summary>
+		static List<Type> ReadView(string file, string path, Dictionary<string, int> sizes, List<string[]> fields, Dictionary<string, string> parents, List<string[]> wires)
 		{
 			List<Type> scripts = new List<Type>();
 			foreach (string line in File.ReadAllLines(file))
@@ -150,6 +168,14 @@ namespace UnityEngine
 				if (under > 0)
 				{
 					parents[name.Substring(0, under).Trim()] = name.Substring(under + 4).Trim();
+					continue;
+				}
+				int on = name.IndexOf(" on ");
+				if (on > 0)
+				{
+					List<string> wire = new List<string> { name.Substring(0, on).Trim() };
+					wire.AddRange(name.Substring(on + 4).Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries));
+					wires.Add(wire.ToArray());
 					continue;
 				}
 				int colon = name.IndexOf(':');

@@ -8,11 +8,24 @@ namespace UnityEngine.Events
 
 	public delegate void UnityAction<T0>(T0 arg0);
 
-	/// <summary>Runtime listeners, called in the order they were added; a listener added or removed during Invoke takes effect next time.</summary>
+	/// <summary>Runtime listeners, called in the order they were added; a listener added or removed during Invoke takes effect next time.
+	/// Before them go the calls the prefab wires (a view's "on" line), which Instantiate copies as Unity copies persistent calls.</summary>
 	[Serializable]
 	public abstract class UnityEventBase
 	{
 		[NonSerialized] List<Delegate> calls = new List<Delegate>();
+		[SerializeField] List<PersistentCall> persistentCalls = new List<PersistentCall>();
+
+		internal void AddPersistentCall(Object target, string methodName, object argument)
+		{
+			persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
+		}
+
+		/// <summary>Calls each wired method of its target with its argument.</summary>
+		protected void InvokePersistent()
+		{
+			foreach (PersistentCall call in persistentCalls.ToArray()) call.target.GetType().GetMethod(call.methodName).Invoke(call.target, new[] { call.argument });
+		}
 
 		protected void AddCall(Delegate call)
 		{
@@ -41,7 +54,16 @@ namespace UnityEngine.Events
 
 		public void Invoke(T0 arg0)
 		{
+			InvokePersistent();
 			foreach (Delegate call in Calls()) ((UnityAction<T0>)call)(arg0);
 		}
+	}
+
+	[Serializable]
+	class PersistentCall
+	{
+		public Object target;
+		public string methodName;
+		public object argument;
 	}
 }
