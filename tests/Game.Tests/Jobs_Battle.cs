@@ -38,7 +38,7 @@ public class Jobs_Battle
 		game.Do("tap " + Popup + "Popup_BattleWin/continueObj", "wait 5");
 		string finish = game.Show(Popup + "Popup_StageFinish");
 		Assert.Matches("clearStageTimeText  \"通關時間：[0-9]+ 秒\"", finish);
-		Assert.Contains("conditionObj(Clone)/Text  \"全員存活\"", finish);
+		Assert.Contains("conditionObj(Clone)#3/Text  \"全員存活\"", finish);
 		Assert.Contains("exp_potion_1/countText  \"2\"", finish);
 		Assert.Contains("mat_weapon_1/countText  \"3\"", finish);
 		Assert.Contains("itemLayoutObj(Clone)/1/countText  \"600\"", finish);
@@ -108,7 +108,7 @@ public class Jobs_Battle
 		Assert.Contains("enemyPlayerNameText  \"Ren\"", result);
 		Assert.Contains("enemyRankText  \"競技場排名 52\"", result);
 		Assert.Contains("rewardObj(Clone)/Image  image=common_icon_honorg", result);
-		Assert.Contains("rewardObj(Clone)/Text  \"3000\"", result);
+		Assert.Contains("rewardObj(Clone)#2/Text  \"3000\"", result);
 		Assert.Contains("mat_cloth_1/nameText  \"Silk Thread\"", result);
 		game.Do("tap " + Popup + "Popup_ArenaBattleResult", "wait 10");
 		Assert.Contains(Main + "Arena_Main/bottomNodeObj/changeBatchBtnObj", game.Show(Main + "Arena_Main"));

@@ -126,7 +126,7 @@ public class Jobs_Boot
 		game.Do(Back, "wait 1");
 		home = game.Show(Lobby);
 		Assert.Contains("GET /api/system/get_marquee 200", game.Output.ToString());
-		Assert.Contains("marqueeTextOneSlot(Clone)  \"歡迎來到測試伺服器！\"", home);
+		Assert.Contains("marqueeTextOneSlot(Clone)#2  \"歡迎來到測試伺服器！\"", home);
 		Assert.Contains("marqueeTextOneSlot(Clone)  \"Aki 召喚到了 Kaede！\"", home);
 
 		// the guardian answers a touch with one of its three lines

@@ -59,7 +59,7 @@ public class Jobs_Challenge
 		string result = game.Show(Popup + "Popup_SPStageSweepResult");
 		Assert.Contains("rewardOneSlot_obj(Clone)/gold_text  \"+ 12000\"", result);
 		Assert.Contains("rewardOneSlot_obj(Clone)/mat_weapon_1/countText  \"1\"", result);
-		Assert.Contains("rewardOneSlot_obj(Clone)/title_text  \"額外獎勵\"", result);
+		Assert.Contains("rewardOneSlot_obj(Clone)#2/title_text  \"額外獎勵\"", result);
 		Assert.Contains("Popup_SPStageSweepResult/complete_obj", result);
 		Assert.Contains("limit_obj/Value_Text  \"1 / 2\"", game.Show(Dungeon));
 		game.Do("tap " + Popup + "Popup_SPStageSweepResult/again_btn", "wait 3");
@@ -221,7 +221,7 @@ public class Jobs_Challenge
 			game.Do("tap " + Cave + "enemy_Btn", "wait 1");
 			string enemies = game.Show(Popup + "Popup_CaveStrongEnemy");
 			Assert.Contains("strongEnemy_Obj(Clone)/name_Text  \"Mei\"", enemies);
-			Assert.Contains("strongEnemy_Obj(Clone)/power_Text  \"戰力 23500\"", enemies);
+			Assert.Contains("strongEnemy_Obj(Clone)#2/power_Text  \"戰力 23500\"", enemies);
 			Assert.Contains("strongEnemy_Obj(Clone)/tip_Text  \"剩餘挑戰次數：2\"", enemies);
 			game.Do("tap " + Popup + "Popup_CaveStrongEnemy/strongEnemy_Obj(Clone)/start_Btn", "wait 1");
 			Assert.Contains("POST /api/cave/special_fight_start 200 status 200 special_fight_start.json {\"cave_id\":1003}", game.Output.ToString());
@@ -284,7 +284,7 @@ public class Jobs_Challenge
 		Assert.Contains(Area + "2/exploreObj/Status/Text  \"探索中\"", areas);
 		Assert.Contains(Area + "2/timeLeftText  \"<color=#FFFF00FF>1小時 29分</color>\"", areas);
 		Assert.Contains(Area + "3/exploreObj/Status/Text  \"探索完成\"", areas);
-		Assert.Contains(Area + "4/unlockHintObj/Btn/Text  \"500 鑽石解鎖\"", areas);
+		Assert.Contains("fieldAreaLayoutObj(Clone)#2/4/unlockHintObj/Btn/Text  \"500 鑽石解鎖\"", areas);
 	}
 
 	[Fact] // J55
@@ -357,7 +357,7 @@ public class Jobs_Challenge
 		string reward = game.Show(Popup + "Popup_ReceiveExploreReward");
 		Assert.Contains("descript1Text  \"霧之谷（困難）探索完成\"", reward);
 		Assert.Contains("exploreRewardItemObj(Clone)/1/countText  \"24000\"", reward);
-		Assert.Contains("exploreRewardItemObj(Clone)/mat_gem_1/countText  \"4\"", reward);
+		Assert.Contains("exploreRewardItemObj(Clone)#3/mat_gem_1/countText  \"4\"", reward);
 		game.Do("tap " + Popup + "Popup_ReceiveExploreReward/confirmBtnObj", "wait 1");
 		string area = game.Show(Area + "3");
 		Assert.Contains(Area + "3/enterHintTextObj", area);

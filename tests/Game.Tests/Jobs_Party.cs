@@ -194,7 +194,7 @@ public class Jobs_Party
 		string collection = game.Show(Main + "Collection_Main");
 		Assert.Contains("0/Btn_Text  \"collection_1\"", collection);
 		Assert.Contains("1/RedPoint", collection);
-		Assert.Contains("charRaw_Obj(Clone)/character_RawImage  rawimage=107", collection);
+		Assert.Contains("charRaw_Obj(Clone)#3/character_RawImage  rawimage=107", collection);
 
 		game.Do("tap " + Main + "Collection_Main/1", "wait 1", "tap " + Main + "Collection_Main/goGacha_Btn", "wait 2");
 		Assert.Contains("POST /api/system/receive_collectreward 200 status 200 receive_collectreward.json {\"group_id\":\"2\"}", game.Output.ToString());

@@ -320,12 +320,15 @@ public class Jobs_Shops
 		using var game = AtEvent("3_4");
 		const string Pack = Event + "Event_TimeLimitShop/eventTimeLimitShopOneSlotObj(Clone)/";
 		const string SoldOut = Event + "Event_TimeLimitShop/eventTimeLimitShopOneSlotObj(Clone)#3/";
-		Assert.Contains("titleText  \"Gold Box(0/2)\"", game.Show(SoldOut));
+		string soldOut = game.Show(SoldOut);
+		Assert.Contains("titleText  \"Gold Box(0/2)\"", soldOut);
+		Assert.DoesNotContain("orignPriceText", soldOut);
 		game.Do("tap " + SoldOut + "confirmBtnObj", "wait 1");
 		Assert.DoesNotContain("/api/event/shop_sale_receive", game.Output.ToString());
 		game.Do("tap " + Pack + "confirmBtnObj", "wait 4");
 		Assert.Contains("shop_sale_receive.json {\"activity_id\":\"4\",\"store_id\":\"1\",\"buy_count\":1}", game.Output.ToString());
 		Assert.Contains("1/countText  \"20000\"", game.Show(Obtained));
+		Assert.Contains("titleText  \"Potion Box(0/1)\"", game.Show(Pack));
 		game.Do(CloseObtain, "wait 1", "tap " + Pack + "confirmBtnObj/Quartz", "wait 2",
 			"tap " + Popup + "Popup_LargeQuantityBuy/addBtnObj", "tap " + Popup + "Popup_LargeQuantityBuy/addBtnObj", "wait 1");
 		Assert.Contains("quartzCostAmountText  \"450\"", game.Show(Popup + "Popup_LargeQuantityBuy"));

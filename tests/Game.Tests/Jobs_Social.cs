@@ -343,8 +343,8 @@ public class Jobs_Social
 		game.Do("tap " + LobbyBottom + "guild_btn", "wait 3", "tap " + Joined + "msgBoardTab_btn", "wait 1");
 		string board = game.Show(Joined);
 		Assert.Contains("playerMsgOneSlot_obj(Clone)  \"Welcome to Lantern!\"", board);
-		Assert.Contains("playerMsgOneSlot_obj(Clone)/Name_Text  \"Aki\"", board);
-		Assert.Contains("playerMsgOneSlot_obj(Clone)  \"Thanks for the help today.\"", board);
+		Assert.Contains("playerMsgOneSlot_obj(Clone)#2/Name_Text  \"Aki\"", board);
+		Assert.Contains("playerMsgOneSlot_obj(Clone)#4  \"Thanks for the help today.\"", board);
 
 		game.Do("type " + Joined + "message_input See you all at nine.", "tap " + Joined + "send_btn", "wait 1");
 		Assert.Contains("POST /api/system/corps_send_message 200 status 200 corps_send_message.json {\"message\":\"See you all at nine.\"}", game.Output.ToString());
@@ -441,7 +441,7 @@ public class Jobs_Social
 		string board = game.Show(Main + "Leaderboard_Main");
 		Assert.Contains("no1name_Text  \"Ren\"", board);
 		Assert.Contains("ranking_obj(Clone)/value_Text  \"52,000\"", board);
-		Assert.Contains("ranking_obj(Clone)/name_Text  \"Yuna\"", board);
+		Assert.Contains("ranking_obj(Clone)#7/name_Text  \"Yuna\"", board);
 		Assert.Contains("myRank_obj/rank_Text  \"10\"", board);
 
 		game.Do("tap " + Main + "Leaderboard_Main/detail_Btn", "wait 2");

@@ -134,7 +134,7 @@ public class Jobs_Stages
 		Assert.Contains("Sushi/Cost_Text  \"6\"", confirm);
 		Assert.Contains("exp_potion_2/nameText  \"Large EXP Potion\"", confirm);
 		Assert.Equal(2, Rows(confirm, Confirm + "itemLayoutObj(Clone)", "\n"));
-		Assert.Contains("itemLayoutObj(Clone)/mat_gem_1/nameText  \"寶石碎片\"", confirm);
+		Assert.Contains("itemLayoutObj(Clone)#2/mat_gem_1/nameText  \"寶石碎片\"", confirm);
 		game.Do("tap " + Confirm + "closeBtnObj", "wait 1");
 
 		game.Do("tap " + Map + "s1006", "wait 0.3");
@@ -201,7 +201,7 @@ public class Jobs_Stages
 		Assert.Contains("afterStamina_text  \"121\"", up);
 		Assert.Contains("tip_text  \"體力 +10\"", up);
 		Assert.Contains("newOneSlot_obj(Clone)/Name_Text  \"競技場\"", up);
-		Assert.Contains("newOneSlot_obj(Clone)/Name_Text  \"公會\"", up);
+		Assert.Contains("newOneSlot_obj(Clone)#2/Name_Text  \"公會\"", up);
 		Assert.Contains("nextOneSlot_obj(Clone)/title_text  \"洞窟\"", up);
 		Assert.Contains("unLockBonus_text  \"升級禮盒\"", up);
 		game.Do("tap " + Popup + "Popup_PlayerLevelUp/ok_btn", "wait 1");
