@@ -42,7 +42,7 @@ public class Jobs_Challenge
 	{
 		using var game = InChallenge("gold_challenge_btn");
 		string list = game.Show(Dungeon);
-		Assert.Equal(4, Count(list, "stageOneSlot_obj(Clone)/stageName_text"));
+		Assert.Equal(4, Rows(list, "stageOneSlot_obj(Clone)", "/stageName_text"));
 		Assert.Contains("stageName_text  \"金幣洞 困難\"", list);
 		Assert.Contains("stagePower_text  \"戰力12500\"", list);
 		Assert.Contains("stagePower_text  \"通關「困難」後開放\"", list);
@@ -59,7 +59,7 @@ public class Jobs_Challenge
 		string result = game.Show(Popup + "Popup_SPStageSweepResult");
 		Assert.Contains("rewardOneSlot_obj(Clone)/gold_text  \"+ 12000\"", result);
 		Assert.Contains("rewardOneSlot_obj(Clone)/mat_weapon_1/countText  \"1\"", result);
-		Assert.Contains("rewardOneSlot_obj(Clone)/title_text  \"額外獎勵\"", result);
+		Assert.Contains("rewardOneSlot_obj(Clone)#2/title_text  \"額外獎勵\"", result);
 		Assert.Contains("Popup_SPStageSweepResult/complete_obj", result);
 		Assert.Contains("limit_obj/Value_Text  \"1 / 2\"", game.Show(Dungeon));
 		game.Do("tap " + Popup + "Popup_SPStageSweepResult/again_btn", "wait 3");
@@ -201,7 +201,7 @@ public class Jobs_Challenge
 		Assert.Contains("rule_Text  \"Sora 出戰時全隊攻擊提升 2 成\"", cave);
 		Assert.Contains("pass_Text  \"全員存活\"", cave);
 		Assert.Contains("powerValue_Text  \"6600\"", cave);
-		Assert.Equal(3, Count(cave, "enemy_Obj(Clone)/lv_Text  \"Lv.16\""));
+		Assert.Equal(3, Rows(cave, "enemy_Obj(Clone)", "/lv_Text  \"Lv.16\""));
 		Assert.Contains("partyPowerValue_Text  \"13900\"", cave);
 		game.Do("tap " + Cave + "buff_Btn", "wait 1");
 		Assert.Contains("info_Text  \"生命提升 3 層\"", game.Show(Popup + "Popup_CaveBuffList"));
@@ -209,7 +209,7 @@ public class Jobs_Challenge
 		Assert.Contains("Popup_CaveDrop/mat_cloth_1/countText  \"2\"", game.Show(Popup + "Popup_CaveDrop"));
 		game.Do("tap " + Popup + "Popup_CaveDrop/confirm_Btn", "wait 1", "tap " + Cave + "reward_Btn", "wait 1");
 		string list = game.Show(Popup + "Popup_CaveRewardList");
-		Assert.Equal(3, Count(list, "rewardList_Obj(Clone)/title_Text"));
+		Assert.Equal(3, Rows(list, "rewardList_Obj(Clone)", "/title_Text"));
 		Assert.Contains("title_Text  \"第 15 層\"", list);
 	}
 
@@ -221,7 +221,7 @@ public class Jobs_Challenge
 			game.Do("tap " + Cave + "enemy_Btn", "wait 1");
 			string enemies = game.Show(Popup + "Popup_CaveStrongEnemy");
 			Assert.Contains("strongEnemy_Obj(Clone)/name_Text  \"Mei\"", enemies);
-			Assert.Contains("strongEnemy_Obj(Clone)/power_Text  \"戰力 23500\"", enemies);
+			Assert.Contains("strongEnemy_Obj(Clone)#2/power_Text  \"戰力 23500\"", enemies);
 			Assert.Contains("strongEnemy_Obj(Clone)/tip_Text  \"剩餘挑戰次數：2\"", enemies);
 			game.Do("tap " + Popup + "Popup_CaveStrongEnemy/strongEnemy_Obj(Clone)/start_Btn", "wait 1");
 			Assert.Contains("POST /api/cave/special_fight_start 200 status 200 special_fight_start.json {\"cave_id\":1003}", game.Output.ToString());
@@ -240,7 +240,7 @@ public class Jobs_Challenge
 		{
 			game.Do("tap " + Cave + "sweep_Btn", "wait 5");
 			string sweep = game.Show(Popup + "Popup_CaveSweepResult");
-			Assert.Equal(5, Count(sweep, "sweepOneSlotObj(Clone)/Title/Text"));
+			Assert.Equal(5, Rows(sweep, "sweepOneSlotObj(Clone)", "/Title/Text"));
 			Assert.Contains("ScrollView/Content/1/countText  \"7000\"", sweep);
 			Assert.Contains("sweepCompleteObj(Clone)/Text  \"掃蕩完成\"", sweep);
 			game.Do("tap " + Popup + "Popup_CaveSweepResult/confirmBtnObj", "wait 2");
@@ -284,7 +284,7 @@ public class Jobs_Challenge
 		Assert.Contains(Area + "2/exploreObj/Status/Text  \"探索中\"", areas);
 		Assert.Contains(Area + "2/timeLeftText  \"<color=#FFFF00FF>1小時 29分</color>\"", areas);
 		Assert.Contains(Area + "3/exploreObj/Status/Text  \"探索完成\"", areas);
-		Assert.Contains(Area + "4/unlockHintObj/Btn/Text  \"500 鑽石解鎖\"", areas);
+		Assert.Contains("fieldAreaLayoutObj(Clone)#2/4/unlockHintObj/Btn/Text  \"500 鑽石解鎖\"", areas);
 
 		// back from an area, the exploring area's walking character starts again
 		game.Do("tap " + Area + "1", "wait 3", Back, "wait 3");
@@ -361,7 +361,7 @@ public class Jobs_Challenge
 		string reward = game.Show(Popup + "Popup_ReceiveExploreReward");
 		Assert.Contains("descript1Text  \"霧之谷（困難）探索完成\"", reward);
 		Assert.Contains("exploreRewardItemObj(Clone)/1/countText  \"24000\"", reward);
-		Assert.Contains("exploreRewardItemObj(Clone)/mat_gem_1/countText  \"4\"", reward);
+		Assert.Contains("exploreRewardItemObj(Clone)#3/mat_gem_1/countText  \"4\"", reward);
 		game.Do("tap " + Popup + "Popup_ReceiveExploreReward/confirmBtnObj", "wait 1");
 		string area = game.Show(Area + "3");
 		Assert.Contains(Area + "3/enterHintTextObj", area);

@@ -343,8 +343,8 @@ public class Jobs_Social
 		game.Do("tap " + LobbyBottom + "guild_btn", "wait 3", "tap " + Joined + "msgBoardTab_btn", "wait 1");
 		string board = game.Show(Joined);
 		Assert.Contains("playerMsgOneSlot_obj(Clone)  \"Welcome to Lantern!\"", board);
-		Assert.Contains("playerMsgOneSlot_obj(Clone)/Name_Text  \"Aki\"", board);
-		Assert.Contains("playerMsgOneSlot_obj(Clone)  \"Thanks for the help today.\"", board);
+		Assert.Contains("playerMsgOneSlot_obj(Clone)#2/Name_Text  \"Aki\"", board);
+		Assert.Contains("playerMsgOneSlot_obj(Clone)#4  \"Thanks for the help today.\"", board);
 
 		game.Do("type " + Joined + "message_input See you all at nine.", "tap " + Joined + "send_btn", "wait 1");
 		Assert.Contains("POST /api/system/corps_send_message 200 status 200 corps_send_message.json {\"message\":\"See you all at nine.\"}", game.Output.ToString());
@@ -367,6 +367,10 @@ public class Jobs_Social
 		string review = game.Show(Joined);
 		Assert.Contains("name_text  \"Rookie\"", review);
 		Assert.Contains("power_text  \"9450\"", review);
+		// the applicant rows are named 0, 1... as the member rows before them: the second applicant is 1#2
+		Assert.Contains("1#2/name_text  \"Nova\"", review);
+		game.Do("tap " + Joined + "1#2/option_btn", "wait 1", "tap " + Joined + "1#2/option_btn/guildOption/add_btn", "wait 1");
+		Assert.Contains("POST /api/system/corps_approved 200 status 200 corps_approved.json {\"id\":100042,\"type\":2}", game.Output.ToString());
 
 		game.Do("tap " + Joined + "allOK_btn", "wait 1");
 		Assert.Contains("POST /api/system/corps_approved_all 200 status 200 corps_approved_all.json {\"type\":2}", game.Output.ToString());
@@ -413,7 +417,14 @@ public class Jobs_Social
 		Assert.Contains("targetJoinTypeText  \"需審核\"", setting);
 		Assert.Contains("lvText  \"15\"", setting);
 
-		game.Do("tap " + Popup + "Popup_ApplyGuildLimitSetting/joinLimitRightBtnObj", "tap " + Popup + "Popup_ApplyGuildLimitSetting/lvLimitRightBtnObj",
+		// closed to joining: the level row goes, the popup stays
+		game.Do("tap " + Popup + "Popup_ApplyGuildLimitSetting/joinLimitLeftBtnObj", "wait 1");
+		setting = game.Show(Popup + "Popup_ApplyGuildLimitSetting");
+		Assert.Contains("targetJoinTypeText  \"不可加入\"", setting);
+		Assert.DoesNotContain("lvText", setting);
+
+		game.Do("tap " + Popup + "Popup_ApplyGuildLimitSetting/joinLimitRightBtnObj", "tap " + Popup + "Popup_ApplyGuildLimitSetting/joinLimitRightBtnObj",
+			"tap " + Popup + "Popup_ApplyGuildLimitSetting/lvLimit/lvLimitRightBtnObj",
 			"tap " + Popup + "Popup_ApplyGuildLimitSetting/confirmBtnObj", "wait 1");
 		Assert.Contains("POST /api/system/corps_setting 200 status 200 corps_setting.json {\"corps_type\":3,\"level_limit\":20}", game.Output.ToString());
 		Assert.Contains("settingTip_text  \"加入條件：<color=#60fdfb>自由加入</color>\"", game.Show(Joined + "settingTip_text"));
@@ -430,7 +441,7 @@ public class Jobs_Social
 		string board = game.Show(Main + "Leaderboard_Main");
 		Assert.Contains("no1name_Text  \"Ren\"", board);
 		Assert.Contains("ranking_obj(Clone)/value_Text  \"52,000\"", board);
-		Assert.Contains("ranking_obj(Clone)/name_Text  \"Yuna\"", board);
+		Assert.Contains("ranking_obj(Clone)#7/name_Text  \"Yuna\"", board);
 		Assert.Contains("myRank_obj/rank_Text  \"10\"", board);
 
 		game.Do("tap " + Main + "Leaderboard_Main/detail_Btn", "wait 2");

@@ -135,8 +135,8 @@ public class Jobs_Stages
 		Assert.Contains("leftCharacterRawImage  rawimage=110", confirm);
 		Assert.Contains("Sushi/Cost_Text  \"6\"", confirm);
 		Assert.Contains("exp_potion_2/nameText  \"Large EXP Potion\"", confirm);
-		Assert.Equal(2, Count(confirm, Confirm + "itemLayoutObj(Clone)\n"));
-		Assert.Contains("itemLayoutObj(Clone)/mat_gem_1/nameText  \"寶石碎片\"", confirm);
+		Assert.Equal(2, Rows(confirm, Confirm + "itemLayoutObj(Clone)", "\n"));
+		Assert.Contains("itemLayoutObj(Clone)#2/mat_gem_1/nameText  \"寶石碎片\"", confirm);
 		game.Do("tap " + Confirm + "closeBtnObj", "wait 1");
 
 		game.Do("tap " + Map + "s1006", "wait 0.3");
@@ -144,6 +144,12 @@ public class Jobs_Stages
 		Assert.Contains("需先通關 普通 S-5 River Bank", toast);
 		Assert.Contains("需要玩家等級 40", toast);
 		Assert.DoesNotContain("Popup_EnterStageConfirm", game.Show(Popup));
+
+		// a stage without a boss hides only the boss's description
+		game.Do("tap " + Map + "leftArrowObj", "wait 2", "tap " + Map + "s1001", "wait 2");
+		confirm = game.Show(Confirm);
+		Assert.Contains("stageNameLabel  \"Forest Gate\"", confirm);
+		Assert.DoesNotContain("leftCharacterDescriptionText", confirm);
 	}
 
 	[Fact] // J30
@@ -197,7 +203,7 @@ public class Jobs_Stages
 		Assert.Contains("afterStamina_text  \"121\"", up);
 		Assert.Contains("tip_text  \"體力 +10\"", up);
 		Assert.Contains("newOneSlot_obj(Clone)/Name_Text  \"競技場\"", up);
-		Assert.Contains("newOneSlot_obj(Clone)/Name_Text  \"公會\"", up);
+		Assert.Contains("newOneSlot_obj(Clone)#2/Name_Text  \"公會\"", up);
 		Assert.Contains("nextOneSlot_obj(Clone)/title_text  \"洞窟\"", up);
 		Assert.Contains("unLockBonus_text  \"升級禮盒\"", up);
 		game.Do("tap " + Popup + "Popup_PlayerLevelUp/ok_btn", "wait 1");
