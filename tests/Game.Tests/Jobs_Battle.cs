@@ -26,12 +26,12 @@ public class Jobs_Battle
 		string helpers = game.Show(Popup + "Popup_SelectedFriendSupport");
 		Assert.Contains("friendCharLayoutObj(Clone)/0/nameText  \"Aki\"", helpers);
 		Assert.Contains("friendCharLayoutObj(Clone)/2/nameText  \"Mio\"", helpers);
-		game.Do("tap " + Popup + "Popup_SelectedFriendSupport/friendCharLayoutObj(Clone)/0", "wait 8");
+		game.Do("tap " + Popup + "Popup_SelectedFriendSupport/friendCharLayoutObj(Clone)/1", "wait 8");
 		Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
 		Assert.Contains(Battle + "support_Frame", game.Show(Battle));
 		game.Do("wait 40");
 		string server = game.Output.ToString();
-		Assert.Contains("POST /api/player/enter_stage 200 status 200 enter_stage.support_uid=100002.json {\"stage_id\":\"s1004\",\"party_num\":1,\"support_uid\":\"100002\"}", server);
+		Assert.Contains("POST /api/player/enter_stage 200 status 200 enter_stage.support_uid=100003.json {\"stage_id\":\"s1004\",\"party_num\":1,\"support_uid\":\"100003\"}", server);
 		Assert.Contains("POST /api/player/stage_victory 200 status 200 stage_victory.json {\"evaluate\":[1,1,1],\"score\":100}", server);
 		Assert.Contains("Popup_BattleWin/charGridTransform/105/lv_text_obj(Clone)  \"Lv.32\"", game.Show(Popup + "Popup_BattleWin"));
 

@@ -73,13 +73,13 @@ public class Jobs_Challenge
 	public void Dungeon_team_change_swaps_a_member_saves_every_team_and_refuses_a_sixth_member()
 	{
 		using var game = InChallenge("gold_challenge_btn");
-		Assert.Contains("power_text  \"戰力13900\"", game.Show(Team));
+		Assert.Contains("power_text  \"戰力14238\"", game.Show(Team));
 		game.Do("tap " + Team + "change_btn", "wait 2", "tap " + Unit + "117/select_btn", "wait 0.3");
 		Assert.Contains("\"隊伍已滿\"", game.Show(Toast));
 		game.Do("wait 1", "tap " + Unit + "108/select_btn", "wait 0.5", "tap " + Unit + "117/select_btn", "wait 0.5");
 		string select = game.Show(Select);
 		Assert.Contains("partys_obj/Value_Text  \"5 / 5\"", select);
-		Assert.Contains("partyPower_text  \"戰力 13500\"", select);
+		Assert.Contains("partyPower_text  \"戰力 14187\"", select);
 		game.Do("tap " + Select + "close_btn", "wait 2");
 		Assert.Contains("POST /api/player/set_party_all 200 status 200 set_party_all.json {\"party_list\":{\"1\":[105,101,107,115,117]", game.Output.ToString());
 		Assert.DoesNotContain("Popup_SelectUnit", game.Show(Popup));
@@ -150,7 +150,7 @@ public class Jobs_Challenge
 		game.Do("tap " + Arena + "bottomNodeObj/defenseTeamBtnObj", "wait 2");
 		Assert.Contains("title_text  \"設定防守隊伍\"", game.Show(Select));
 		game.Do("tap " + Unit + "101/select_btn", "wait 0.3", "tap " + Unit + "115/select_btn", "wait 0.3");
-		Assert.Contains("partyPower_text  \"戰力 9300\"", game.Show(Select));
+		Assert.Contains("partyPower_text  \"戰力 8724\"", game.Show(Select));
 		game.Do("tap " + Select + "close_btn", "wait 2");
 		Assert.Contains("POST /api/player/set_party 200 status 200 set_party.json {\"party_num\":6,\"party_data\":[105,101,115,0,0]}", game.Output.ToString());
 		game.Do("tap " + Arena + "bottomNodeObj/teamBtnObj", "wait 2", "tap " + Unit + "101/select_btn", "wait 0.3", "tap " + Select + "close_btn", "wait 2");
@@ -202,7 +202,7 @@ public class Jobs_Challenge
 		Assert.Contains("pass_Text  \"全員存活\"", cave);
 		Assert.Contains("powerValue_Text  \"6600\"", cave);
 		Assert.Equal(3, Count(cave, "enemy_Obj(Clone)/lv_Text  \"Lv.16\""));
-		Assert.Contains("partyPowerValue_Text  \"13900\"", cave);
+		Assert.Contains("partyPowerValue_Text  \"14238\"", cave);
 		game.Do("tap " + Cave + "buff_Btn", "wait 1");
 		Assert.Contains("info_Text  \"生命提升 3 層\"", game.Show(Popup + "Popup_CaveBuffList"));
 		game.Do("tap " + Popup + "Popup_CaveBuffList/clost_Btn", "wait 1", "tap " + Cave + "drop_Btn", "wait 1");
@@ -317,7 +317,7 @@ public class Jobs_Challenge
 		Assert.Contains("\"請先選擇探索角色\"", game.Show(Toast));
 		game.Do("wait 1", "tap " + Team + "change_btn", "wait 2", "tap " + Unit + "105/select_btn", "wait 0.3",
 			"tap " + Unit + "107/select_btn", "wait 0.3", "tap " + Select + "close_btn", "wait 1");
-		Assert.Contains("power_text  \"戰力6100\"", game.Show(Team));
+		Assert.Contains("power_text  \"戰力5783\"", game.Show(Team));
 		game.Do("tap " + Difficulty + "4", "wait 0.3");
 		Assert.Contains("\"隊伍戰力不足\"", game.Show(Toast));
 		game.Do("wait 1", "tap " + Difficulty + "1", "wait 1");

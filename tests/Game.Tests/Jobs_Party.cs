@@ -60,7 +60,7 @@ public class Jobs_Party
 		Assert.Contains("name_Text  \"Sora\"", party);
 		Assert.Contains("fate_105_6  \"fate_name_105_6\"", party);
 		Assert.Contains(Party + "5/EquipIcon_RawImage  rawimage=icon_equip_seal", party);
-		Assert.Contains("power_text  \"戰力13900\"", game.Show(PartyBot + "power_text"));
+		Assert.Contains("power_text  \"戰力14238\"", game.Show(PartyBot + "power_text"));
 
 		game.Do("tap " + Party + "fate_105_1", "wait 1");
 		string fate = game.Show(Party + "fateEffect_Text");
@@ -70,7 +70,7 @@ public class Jobs_Party
 		game.Do("tap " + PartyBot + "ArrowR_Btn", "wait 2");
 		Assert.Contains("name_Text  \"Hana + 1\"", game.Show(Party + "name_Text"));
 		Assert.Contains("partyNumber_Text  \"隊伍 2\"", game.Show(PartyBot + "partyNumber_Text"));
-		Assert.Contains("power_text  \"戰力5400\"", game.Show(PartyBot + "power_text"));
+		Assert.Contains("power_text  \"戰力5721\"", game.Show(PartyBot + "power_text"));
 
 		game.Do(Back, "wait 2");
 		Assert.Contains("POST /api/player/set_party_all 200 status 200 set_party_all.json {\"party_list\":{\"1\":[105,101,107,108,115],\"2\":[101,107,0,0,0]", game.Output.ToString());
@@ -98,7 +98,7 @@ public class Jobs_Party
 		using var game = ToRosterCard(1);
 		string roster = game.Show(Roster);
 		Assert.Contains("0/name_Text  \"Sora+4\"", roster);
-		Assert.Contains("1/powerRect_Obj/Value_Text  \"2900\"", roster);
+		Assert.Contains("1/powerRect_Obj/Value_Text  \"2927\"", roster);
 		Assert.Contains("5/level_Text  \"Lv.20\"", roster);
 		Assert.Contains(Roster + "detailFrame_Obj/ButtonRect", roster);
 		Assert.Contains(Roster + "redPointEnchance_Obj", roster);
@@ -214,9 +214,11 @@ public class Jobs_Party
 	public void Exp_waters_level_a_character_up_and_a_character_at_the_players_level_is_refused()
 	{
 		using var game = ToForging(3);
+		Assert.Contains("power_obj/Value_Text  \"2,720\"", game.Show(Forging + "charInfo/power_obj"));
 		game.Do("tap " + Forging + "charUpGrade/exp_water_02", "wait 1", "tap " + Forging + "charUpGrade/exp_water_03", "wait 2");
 		Assert.Contains("POST /api/player/unit_strengthen 200 status 200 unit_strengthen.json {\"unit_id\":108,\"item_list\":{\"exp_water_03\":1}}", game.Output.ToString());
 		Assert.Contains("lv_obj/Value_Text  \"27\"", game.Show(Forging + "charInfo/lv_obj"));
+		Assert.Contains("power_obj/Value_Text  \"2,750\"", game.Show(Forging + "charInfo/power_obj"));
 		Assert.Contains("countText  \"<color=white>11</color>\"", game.Show(Forging + "charUpGrade/exp_water_02"));
 
 		using var capped = ToForging(1);
@@ -271,21 +273,24 @@ public class Jobs_Party
 
 		using var few = ToForging(5);
 		few.Do("tap " + Forging + "starUp_btn", "wait 1");
+		Assert.Contains("fragmentAmount_text  \"<color=#FF0000FF>0</color>/20\"", few.Show(Forging + "charStarUp"));
+		Assert.Contains("frag_117/itemRawImage  rawimage=117", few.Show(Forging + "charStarUp"));
 		Assert.Contains("碎片不足", ToastAfter(few, Forging + "charStarUp/charFragment_btn"));
 	}
 
 	[Fact] // J71
 	public void Universal_fragments_turn_into_character_fragments_until_none_are_left()
 	{
-		using var game = ToForging(2);
+		using var game = ToForging(3);
 		game.Do("tap " + Forging + "starUp_btn", "wait 1", "tap " + Forging + "charStarUp/multiFragment_btn", "wait 2");
 		const string Exchange = Popup + "Popup_UniversalFragment/";
 		Assert.Contains("universalFragment_text  \"25\"", game.Show(Exchange + "universalFragment_text"));
 		game.Do("tap " + Exchange + "change1_btn", "wait 1", "tap " + Exchange + "change10_btn", "wait 1",
 			"tap " + Exchange + "change10_btn", "wait 1", "tap " + Exchange + "change10_btn", "wait 1");
-		Assert.Contains("POST /api/player/universal_fragment 200 status 200 universal_fragment.json {\"conversion_list\":{\"107\":10}}", game.Output.ToString());
-		Assert.Contains("{\"conversion_list\":{\"107\":4}}", game.Output.ToString());
+		Assert.Contains("POST /api/player/universal_fragment 200 status 200 universal_fragment.json {\"conversion_list\":{\"108\":10}}", game.Output.ToString());
+		Assert.Contains("{\"conversion_list\":{\"108\":4}}", game.Output.ToString());
 		Assert.Contains("universalFragment_text  \"00\"", game.Show(Exchange + "universalFragment_text"));
+		Assert.Contains("charFragment_text  \"25\"", game.Show(Exchange + "charFragment_text"));
 		Assert.Contains("碎片不足", ToastAfter(game, Exchange + "change1_btn"));
 	}
 
@@ -405,6 +410,11 @@ public class Jobs_Party
 		game.Do("tap " + Board + "starUp_Btn", "wait 3");
 		Assert.Contains("材料不足", ToastAfter(game, Board + "starUp_Btn"));
 		Assert.Equal(2, game.Count("POST /api/player/equip_star_up 200"));
+
+		// Clothes take no material but the stones
+		using var clothes = ToEquip(2, 1);
+		clothes.Do("tap " + Board + "upgradeTab_Obj", "wait 1", "tap " + Board + "starUp_Btn", "wait 3");
+		Assert.Contains("POST /api/player/equip_star_up 200 status 200 equip_star_up.json {\"unit_id\":107,\"equip_type\":1}", clothes.Output.ToString());
 	}
 
 	[Fact] // J80

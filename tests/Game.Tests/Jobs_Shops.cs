@@ -162,6 +162,8 @@ public class Jobs_Shops
 		game.Do("tap " + Popup + "Popup_BuyAp/chargeBtn", "wait 2");
 		Assert.Contains("GET /api/player/buy_ap 200", game.Output.ToString());
 		Assert.DoesNotContain("Popup_BuyAp", game.Show(Popup));
+		Assert.Contains("stamina_Text  \"<color=#FF4500FF>200</color> / 120\"", game.Show(LobbyTop + "stamina_Text"));
+		Assert.Contains("diamond_Text  \"1400\"", game.Show(LobbyTop + "diamond_Text"));
 		game.Do("tap " + LobbyTop + "stamina_btn", "wait 2", "tap " + Popup + "Popup_BuyAp/chargeBtn", "wait 1");
 		Assert.Contains("titleText  \"購買體力\"", game.Show(Popup + "Popup_VIPTips"));
 		Assert.Equal(1, game.Count("GET /api/player/buy_ap"));
@@ -251,6 +253,9 @@ public class Jobs_Shops
 		string offers = game.Show(Offer);
 		Assert.Contains("EventIAP_Main/2/Text  \"Fragment Pack\"", offers);
 		Assert.Contains("EventIAP_Main/3/Text  \"Gold Pack\"", offers);
+		game.Do("tap " + Offer + "helpBtnObj", "wait 1");
+		Assert.Contains("Popup_Information/text  \"限時優惠商品。\"", game.Show(Popup + "Popup_Information"));
+		game.Do("tap " + Popup + "Popup_Information/closeBtnObj", "wait 1");
 		game.Do("tap " + Offer + "2", "wait 1", "tap " + Offer + "confirmBtnObj", "wait 3");
 		Assert.Contains("Purchase com.example.pack.2 order=G100001-2 server=1: not paid", game.Output.ToString());
 		Assert.Contains("message_Text  \"購買未完成\"", game.Show(Message));

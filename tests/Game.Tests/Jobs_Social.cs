@@ -502,6 +502,11 @@ public class Jobs_Social
 		// a player who has seen it gets no story
 		using var seen = InLobby();
 		Assert.DoesNotContain("Event_Dialog", seen.Show("_Singleton EventManager"));
+
+		// watched to its end, it claims the reward as well
+		using var watched = InLobby("level-story");
+		watched.Do("tap " + Story + "Touch_Obj", "wait 2", "tap " + Story + "Touch_Obj", "wait 2");
+		Assert.Contains("POST /api/story/receive_reward 200 status 200 receive_reward.json {\"story_id\":\"level_30\"}", watched.Output.ToString());
 	}
 
 	// J140
