@@ -133,7 +133,10 @@ public class Jobs_Battle
 	{
 		using var game = InChallenge("cave_btn");
 		game.Do("tap " + Main + "Cave_Main/start_Btn", "wait 6", "tap " + Battle + "pause_Obj", "wait 1");
-		Assert.Contains("message_Text  \"確定要離開戰鬥嗎？離開不會獲得獎勵。\"", game.Show(Popup + "Popup_CommonMessage"));
+		string question = game.Show(Popup + "Popup_CommonMessage");
+		Assert.Contains("message_Text  \"確定要離開戰鬥嗎？離開不會獲得獎勵。\"", question);
+		Assert.Contains("left_Button/Text  \"繼續戰鬥\"", question);
+		Assert.Contains("right_Button/Text  \"離開戰鬥\"", question);
 		game.Do("tap " + Popup + "Popup_CommonMessage/right_Button", "wait 10");
 		Assert.Equal("Menu", SceneManager.GetActiveScene().name);
 		Assert.Contains(Main + "Cave_Main/start_Btn", game.Show(Main + "Cave_Main"));

@@ -58,7 +58,7 @@ public class Jobs_Party
 		using var game = ToParty();
 		string party = game.Show(Party);
 		Assert.Contains("name_Text  \"Sora\"", party);
-		Assert.Contains("fate_105_6  \"fate_name_105_6\"", party);
+		Assert.Contains("fate_105_6  \"印章之力\"", party);
 		Assert.Contains(Party + "5/EquipIcon_RawImage  rawimage=icon_equip_seal", party);
 		Assert.Contains("power_text  \"戰力13900\"", game.Show(PartyBot + "power_text"));
 
@@ -152,11 +152,11 @@ public class Jobs_Party
 		string info = game.Show(Info);
 		Assert.Contains("POST /api/player/query_fate 200", game.Output.ToString());
 		Assert.Contains("測試聲優\"", info);
-		Assert.Contains("intimate_btn/Title_Text  \"intimacy_grade_1\"", info);
+		Assert.Contains("intimate_btn/Title_Text  \"陌生\"", info);
 		Assert.Contains("unitInfo/position_obj/Value_Text  \"前衛\"", info);
 		Assert.Contains(" + 20>\"", info);
-		Assert.Contains("fates_obj[1]/info_text  \"fate_desc_bond、<color=#969696FF>Rin</color>\"", info);
-		Assert.Contains("fates_obj[5]/name_text  \"fate_name_105_6\"", info);
+		Assert.Contains("fates_obj[1]/info_text  \"同時擁有：<color=#FFFFFFFF>Sora</color>、<color=#FFFFFFFF>Tsubaki</color>、<color=#FFFFFFFF>Mei</color>、<color=#969696FF>Rin</color>\"", info);
+		Assert.Contains("fates_obj[5]/name_text  \"印章之力\"", info);
 		Assert.Contains("skill_image  image=skill_icon_105_6", info);
 
 		game.Do("tap " + Info + "tabs_obj[1]", "wait 1");
@@ -192,7 +192,7 @@ public class Jobs_Party
 		using var game = InLobby();
 		game.Do("tap " + LobbyBottom + "unit_btn", "wait 3", "tap " + Roster + "collection_Btn", "wait 3");
 		string collection = game.Show(Main + "Collection_Main");
-		Assert.Contains("0/Btn_Text  \"collection_1\"", collection);
+		Assert.Contains("0/Btn_Text  \"森之門的夥伴\"", collection);
 		Assert.Contains("1/RedPoint", collection);
 		Assert.Contains("charRaw_Obj(Clone)/character_RawImage  rawimage=107", collection);
 
@@ -300,7 +300,7 @@ public class Jobs_Party
 		Assert.Contains("skill_obj/Value_Text  \"9/20\"", skills);
 
 		game.Do("tap " + Forging + "charSkillUp/skills_btn[1]/skill_info", "wait 1");
-		Assert.Contains("name_text  \"skill_name_108_1\"", game.Show(Popup + "Popup_SkillInfo/name_text"));
+		Assert.Contains("name_text  \"強力一擊\"", game.Show(Popup + "Popup_SkillInfo/name_text"));
 
 		using var capped = ToForging(5);
 		capped.Do("tap " + Forging + "skillUp_btn", "wait 2");
@@ -339,6 +339,7 @@ public class Jobs_Party
 		Assert.Contains("icon_image  image=lobby_icon_shop01", ways);
 		Assert.Contains("title_obj/Value_Text  \"精選召喚\"", ways);
 		Assert.Contains("icon_image  image=gamelobby_icon_activity", ways);
+		Assert.Contains("go_btn/Btn_Text  \"前往\"", ways);
 
 		game.Do("tap " + Popup + "Popup_ItemGetWayList/getWay_obj(Clone)/go_btn", "wait 2");
 		Assert.Contains("stageNameLabel  \"Moon Bridge\"", game.Show(Popup + "Popup_EnterStageConfirm/stageNameLabel"));

@@ -69,6 +69,8 @@ public class Jobs_Shops
 		string normal = game.Show(Shop);
 		Assert.Contains("exp_potion_1/costObj/Value_Text  \"5,000\"", normal);
 		Assert.Contains("gift_box_3/costObj/Value_Text  \"2,000\"", normal);
+		Assert.Contains("frag_101/fanObj/Text  \"8折\"", normal);
+		Assert.Contains("practice_item_1/fanObj/Text  \"7折\"", normal);
 		Assert.Contains("nextRefreshTimeText  \"<color=#FFFF00FF>1小時", normal);
 		game.Do("tap " + Shop + "Tabs/honorGoldTabObj", "wait 2");
 		string honor = game.Show(Shop);
@@ -215,6 +217,7 @@ public class Jobs_Shops
 		Assert.Contains("vip_Obj/1/buy_Obj  button=disabled", game.Show(Vip + "1/buy_Obj"));
 		Assert.Contains("vip_Obj/5/buy_Obj  button=disabled", game.Show(Vip + "5/buy_Obj"));
 		Assert.Contains("vip_Obj/2/buy_Obj  button", game.Show(Vip + "2/buy_Obj"));
+		Assert.Contains("vip_Obj/2/content_Obj(Clone)/Text  \"每日可購買體力 4 次\"", game.Show(Vip + "2"));
 		game.Do("tap " + Vip + "5/buy_Obj", "wait 1");
 		Assert.DoesNotContain("Popup_CommonMessage", game.Show(Popup));
 		game.Do("tap " + Vip + "2/buy_Obj", "wait 1");
@@ -491,6 +494,7 @@ public class Jobs_Shops
 		{
 			game.Do("tap " + Event + tab, "wait 2", "tap " + Event + tap, "wait 1", "tap " + Message + "right_Button", "wait 1");
 			Assert.Contains(Short, game.Show(Message));
+			Assert.Contains("right_Button/Text  \"前往\"", game.Show(Message));
 			game.Do("tap " + Message + "left_Button", "wait 1");
 		}
 		game.Do("tap " + Event + "3_4", "wait 2", "tap " + Event + "Event_TimeLimitShop/eventTimeLimitShopOneSlotObj(Clone)/confirmBtnObj", "wait 1");

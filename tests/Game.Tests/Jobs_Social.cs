@@ -26,6 +26,7 @@ public class Jobs_Social
 		game.Do("tap " + LobbyTop + "mission_btn", "wait 3");
 		string list = game.Show(Main + "Mission_Main");
 		Assert.Contains("Mission_Main/0/title_Text  \"每日登入\"", list);
+		Assert.Contains("Mission_Main/1/confirm_Text  \"前往\"", list);
 		Assert.Contains("Mission_Main/2/title_Text  \"召喚 1 次\"", list);
 		Assert.Contains("Mission_Main/3/confirm_Text  \"已完成\"", list);
 
@@ -238,6 +239,7 @@ public class Jobs_Social
 		string list = game.Show(NotJoined);
 		Assert.Contains("0/name_text  \"Moonlight\"", list);
 		Assert.Contains("1/state_text  \"需審核\"", list);
+		Assert.Contains("1/joinLevel_text  \"等級 20 以上\"", list);
 		Assert.Contains("2/member_text  \"30 / 30\"", list);
 		Assert.Contains("3/name_text  \"Dawn\"", list);
 
@@ -458,6 +460,7 @@ public class Jobs_Social
 		Assert.Contains("gift_box_1/countText  \"3\"", bag);
 		Assert.Contains("mat_cloth_1/nameText  \"Silk Thread\"", bag);
 		Assert.Contains("frag_101/nameText  \"Hana Fragment\"", bag);
+		Assert.Contains("gift_box_3/nameText  \"豪華禮盒\"", bag);
 		game.Do("tap " + Bag + "Tabs/tabs[3]", "wait 1");
 		Assert.Contains("frag_105/countText  \"30\"", game.Show(Items));
 		Assert.DoesNotContain("gift_box_1", game.Show(Items));

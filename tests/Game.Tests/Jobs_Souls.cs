@@ -204,7 +204,9 @@ public class Jobs_Souls
 		Assert.Contains("frag_108/nameText  \"Yuki Fragment\"", game.Show(Popup + "Popup_GuardianReleaseConfirm"));
 		game.Do("tap " + Popup + "Popup_GuardianReleaseConfirm/confirm_Btn", "wait 5");
 		Assert.Contains("POST /api/player/guardian_unlock 200 status 200 guardian_unlock.json {\"guardian_id\":10108}", game.Output.ToString());
-		Assert.Contains("Popup_GetNewGuardian/guardianName_RawImage  rawimage=108", game.Show(Popup + "Popup_GetNewGuardian"));
+		string unlocked = game.Show(Popup + "Popup_GetNewGuardian");
+		Assert.Contains("Popup_GetNewGuardian/guardianName_RawImage  rawimage=108", unlocked);
+		Assert.Contains("cvName_Text  \"CV：測試聲優\"", unlocked);
 		Assert.Contains("10108/name_Text  \"Yuki\"", game.Show(Guardian + "10108"));
 	}
 
