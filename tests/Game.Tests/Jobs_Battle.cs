@@ -138,7 +138,10 @@ public class Jobs_Battle
 		for (int i = 0; i < 20 && !game.Show("MainCamera/Gameplay_Canvas/Loot").Contains("Loot(Clone)"); i++)
 			game.Do("wait 0.5");
 		game.Do("wait 1.5", "tap " + Battle + "pause_Obj", "wait 1");
-		Assert.Contains("message_Text  \"確定要離開戰鬥嗎？離開不會獲得獎勵。\"", game.Show(Popup + "Popup_CommonMessage"));
+		string question = game.Show(Popup + "Popup_CommonMessage");
+		Assert.Contains("message_Text  \"確定要離開戰鬥嗎？離開不會獲得獎勵。\"", question);
+		Assert.Contains("left_Button/Text  \"繼續戰鬥\"", question);
+		Assert.Contains("right_Button/Text  \"離開戰鬥\"", question);
 		int left = game.Output.ToString().Length;
 		game.Do("tap " + Popup + "Popup_CommonMessage/right_Button", "wait 10");
 		Assert.Equal("Menu", SceneManager.GetActiveScene().name);
