@@ -525,7 +525,7 @@ public class Jobs_Social
 
 		// watched to its end, it claims the reward as well
 		using var watched = InLobby("level-story");
-		watched.Do("tap " + Story + "Touch_Obj", "wait 2", "tap " + Story + "Touch_Obj", "wait 2");
+		watched.Do("tap " + Story + "Touch_Obj", "wait 2", "tap " + Story + "Touch_Obj", "wait 2", "tap " + Story + "Touch_Obj", "wait 2");
 		Assert.Contains("POST /api/story/receive_reward 200 status 200 receive_reward.json {\"story_id\":\"level_30\"}", watched.Output.ToString());
 	}
 
