@@ -397,14 +397,12 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
             pending--;
             if (pending == 0 && transition == m_Transition)
             {
-                m_CurrentPanel = target;
-                BringIn(incoming, transition);
+                BringIn(target, incoming, transition);
             }
         };
         if (pending == 0)
         {
-            m_CurrentPanel = target;
-            BringIn(incoming, transition);
+            BringIn(target, incoming, transition);
             return;
         }
         foreach (GamePanel panel in outgoing)
@@ -413,8 +411,9 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
         }
     }
 
-    private void BringIn(List<GamePanel> parts, int transition)
+    private void BringIn(GamePanelInfo target, List<GamePanel> parts, int transition)
     {
+        m_CurrentPanel = target;
         List<GamePanel> fresh = new List<GamePanel>();
         foreach (GamePanel panel in parts)
         {

@@ -19,6 +19,17 @@ public class Jobs_Shops
 		return game;
 	}
 
+	/// <summary>A reached tier's button claims it once (the request, the reward shown); then the tier not reached leads to the store.</summary>
+	static void ClaimsTierThenLeadsToStore(Session game, string tier, string action, string request, string reward)
+	{
+		game.Do("tap " + tier + "confirmBtnObj/RedPoint_Image", "wait 4");
+		Assert.Contains(action + ".json " + request, game.Output.ToString());
+		Assert.Contains(reward, game.Show(Obtained));
+		game.Do(CloseObtain, "wait 1", "tap " + tier + "confirmBtnObj", "wait 3");
+		Assert.Contains("IAP_Main/iap_Obj", game.Show(Main + "IAP_Main"));
+		Assert.Equal(1, game.Count("POST /api/event/" + action));
+	}
+
 	// J94
 	[Fact]
 	public void Summon_machines_switch_left_and_right_and_list_their_rewards()
@@ -352,12 +363,7 @@ public class Jobs_Shops
 		using var game = AtEvent("4_5");
 		const string Tier = Event + "Event_AccumulationConsumption/eventAccumulationConsumptionOneSlotObj(Clone)/";
 		Assert.Contains("accumulateQuartzCostValueText  \"800\"", game.Show(Event + "Event_AccumulationConsumption"));
-		game.Do("tap " + Tier + "confirmBtnObj/RedPoint_Image", "wait 4");
-		Assert.Contains("grand_total_comsume_receive.json {\"activity_id\":\"5\",\"aid\":\"2\"}", game.Output.ToString());
-		Assert.Contains("exp_potion_2/countText  \"3\"", game.Show(Obtained));
-		game.Do(CloseObtain, "wait 1", "tap " + Tier + "confirmBtnObj", "wait 3");
-		Assert.Contains("IAP_Main/iap_Obj", game.Show(Main + "IAP_Main"));
-		Assert.Equal(1, game.Count("POST /api/event/grand_total_comsume_receive"));
+		ClaimsTierThenLeadsToStore(game, Tier, "grand_total_comsume_receive", "{\"activity_id\":\"5\",\"aid\":\"2\"}", "exp_potion_2/countText  \"3\"");
 	}
 
 	// J112
@@ -366,12 +372,7 @@ public class Jobs_Shops
 	{
 		using var game = AtEvent("6_7");
 		const string Tier = Event + "Event_AccumulationPurchase/eventAccumulationPurchaseOneSlotObj(Clone)/";
-		game.Do("tap " + Tier + "confirmBtnObj/RedPoint_Image", "wait 4");
-		Assert.Contains("grand_total_cost_receive.json {\"activity_id\":\"7\",\"aid\":\"2\"}", game.Output.ToString());
-		Assert.Contains("1/countText  \"20000\"", game.Show(Obtained));
-		game.Do(CloseObtain, "wait 1", "tap " + Tier + "confirmBtnObj", "wait 3");
-		Assert.Contains("IAP_Main/iap_Obj", game.Show(Main + "IAP_Main"));
-		Assert.Equal(1, game.Count("POST /api/event/grand_total_cost_receive"));
+		ClaimsTierThenLeadsToStore(game, Tier, "grand_total_cost_receive", "{\"activity_id\":\"7\",\"aid\":\"2\"}", "1/countText  \"20000\"");
 	}
 
 	// J113
@@ -380,12 +381,7 @@ public class Jobs_Shops
 	{
 		using var game = AtEvent("5_6");
 		const string Tier = Event + "Event_OneTimesPurchase/eventOneTimesPurchaseOneSlotObj(Clone)/";
-		game.Do("tap " + Tier + "confirmBtnObj/RedPoint_Image", "wait 4");
-		Assert.Contains("single_cost_receive.json {\"activity_id\":\"6\",\"aid\":\"2\"}", game.Output.ToString());
-		Assert.Contains("exp_potion_2/countText  \"3\"", game.Show(Obtained));
-		game.Do(CloseObtain, "wait 1", "tap " + Tier + "confirmBtnObj", "wait 3");
-		Assert.Contains("IAP_Main/iap_Obj", game.Show(Main + "IAP_Main"));
-		Assert.Equal(1, game.Count("POST /api/event/single_cost_receive"));
+		ClaimsTierThenLeadsToStore(game, Tier, "single_cost_receive", "{\"activity_id\":\"6\",\"aid\":\"2\"}", "exp_potion_2/countText  \"3\"");
 	}
 
 	// J114
