@@ -1,5 +1,5 @@
 // The Unity player's part for the host and the tests: the scene table, the frames, and the typed
-// commands wait, show, tap, type, key and quit, run against the engine stand-in.
+// commands wait, show, tap, hold, type, key and quit, run against the engine stand-in.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -77,6 +77,11 @@ public class Player
 					break;
 				EngineLoop.Frame();
 				break;
+			case "hold":
+				int at = arg.LastIndexOf(' ');
+				if (at > 0 && Act(arg.Substring(0, at), output, go => HostUI.Hold(go, float.Parse(arg.Substring(at + 1), CultureInfo.InvariantCulture))))
+					EngineLoop.Frame();
+				break;
 			case "type":
 				int cut = arg.IndexOf(' ');
 				string path = cut < 0 ? arg : arg.Substring(0, cut);
@@ -89,7 +94,7 @@ public class Player
 				EngineLoop.Frame();
 				break;
 			default:
-				output.WriteLine("host: unknown command " + parts[0] + " (wait, show, tap, type, key, quit)");
+				output.WriteLine("host: unknown command " + parts[0] + " (wait, show, tap, hold, type, key, quit)");
 				break;
 		}
 		return true;

@@ -339,6 +339,8 @@ public class Guild_JoinedView : MonoBehaviour
 
     public void UpdateSetting(ENUM.GuildSetting setting, int limitlevel)
     {
+        guildData.corps_type = (int)setting;
+        guildData.level_limit = limitlevel;
         string settingStr = ElneRo.Localization.GetString(keyList["LevelLimitTip"]) + GetGuildSettingText(setting, limitlevel);
         settingTip_text.text = settingStr;
     }

@@ -53,6 +53,7 @@ public class Jobs_Lobby
 		Assert.Contains("name_Text  \"Tester\"", profile);
 		Assert.Contains("level_Text  \"等級 30\"", profile);
 		Assert.Contains("rank_Text  \"競技場排名 57\"", profile);
+		Assert.Contains("power_Text  \"戰力 16907\"", profile);
 		Assert.Contains("signature_InputField  input=\"Hello from Tester\"", profile);
 		game.Do("tap " + info + "changeName_btn", "wait 1", "tap " + Popup + "Popup_ChangeName/confirm_btn", "wait 1");
 		Assert.Contains("\"請輸入名稱\"", game.Show(Message + "message_Text"));

@@ -87,7 +87,7 @@ public class Jobs_Party
 		Assert.Contains("5/name_Text  \"Mei+2\"", game.Show(Roster + "5"));
 		Assert.DoesNotContain(Roster + "uncollected_Obj", game.Show(Roster));
 
-		game.Do("tap " + Roster + "5/use_Obj", "wait 3");
+		game.Do("tap " + Roster + "5/unused_Obj/use_Obj", "wait 3");
 		Assert.Contains("name_Text  \"Mei\"", game.Show(Party + "name_Text"));
 		game.Do(Back, "wait 2");
 		Assert.Contains("{\"party_list\":{\"1\":[105,101,107,117,115]", game.Output.ToString());
@@ -98,8 +98,12 @@ public class Jobs_Party
 	{
 		using var game = ToParty();
 		game.Do("tap " + PartyBot + "ArrowR_Btn", "wait 2", "tap " + PartyBot + "3", "wait 3");
-		Assert.DoesNotContain(Roster + "uncollected_Obj", game.Show(Roster));
-		game.Do("tap " + Roster + "5/use_Obj", "wait 3");
+		string roster = game.Show(Roster);
+		Assert.DoesNotContain(Roster + "uncollected_Obj", roster);
+		// Hana is in party 2: no use button on her card
+		Assert.Contains("0/name_Text  \"Hana+3\"", roster);
+		Assert.DoesNotContain(Roster + "0/unused_Obj", roster);
+		game.Do("tap " + Roster + "5/unused_Obj/use_Obj", "wait 3");
 		Assert.Contains("name_Text  \"Mei\"", game.Show(Party + "name_Text"));
 		game.Do(Back, "wait 2");
 		Assert.Contains("\"2\":[101,107,117,0,0]", game.Output.ToString());
@@ -199,6 +203,17 @@ public class Jobs_Party
 		Assert.Contains("Popup_RelationshipGradeUp_Test/add_state_obj(Clone)/Number_Text  \"+8\"", game.Show(Popup + "Popup_RelationshipGradeUp_Test"));
 	}
 
+	[Fact] // J65
+	public void Holding_a_gift_gives_it_again_and_again_and_sends_the_gifts_given_on_release()
+	{
+		using var game = ToParty();
+		game.Do("tap " + Party + "charInfo_btn", "wait 3", "tap " + Info + "intimate_btn", "wait 2", "hold " + Gifts + "gift_box_1 2", "wait 2");
+		Assert.Contains("unit_intimacy_batch_up.json {\"unit_id\":105,\"material_list\":[3,0,0]}", game.Output.ToString());
+		string gifts = game.Show(Gifts);
+		Assert.Contains("gift_box_1/countText  \"0\"", gifts);
+		Assert.Contains("bar_now_exp_text  \"190\"", gifts);
+	}
+
 	[Fact] // J66
 	public void Collection_claims_a_complete_set_shares_for_a_reward_and_sends_an_incomplete_set_to_the_gacha()
 	{
@@ -238,6 +253,11 @@ public class Jobs_Party
 		Assert.Contains("lv_obj/Value_Text  \"27\"", game.Show(Forging + "charInfo/lv_obj"));
 		Assert.Contains("power_obj/Value_Text  \"2,750\"", game.Show(Forging + "charInfo/power_obj"));
 		Assert.Contains("countText  \"<color=white>11</color>\"", game.Show(Forging + "charUpGrade/exp_water_02"));
+		// held, a water is spent again and again, and the lot goes out on release
+		game.Do("hold " + Forging + "charUpGrade/exp_water_02 2", "wait 2");
+		Assert.Contains("{\"unit_id\":108,\"item_list\":{\"exp_water_02\":11}}", game.Output.ToString());
+		Assert.Contains("countText  \"<color=#FF3000FF>0</color>\"", game.Show(Forging + "charUpGrade/exp_water_02"));
+		Assert.Contains("lv_obj/Value_Text  \"29\"", game.Show(Forging + "charInfo/lv_obj"));
 
 		using var capped = ToForging(1);
 		Assert.Contains("角色等級不可超過玩家等級", ToastAfter(capped, Forging + "charUpGrade/exp_water_03"));
@@ -401,6 +421,10 @@ public class Jobs_Party
 		Assert.Contains("ExpValue_Text  \"70/90\"", game.Show(Board + "expNode"));
 		Assert.Contains("Level_Text  \"LV.2\"", game.Show(Main + "Equip_Main/Equip_obj[4]"));
 		Assert.Contains("材料不足", ToastAfter(game, Board + "token_exp_04"));
+		// held, a material is fed again and again, and the lot goes out on release
+		game.Do("hold " + Board + "token_exp_01 2.5", "wait 2");
+		Assert.Contains("\"item_list\":{\"token_exp_01\":2}}", game.Output.ToString());
+		Assert.Contains("token_exp_01/countText  \"<color=white>17</color>\"", game.Show(Board + "token_exp_01"));
 	}
 
 	[Fact] // J78

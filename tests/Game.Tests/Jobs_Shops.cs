@@ -52,6 +52,12 @@ public class Jobs_Shops
 		Assert.Contains("tab_Objs[2]/Label  \"碎片\"", fragments);
 		Assert.Contains("nameText  \"Sora Fragment\"", fragments);
 		Assert.DoesNotContain("nameText  \"Silk Thread\"", fragments);
+		// the tabs are one group: back to all, the fragments tab goes off
+		game.Do("tap " + Popup + "Popup_GachaInfo/tab_Objs[0]", "wait 1");
+		rewards = game.Show(Popup + "Popup_GachaInfo");
+		Assert.Contains("tab_Objs[0]  toggle=on", rewards);
+		Assert.Equal(3, Session.Count(rewards, "]  toggle=off"));
+		Assert.Contains("nameText  \"Silk Thread\"", rewards);
 	}
 
 	// J95
@@ -298,6 +304,9 @@ public class Jobs_Shops
 		game.Do("tap " + Message + "right_Button", "wait 3");
 		Assert.Equal(2, game.Count("GET /api/event/get_sign_in_reward"));
 		Assert.Contains("SignIn_Main/4/Received", game.Show(Main + "SignIn_Main/4"));
+		// a reward held half a second shows its detail
+		game.Do("hold " + Main + "SignIn_Main/2/exp_potion_1 0.6");
+		Assert.Contains("detailDescriptionObj/Count_Text  \"擁有：25\"", game.Show(Main + "SignIn_Main/2"));
 	}
 
 	// J108

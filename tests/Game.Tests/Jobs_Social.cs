@@ -431,6 +431,12 @@ public class Jobs_Social
 		Assert.Contains("POST /api/system/corps_setting 200 status 200 corps_setting.json {\"corps_type\":3,\"level_limit\":20}", game.Output.ToString());
 		Assert.Contains("settingTip_text  \"加入條件：<color=#60fdfb>自由加入</color>\"", game.Show(Joined + "settingTip_text"));
 		Assert.DoesNotContain("Popup_ApplyGuildLimitSetting", game.Show(Popup));
+
+		// reopened, the popup shows the rule and level saved
+		game.Do("tap " + Joined + "setting_btn", "wait 1");
+		setting = game.Show(Popup + "Popup_ApplyGuildLimitSetting");
+		Assert.Contains("targetJoinTypeText  \"自由加入\"", setting);
+		Assert.Contains("lvText  \"20\"", setting);
 	}
 
 	// J137
@@ -445,6 +451,7 @@ public class Jobs_Social
 		Assert.Contains("ranking_obj(Clone)/value_Text  \"52,000\"", board);
 		Assert.Contains("ranking_obj(Clone)#7/name_Text  \"Yuna\"", board);
 		Assert.Contains("myRank_obj/rank_Text  \"10\"", board);
+		Assert.Contains("myRank_obj/value_Text  \"14,238\"", board);
 
 		game.Do("tap " + Main + "Leaderboard_Main/detail_Btn", "wait 2");
 		string info = game.Show(Popup + "Popup_LeaderboardPlayerInfo");

@@ -71,16 +71,17 @@ namespace UnityEngine
 			Dictionary<string, string> parents = new Dictionary<string, string>();
 			List<string> inactive = new List<string>();
 			List<string[]> wires = new List<string[]>();
+			List<string[]> groups = new List<string[]>();
 			string file = FindFile(path, new[] { ".prefab" });
 			if (file != null)
-				scripts.AddRange(ReadView(file, path, sizes, fields, parents, inactive, wires));
+				scripts.AddRange(ReadView(file, path, sizes, fields, parents, inactive, wires, groups));
 			else
 			{
 				Type t = Views.FindType(LastSegment(path));
 				// Art prefabs with no file of their own take their folder's view, <folder>/_folder.prefab.
 				string folder = path.Contains("/") ? FindFile(path.Substring(0, path.LastIndexOf('/')) + "/_folder", new[] { ".prefab" }) : null;
 				if (t != null && typeof(Component).IsAssignableFrom(t)) scripts.Add(t);
-				else if (folder != null) scripts.AddRange(ReadView(folder, path, sizes, fields, parents, inactive, wires));
+				else if (folder != null) scripts.AddRange(ReadView(folder, path, sizes, fields, parents, inactive, wires, groups));
 				else return null;
 			}
 			GameObject go = new GameObject(LastSegment(path), true);
@@ -92,6 +93,12 @@ namespace UnityEngine
 				foreach (string[] field in fields) SetField(go, field, path);
 				foreach (string child in inactive) go.transform.Find(child).gameObject.SetActive(false);
 				foreach (string[] wire in wires) Wire(go, wire, path);
+				// a line "group a b c": the toggles of the children a, b, c are one group (a ToggleGroup on the root)
+				foreach (string[] group in groups)
+				{
+					UI.ToggleGroup toggleGroup = go.AddComponent<UI.ToggleGroup>();
+					foreach (string child in group) go.transform.Find(child).GetComponent<UI.Toggle>().group = toggleGroup;
+				}
 			}
 			finally { Views.sizes = null; Views.parents = null; }
 			cache[key] = go;
@@ -159,8 +166,9 @@ namespace UnityEngine
 		/// <summary>The scripts a view lists, one a line; a line "field[N]" gives an array field of the scripts N elements instead of the usual number; a line "field: a b c" names an array field's elements (as many as named) or puts scripts on a field's object.
 		/// A line "field in a/b" makes the field's objects (of any script the view adds) under that script's child a/b, as the prefab nests them.
 		/// A line "a/b inactive" makes the child a/b inactive, as the prefab has it until the code shows it.
-		/// A line "a/b on Method value" wires the toggle of the child a/b to a method (see Wire).</summary>
-		static List<Type> ReadView(string file, string path, Dictionary<string, int> sizes, List<string[]> fields, Dictionary<string, string> parents, List<string> inactive, List<string[]> wires)
+		/// A line "a/b on Method value" wires the toggle of the child a/b to a method (see Wire).
+		/// A line "group a b c" puts the toggles of the children a, b, c in one group.</summary>
+		static List<Type> ReadView(string file, string path, Dictionary<string, int> sizes, List<string[]> fields, Dictionary<string, string> parents, List<string> inactive, List<string[]> wires, List<string[]> groups)
 		{
 			List<Type> scripts = new List<Type>();
 			foreach (string line in File.ReadAllLines(file))
@@ -170,6 +178,11 @@ namespace UnityEngine
 				if (name.EndsWith(" inactive"))
 				{
 					inactive.Add(name.Substring(0, name.Length - " inactive".Length).Trim());
+					continue;
+				}
+				if (name.StartsWith("group "))
+				{
+					groups.Add(name.Substring("group ".Length).Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries));
 					continue;
 				}
 				int under = name.IndexOf(" in ");

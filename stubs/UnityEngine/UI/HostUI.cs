@@ -1,6 +1,8 @@
-// Host hooks of the UI stand-in (not a Unity type): the host's tap, type and show commands act on UI objects (and on the
+// Host hooks of the UI stand-in (not a Unity type): the host's tap, hold, type and show commands act on UI objects (and on the
 // immediate-mode GUI's buttons) through these, the way the Unity player's input module and screen would.
+using System;
 using System.Collections.Generic;
+using System.Threading;
 using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
@@ -14,6 +16,15 @@ namespace UnityEngine.EventSystems
 		/// </summary>
 		public static bool Tap(GameObject go)
 		{
+			return Hold(go, 0);
+		}
+
+		/// <summary>
+		/// A finger held on go for that long, as a tap otherwise: pointer down, the frames of that time (taking as much real
+		/// time too, for a press the game measures by the clock), then up and the click that Unity sends on release.
+		/// </summary>
+		public static bool Hold(GameObject go, float seconds)
+		{
 			if (go == null || !go.activeInHierarchy) return false;
 			if (!Hittable(go))
 			{
@@ -25,18 +36,26 @@ namespace UnityEngine.EventSystems
 			GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
 			GameObject press = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler) ?? clickHandler;
 			if (press == null) Debug.Log("HostUI: nothing at " + go.name + " or above answers a tap");
+			// the mouse messages Unity sends to the scripts of a pressed object with a collider (a rope to pull)
+			SendMouse(go, "OnMouseDown");
+
+			for (int frames = (int)Math.Ceiling(seconds / Time.Step - 0.001); frames > 0; frames--)
+			{
+				Thread.Sleep(TimeSpan.FromSeconds(Time.Step));
+				EngineLoop.Frame();
+			}
 
 			ExecuteEvents.Execute(press, data, ExecuteEvents.pointerUpHandler);
 			if (press != null && press == clickHandler)
 				ExecuteEvents.Execute(press, data, ExecuteEvents.pointerClickHandler);
-
-			// the mouse messages Unity sends to the scripts of a pressed object with a collider (a rope to pull)
-			foreach (string message in new[] { "OnMouseDown", "OnMouseUp" })
-			{
-				foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
-					Lifecycle.Call(mb, Lifecycle.FindMethod(mb.GetType(), message, 0));
-			}
+			SendMouse(go, "OnMouseUp");
 			return true;
+		}
+
+		static void SendMouse(GameObject go, string message)
+		{
+			foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+				Lifecycle.Call(mb, Lifecycle.FindMethod(mb.GetType(), message, 0));
 		}
 
 		/// <summary>A raycast finds go when it or a child shows an element that takes raycasts, or when it shows none at all.</summary>
