@@ -29,6 +29,14 @@ public class Jobs_Party
 		return game;
 	}
 
+	// The party screen's leader (Sora), her profile, then the gifts popup.
+	static Session ToGifts()
+	{
+		var game = ToParty();
+		game.Do("tap " + Party + "charInfo_btn", "wait 3", "tap " + Info + "intimate_btn", "wait 2");
+		return game;
+	}
+
 	static Session ToForging(int card)
 	{
 		var game = ToRosterCard(card);
@@ -185,8 +193,7 @@ public class Jobs_Party
 	[Fact] // J65
 	public void Gifts_raise_affection_to_a_grade_up_and_a_gift_not_held_is_refused()
 	{
-		using var game = ToParty();
-		game.Do("tap " + Party + "charInfo_btn", "wait 3", "tap " + Info + "intimate_btn", "wait 2");
+		using var game = ToGifts();
 		string gifts = game.Show(Gifts);
 		Assert.Contains("gift_box_2/countText  \"4\"", gifts);
 		Assert.Contains("gift_exp_text[2]  \"+ 400\"", gifts);
@@ -206,8 +213,8 @@ public class Jobs_Party
 	[Fact] // J65
 	public void Holding_a_gift_gives_it_again_and_again_and_sends_the_gifts_given_on_release()
 	{
-		using var game = ToParty();
-		game.Do("tap " + Party + "charInfo_btn", "wait 3", "tap " + Info + "intimate_btn", "wait 2", "hold " + Gifts + "gift_box_1 2", "wait 2");
+		using var game = ToGifts();
+		game.Do("hold " + Gifts + "gift_box_1 2", "wait 2");
 		Assert.Contains("unit_intimacy_batch_up.json {\"unit_id\":105,\"material_list\":[3,0,0]}", game.Output.ToString());
 		string gifts = game.Show(Gifts);
 		Assert.Contains("gift_box_1/countText  \"0\"", gifts);

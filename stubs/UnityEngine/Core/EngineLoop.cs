@@ -1,5 +1,6 @@
 // Stand-in for the Unity player loop: the host's hooks (Configure, RegisterScene, Frame, Run, Roots, Reset), TrackRealtime for web requests, and the frame order Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, destroys, OnGUI, end of frame.
 using System;
+using System.Threading;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using UnityEngine.SceneManagement;
@@ -49,10 +50,15 @@ namespace UnityEngine
 			lock (realtime) realtime.Add(t);
 		}
 
-		public static void Run(float seconds)
+		/// <summary>The frames of that much virtual time; in real time too, a frame's length apart, when asked (a finger held down).</summary>
+		public static void Run(float seconds, bool realtime = false)
 		{
 			int frames = (int)Math.Ceiling(seconds / Time.Step - 0.001);
-			for (int i = 0; i < frames; i++) Frame();
+			for (int i = 0; i < frames; i++)
+			{
+				if (realtime) Thread.Sleep(TimeSpan.FromSeconds(Time.Step));
+				Frame();
+			}
 		}
 
 		/// <summary>One frame of fixed virtual length (1/30 s).</summary>

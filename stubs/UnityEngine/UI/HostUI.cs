@@ -1,8 +1,6 @@
 // Host hooks of the UI stand-in (not a Unity type): the host's tap, hold, type and show commands act on UI objects (and on the
 // immediate-mode GUI's buttons) through these, the way the Unity player's input module and screen would.
-using System;
 using System.Collections.Generic;
-using System.Threading;
 using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
@@ -39,11 +37,7 @@ namespace UnityEngine.EventSystems
 			// the mouse messages Unity sends to the scripts of a pressed object with a collider (a rope to pull)
 			SendMouse(go, "OnMouseDown");
 
-			for (int frames = (int)Math.Ceiling(seconds / Time.Step - 0.001); frames > 0; frames--)
-			{
-				Thread.Sleep(TimeSpan.FromSeconds(Time.Step));
-				EngineLoop.Frame();
-			}
+			EngineLoop.Run(seconds, true);
 
 			ExecuteEvents.Execute(press, data, ExecuteEvents.pointerUpHandler);
 			if (press != null && press == clickHandler)
