@@ -73,14 +73,12 @@ public class Player
 						output.WriteLine("host: no GUI button \"" + arg.Substring(4) + "\" in the last frame");
 					break;
 				}
-				if (!Act(arg, output, go => HostUI.Tap(go)))
-					break;
-				EngineLoop.Frame();
+				// the press's frame runs before the release and its click (HostUI.Hold)
+				Act(arg, output, go => HostUI.Tap(go));
 				break;
 			case "hold":
 				int at = arg.LastIndexOf(' ');
-				if (at > 0 && Act(arg.Substring(0, at), output, go => HostUI.Hold(go, float.Parse(arg.Substring(at + 1), CultureInfo.InvariantCulture))))
-					EngineLoop.Frame();
+				if (at > 0) Act(arg.Substring(0, at), output, go => HostUI.Hold(go, float.Parse(arg.Substring(at + 1), CultureInfo.InvariantCulture)));
 				break;
 			case "type":
 				int cut = arg.IndexOf(' ');

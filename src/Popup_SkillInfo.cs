@@ -54,12 +54,12 @@ public class Popup_SkillInfo : GamePanel
                 this.useCost_obj.SetActive(false);
                 break;
             case 1:
-                this.useCost_obj.GetComponent<Text>("SkillUseCost_Text").text = Localization.GetString("036000068",
+                this.useCost_obj.GetComponent<Text>("SkillUseCost_Text").text = Localization.GetString("036000067",
                     MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Data_Char().effect_data.GetData(effectKey)
                         .skill_cost);
                 break;
             case 2:
-                this.useCost_obj.GetComponent<Text>("SkillUseCost_Text").text = Localization.GetString("036000067",
+                this.useCost_obj.GetComponent<Text>("SkillUseCost_Text").text = Localization.GetString("036000068",
                     MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Data_Char().effect_data.GetData(effectKey)
                         .skill_cost);
                 break;

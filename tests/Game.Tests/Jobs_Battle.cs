@@ -118,7 +118,17 @@ public class Jobs_Battle
 	public void Fight_against_a_too_strong_enemy_is_lost_and_the_lose_popup_leads_back_to_the_cave()
 	{
 		using var game = InChallenge("cave_btn");
-		game.Do("tap " + Main + "Cave_Main/enemy_Btn", "wait 1", "tap " + Popup + "Popup_CaveStrongEnemy/strongEnemy_Obj(Clone)/start_Btn", "wait 40");
+		game.Do("tap " + Main + "Cave_Main/enemy_Btn", "wait 1", "tap " + Popup + "Popup_CaveStrongEnemy/strongEnemy_Obj(Clone)/start_Btn", "wait 5");
+		// a special costs 40 energy: its portrait lights once its cooldown is done and the pool holds 40, and a tap spends them
+		Assert.Contains("107/cost_Text  \"40\"", game.Show(Battle + "107"));
+		for (int i = 0; i < 30 && !game.Show(Battle + "107").Contains("light_Image"); i++)
+			game.Do("wait 0.5");
+		game.Do("wait 0.3"); // the portrait takes a quarter second to rise before it casts
+		int before = Energy(game);
+		Assert.True(before >= 40);
+		game.Do("tap " + Battle + "107", "wait 0.03");
+		Assert.InRange(before - Energy(game), 39, 40); // the press's frame and the next add a third of a point
+		game.Do("wait 40");
 		Assert.Contains("POST /api/cave/fight_end 200 status 200 fight_end.is_win=0.json {\"is_win\":0}", game.Output.ToString());
 		string lose = game.Show(Popup + "Popup_BattleLose");
 		Assert.Contains("continue_Text  \"點擊繼續\"", lose);
@@ -126,6 +136,11 @@ public class Jobs_Battle
 		game.Do("tap " + Popup + "Popup_BattleLose/continue_Obj", "wait 10");
 		Assert.Contains(Main + "Cave_Main/start_Btn", game.Show(Main + "Cave_Main"));
 		Assert.DoesNotContain("Popup_CaveBuffSelect", game.Show(Popup));
+	}
+
+	static int Energy(Session game)
+	{
+		return int.Parse(game.Show(Battle + "energy_Text").Split('"')[1]);
 	}
 
 	[Fact] // census B: pause, then leave without a result

@@ -75,6 +75,11 @@ public class Jobs_Party
 		string fate = game.Show(Party + "fateEffect_Text");
 		Assert.Contains("\"<color=#60FD5F>", fate);
 		Assert.Contains(" ＋ 20</color>\"", fate);
+		// the next press closes the detail (its click then lands while it closes); a tap after that opens the other bond
+		game.Do("tap " + Party + "fate_105_6", "wait 1");
+		Assert.DoesNotContain("印章之力", game.Show(Party + "fateName_Text"));
+		game.Do("tap " + Party + "fate_105_6", "wait 1");
+		Assert.Contains("fateName_Text  \"印章之力\"", game.Show(Party + "fateName_Text"));
 
 		game.Do("tap " + PartyBot + "ArrowR_Btn", "wait 2");
 		Assert.Contains("name_Text  \"Hana + 1\"", game.Show(Party + "name_Text"));
@@ -349,8 +354,12 @@ public class Jobs_Party
 		Assert.Contains("skills_btn[3]/skillLevel_Obj/SkillLevel_Text  \"2\"", skills);
 		Assert.Contains("skill_obj/Value_Text  \"9/20\"", skills);
 
-		game.Do("tap " + Forging + "charSkillUp/skills_btn[1]/skill_info", "wait 1");
-		Assert.Contains("name_text  \"強力一擊\"", game.Show(Popup + "Popup_SkillInfo/name_text"));
+		// the special costs 40 of the energy pool, on the page and in its info popup
+		Assert.Contains("skills_btn[2]/skillUseCost_Text  \"消耗魔力 40\"", skills);
+		game.Do("tap " + Forging + "charSkillUp/skills_btn[2]/skill_info", "wait 1");
+		string info = game.Show(Popup + "Popup_SkillInfo");
+		Assert.Contains("name_text  \"覺醒技\"", info);
+		Assert.Contains("SkillUseCost_Text  \"消耗魔力 40\"", info);
 
 		using var capped = ToForging(5);
 		capped.Do("tap " + Forging + "skillUp_btn", "wait 2");
@@ -429,7 +438,7 @@ public class Jobs_Party
 		Assert.Contains("Level_Text  \"LV.2\"", game.Show(Main + "Equip_Main/Equip_obj[4]"));
 		Assert.Contains("材料不足", ToastAfter(game, Board + "token_exp_04"));
 		// held, a material is fed again and again, and the lot goes out on release
-		game.Do("hold " + Board + "token_exp_01 2.5", "wait 2");
+		game.Do("hold " + Board + "token_exp_01 2.2", "wait 2");
 		Assert.Contains("\"item_list\":{\"token_exp_01\":2}}", game.Output.ToString());
 		Assert.Contains("token_exp_01/countText  \"<color=white>17</color>\"", game.Show(Board + "token_exp_01"));
 	}

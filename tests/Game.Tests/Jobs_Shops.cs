@@ -307,6 +307,9 @@ public class Jobs_Shops
 		// a reward held half a second shows its detail
 		game.Do("hold " + Main + "SignIn_Main/2/exp_potion_1 0.6");
 		Assert.Contains("detailDescriptionObj/Count_Text  \"擁有：25\"", game.Show(Main + "SignIn_Main/2"));
+		// the next press closes it and its mask; a tap alone shows none
+		game.Do("tap " + Main + "SignIn_Main/3", "tap " + Main + "SignIn_Main/2/exp_potion_1", "wait 1");
+		Assert.DoesNotContain("BackgroundMaskObj", game.Show(Main + "SignIn_Main/2"));
 	}
 
 	// J108

@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.Input: keys pressed by the host (Input.PressKey) are down for one frame; no mouse or touch input.
+// Stand-in for Unity's UnityEngine.Input: keys pressed by the host (Input.PressKey) are down for one frame; a host tap or hold puts
+// mouse button 0 down (Input.PressMouseButton) for the one frame of the press, before its release; mousePosition stays at zero.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,6 +9,8 @@ namespace UnityEngine
 		static readonly List<KeyCode> queued = new List<KeyCode>();
 		static readonly List<KeyCode> down = new List<KeyCode>();
 		static readonly List<KeyCode> up = new List<KeyCode>();
+		static readonly List<int> queuedButtons = new List<int>();
+		static readonly List<int> buttonsDown = new List<int>();
 
 		/// <summary>Host hook: the key goes down on the next frame and up on the one after.</summary>
 		public static void PressKey(KeyCode key)
@@ -15,8 +18,17 @@ namespace UnityEngine
 			queued.Add(key);
 		}
 
+		/// <summary>Host hook: the mouse button goes down on the next frame only.</summary>
+		public static void PressMouseButton(int button)
+		{
+			queuedButtons.Add(button);
+		}
+
 		internal static void BeginFrame()
 		{
+			buttonsDown.Clear();
+			buttonsDown.AddRange(queuedButtons);
+			queuedButtons.Clear();
 			up.Clear();
 			up.AddRange(down);
 			down.Clear();
@@ -29,13 +41,15 @@ namespace UnityEngine
 			queued.Clear();
 			down.Clear();
 			up.Clear();
+			queuedButtons.Clear();
+			buttonsDown.Clear();
 		}
 
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 
-		public static bool GetMouseButtonDown(int button) { return false; }
+		public static bool GetMouseButtonDown(int button) { return buttonsDown.Contains(button); }
 
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 	}

@@ -8,7 +8,7 @@ namespace UnityEngine.EventSystems
 	public static class HostUI
 	{
 		/// <summary>
-		/// A finger press and release on go: pointer down, up and click, as Unity's touch input sends them
+		/// A finger press and release on go: pointer down, the frame of the press, then up and click, as Unity's touch input sends them
 		/// (down and click go to go or the first parent handling them, so a Button, Toggle or the game's listeners answer).
 		/// A tap does not land when go's elements all have raycastTarget off. Scripts on go itself get OnMouseDown and OnMouseUp.
 		/// </summary>
@@ -37,7 +37,9 @@ namespace UnityEngine.EventSystems
 			// the mouse messages Unity sends to the scripts of a pressed object with a collider (a rope to pull)
 			SendMouse(go, "OnMouseDown");
 
-			EngineLoop.Run(seconds, true);
+			// mouse button 0 is down on the press's own frame, which runs before the release (so a tap takes one frame)
+			Input.PressMouseButton(0);
+			EngineLoop.Run(System.Math.Max(seconds, Time.Step), seconds > 0);
 
 			ExecuteEvents.Execute(press, data, ExecuteEvents.pointerUpHandler);
 			if (press != null && press == clickHandler)
