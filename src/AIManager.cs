@@ -278,9 +278,8 @@ public class AIManager : MonoBehaviourSingleton<AIManager> {
 
         tempAI.SetMaxHP(Mathf.RoundToInt(maxHP));
 
-        // The model is loaded by character id here, where the other spawners load by the model_id
-        // from character data.
-        tempAI.LoadSpine(cId, () => {
+        // The model is loaded by the model_id from character data, as in the other spawners.
+        tempAI.LoadSpine(DataManager.Instance.GetCharacterData(cId).model_id, () => {
             tempAI.gameObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(-5000f, -5000f);
             tempAI.gameObject.SetActive(true);
             tempAI.Idle();
