@@ -11,6 +11,7 @@ namespace AlmeFen
                                     onError             = null;
 
         private bool                error               = false;
+        private bool                redownloaded        = false;
 
         /// <summary>
         /// Fetches the gzipped index. With redownload the cached copy is skipped and a fresh
@@ -42,6 +43,8 @@ namespace AlmeFen
             data.file   = "AssetBundleList.txt";
             data.ext    = "gz";
             data.path   = string.Empty;
+            
+            redownloaded = redownload;
             
             if (redownload) {
                 // NotExists forces a download, and isStreaming false makes Parse decompress the
@@ -111,9 +114,16 @@ namespace AlmeFen
                     // バンドルバージョンをチェック
                     assetBundleVersion = sr.ReadLine();
 
-                    // A version mismatch discards this buffer and downloads again. If the server
-                    // keeps sending another version, this repeats without end.
+                    // A version mismatch discards this buffer and downloads again once. If the fresh
+                    // download still has another version, an error is reported.
                     if (string.Compare(assetBundleVersion, Manager.dataVersion) != 0) {
+                        if (redownloaded) {
+                            var versionException = new Exception(string.Empty, AlmeFen.Exception.Code.Parse);
+                            if (onError != null) {
+                                onError(data.fullPath, versionException);
+                            }
+                            return;
+                        }
                         // バージョン違いで最新を取ってくる
                         Load(true);
                         return;
