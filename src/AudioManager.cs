@@ -89,6 +89,7 @@ public class AudioManager : ElneRo.MonoBehaviourSingleton<AudioManager>
     public void PlayVoice(string id)
     {
         var tempSource = GetVoiceAudioSource();
+        DOTween.Kill(tempSource);
         // Only one voice source exists, so a new line cuts off the one still playing and unloads
         // its data first.
         if (tempSource.isPlaying)
@@ -125,7 +126,7 @@ public class AudioManager : ElneRo.MonoBehaviourSingleton<AudioManager>
 
             // Fades to 0 over 0.5s before stopping and unloading, so the line does not end
             // abruptly.
-            sequence.Append(DOTween.To(() => tempSource.volume, x => tempSource.volume = x, 0f, 0.5f))
+            sequence.SetTarget(tempSource).Append(DOTween.To(() => tempSource.volume, x => tempSource.volume = x, 0f, 0.5f))
                 .AppendCallback(() =>
                 {
                     tempSource.Stop();
@@ -273,7 +274,8 @@ public class AudioManager : ElneRo.MonoBehaviourSingleton<AudioManager>
                 // The action runs only after the fade, stop and unload finish, about 0.5s after
                 // the call.
                 tempSource.Stop();
-                tempSource.clip.UnloadAudioData();
+                if (tempSource.clip != null)
+                    tempSource.clip.UnloadAudioData();
                 tempSource.clip = null;
 
                 if (action != null)

@@ -49,14 +49,14 @@ namespace DG.Tweening
 			return tweener;
 		}
 
-		// Kills the tweens (not nested in a sequence) whose target is the given object; returns how many.
+		// Kills the tweens (not nested in a sequence) whose target or id is the given object; returns how many.
 		public static int Kill(object targetOrId, bool complete = false)
 		{
 			if (targetOrId == null) return 0;
 			int count = 0;
 			foreach (Tween t in playing.ToArray())
 			{
-				if (!t.active || t.parent != null || !Equals(t.target, targetOrId)) continue;
+				if (!t.active || t.parent != null || !Equals(t.target, targetOrId) && !Equals(t.id, targetOrId)) continue;
 				t.Kill(complete);
 				count++;
 			}

@@ -12,6 +12,7 @@ namespace DG.Tweening
 		public TweenCallback onComplete;
 
 		internal object target;				// what the shortcut animates (safe mode kills the tween once it is destroyed)
+		internal object id;					// set by SetId
 		internal Ease ease;
 		internal int loops = 1;				// -1: forever
 		internal LoopType loopType = LoopType.Restart;

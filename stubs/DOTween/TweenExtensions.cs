@@ -1,5 +1,5 @@
 // Stand-in for DOTween's DG.Tweening.TweenSettingsExtensions (SetEase, SetLoops, OnUpdate, SetOptions,
-// Sequence building) and TweenExtensions (Kill, Complete, IsPlaying). As in DOTween they are
+// SetTarget, SetId, Sequence building) and TweenExtensions (Kill, Complete, IsActive, IsPlaying). As in DOTween they are
 // extension methods, so a call on a null tween does nothing.
 namespace DG.Tweening
 {
@@ -22,6 +22,20 @@ namespace DG.Tweening
 		{
 			if (t != null) t.loopType = loopType;
 			return t.SetLoops(loops);
+		}
+
+		// The object the tween belongs to: DOTween.Kill(target) finds it by that.
+		public static T SetTarget<T>(this T t, object target) where T : Tween
+		{
+			if (t != null) t.target = target;
+			return t;
+		}
+
+		// An id that DOTween.Kill(id) finds the tween by.
+		public static T SetId<T>(this T t, object id) where T : Tween
+		{
+			if (t != null) t.id = id;
+			return t;
 		}
 
 		// Called every time the tween moves.
@@ -94,6 +108,12 @@ namespace DG.Tweening
 		public static void Complete(this Tween t, bool withCallbacks = false)
 		{
 			if (t != null) t.DoComplete(withCallbacks);
+		}
+
+		// True until the tween is killed or completes.
+		public static bool IsActive(this Tween t)
+		{
+			return t != null && t.active;
 		}
 
 		public static bool IsPlaying(this Tween t)
