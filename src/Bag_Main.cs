@@ -242,7 +242,8 @@ public class Bag_Main : GamePanel
     /// </summary>
     /// <param name="itemKey"></param>
     /// <param name="usePreload"></param>
-    private void CreateItem(string itemKey, bool usePreload = true)
+    /// <param name="count">the count a slot created after the panel opened shows</param>
+    private void CreateItem(string itemKey, bool usePreload = true, int count = 0)
     {
         Master_Data_Daily.Item_Data itemData = GameAPI.Instance.GetMaster_Data_Daily().item_data.GetData(itemKey);
         GameObject newObj = PoolManager.Instance.SpawnInList(ITEM_OBJ_TAG, itemObj, m_ItemObjList);
@@ -255,7 +256,8 @@ public class Bag_Main : GamePanel
             PanelManager.Instance.SetPopPanelInfo(PopPanelType.ItemInfo, new object[] { itemData, playerItems[itemKey], itemKey });
         };
 
-        // Slots created after the panel is already open (from UpdateItemCount) skip preload.
+        // Slots created after the panel is already open (from UpdateItemCount) skip preload and show
+        // the gained count: the bag data gets it when the obtain popup is confirmed.
         if (usePreload)
         {
             newObj.GetComponent<Item_OneSlot2>().
@@ -265,7 +267,7 @@ public class Bag_Main : GamePanel
         else
         {
             newObj.GetComponent<Item_OneSlot2>().
-                   SetInfo(itemKey, playerItems[itemKey], ItemOneSlotType.Item, itemOneSlotClickEvent).
+                   SetInfo(itemKey, count, ItemOneSlotType.Item, itemOneSlotClickEvent).
                    EnableLongPressShowItemDetail();
         }
 
@@ -395,7 +397,7 @@ public class Bag_Main : GamePanel
                     // New ids are only added when their type is a bag type (3 or less), matching
                     // the tab filter.
                     if (itemType <= 3)
-                        CreateItem(addItemArray[i].id, false);
+                        CreateItem(addItemArray[i].id, false, addItemArray[i].count);
                 }
                 else
                 {
