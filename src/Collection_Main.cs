@@ -129,12 +129,16 @@ public class Collection_Main : GamePanel
         {
             base.In();
         }, true, false);
-
-        base.In();
     }
 
     protected override void OnIn()
     {
+    }
+
+    // The tip loop stops while the panel is away; In starts it again through PopulateGroup.
+    protected override void OnOut()
+    {
+        tipTween.Kill();
     }
 
     /// <summary>
@@ -318,6 +322,9 @@ public class Collection_Main : GamePanel
     {
         if (isComplete[groupIndex])
         {
+            tipTween.Kill();
+            gachaTip_Obj.transform.localScale = new Vector3(0.0f, 0.0f, 0.0f);
+
             // 先判斷是否已經領過了
             if (!hadReward.Contains(groupKeys[groupIndex]))
             {
