@@ -52,9 +52,22 @@ public class DownloadManager : ElneRo.MonoBehaviourSingleton<DownloadManager>
 
 		WWW www = new WWW(url);
 		yield return www;
+		if (!string.IsNullOrEmpty(www.error))
+		{
+			// A failed download leaves the sprite as it was and is not cached; the callback still
+			// runs, so the caller's loading ends.
+			www.Dispose();
+			if (action != null)
+			{
+				action();
+			}
+			yield break;
+		}
 		// The texture is created in DXT1 at the downloaded size; LoadImageIntoTexture then fills
 		// it from the response.
-		Texture2D texture = new Texture2D(www.texture.width, www.texture.height, TextureFormat.DXT1, false);
+		Texture2D downloaded = www.texture;
+		Texture2D texture = new Texture2D(downloaded.width, downloaded.height, TextureFormat.DXT1, false);
+		Destroy(downloaded);
 		www.LoadImageIntoTexture(texture);
 		Rect rec = new Rect(0, 0, texture.width, texture.height);
 		// Pivot at the centre and 100 pixels per unit.
@@ -69,8 +82,7 @@ public class DownloadManager : ElneRo.MonoBehaviourSingleton<DownloadManager>
 		www.Dispose();
 		www = null;
 
-		// The callback runs only after the sprite is assigned, on both the cached and downloaded
-		// paths.
+		// On the cached and downloaded paths the callback runs after the sprite is assigned.
 		if (action != null)
 		{
 			action();
@@ -81,8 +93,21 @@ public class DownloadManager : ElneRo.MonoBehaviourSingleton<DownloadManager>
 	{
 		WWW www = new WWW(url);
 		yield return www;
+		if (!string.IsNullOrEmpty(www.error))
+		{
+			// A failed download leaves the sprite as it was and is not cached; the callback still
+			// runs, so the caller's loading ends.
+			www.Dispose();
+			if (action != null)
+			{
+				action();
+			}
+			yield break;
+		}
 
-		Texture2D texture = new Texture2D(www.texture.width, www.texture.height, TextureFormat.DXT1, false);
+		Texture2D downloaded = www.texture;
+		Texture2D texture = new Texture2D(downloaded.width, downloaded.height, TextureFormat.DXT1, false);
+		Destroy(downloaded);
 		www.LoadImageIntoTexture(texture);
 
 		Rect rec = new Rect(0, 0, texture.width, texture.height);

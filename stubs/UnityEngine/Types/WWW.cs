@@ -15,6 +15,7 @@ namespace UnityEngine
 			WebTransport.Start("GET", url, null, null, new List<KeyValuePair<string, string>>(), 0, r =>
 			{
 				received = r.body ?? new byte[0];
+				error = r.error;
 				isDone = true;
 			});
 		}
@@ -22,6 +23,9 @@ namespace UnityEngine
 		bool isDone;
 
 		public override bool keepWaiting { get { return !isDone; } }
+
+		// Null, or the transport's message when the download failed (as UnityWebRequest's error).
+		public string error { get; private set; }
 
 		public byte[] bytes { get { return received ?? new byte[0]; } }
 
