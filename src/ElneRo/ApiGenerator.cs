@@ -128,14 +128,24 @@ namespace ElneRo
 
 
             var publicFields = responseObjectType.GetFields(BindingFlags.Public | BindingFlags.Instance);
+            var ownTypeList = new List<Type>();
             foreach (FieldInfo publicField in publicFields)
             {
                 // Waits one frame before each field, so a type with N public fields takes N frames
                 // to finish.
                 yield return null;
 
-                publicField.SetValue(tempObject,
-                    GetValueFromJSONNode(nodeToUse, publicField.Name, publicField.FieldType));
+                var sharedTypeList = typeList;
+                typeList = ownTypeList;
+                try
+                {
+                    publicField.SetValue(tempObject,
+                        GetValueFromJSONNode(nodeToUse, publicField.Name, publicField.FieldType));
+                }
+                finally
+                {
+                    typeList = sharedTypeList;
+                }
             }
 
             yield return new WaitUntil(() => tempObject != null);
@@ -253,21 +263,21 @@ namespace ElneRo
                 return createdArray;
             }
 
-            if (typeof(List<>).IsAssignableFrom(fieldType))
+            if (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>))
             {
                 SimpleJSON.JSONArray tempArray = nodeToLookFor.AsArray;
 
                 if (tempArray == null)
                     return null;
 
-                var tempArray2 = Array.CreateInstance(fieldType.GetElementType(), tempArray.Count);
+                var tempArray2 = Array.CreateInstance(fieldType.GetGenericArguments()[0], tempArray.Count);
 
                 for (int i = 0; i < tempArray.Count; i++)
                 {
-                    tempArray2.SetValue(GetValueFromJSONNode(tempArray[i], null, fieldType.GetElementType()), i);
+                    tempArray2.SetValue(GetValueFromJSONNode(tempArray[i], null, fieldType.GetGenericArguments()[0]), i);
                 }
 
-                Type actualListType = typeof(List<>).MakeGenericType(fieldType.GetElementType());
+                Type actualListType = typeof(List<>).MakeGenericType(fieldType.GetGenericArguments()[0]);
                 var actualList = Activator.CreateInstance(actualListType, tempArray2);
 
                 return actualList;
