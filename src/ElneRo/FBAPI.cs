@@ -134,10 +134,10 @@ namespace ElneRo
 
                 
 				m_LoginInfo.expiration = Utility.LoadLong(data["expiration_timestamp"], 0L); 				               
-				// A direct cast, so this throws if the decoded JSON gives anything other than a
-				// string array for this key.
-				m_LoginInfo.grantedPermissions = (string[])data["granted_permissions"]; 
-				m_LoginInfo.declinedPermissions = (string[])data["declined_permissions"]; 
+				// The decoded JSON list is copied into a string array; anything that is not a list
+				// gives an empty array.
+				m_LoginInfo.grantedPermissions = ToStringArray(data["granted_permissions"]); 
+				m_LoginInfo.declinedPermissions = ToStringArray(data["declined_permissions"]); 
 				
 				// Saving the token here is what makes HasAccessToken true on later runs; Logout
 				// writes an empty string back.
@@ -411,7 +411,7 @@ namespace ElneRo
 				// The request id and recipient list may be missing from the response, so they fall
 				// back to empty values instead of throwing.
 				m_AppRequestInfo.requestID = data.ContainsKey("request")?Utility.LoadString(data["request"], string.Empty):string.Empty;  
-				m_AppRequestInfo.toID = data.ContainsKey("to")?(string[])data["to"]:new string[]{};
+				m_AppRequestInfo.toID = data.ContainsKey("to")?ToStringArray(data["to"]):new string[]{};
 				
 				CallAction(pack, true, userData);  
 			}
@@ -428,6 +428,21 @@ namespace ElneRo
 		{
 			return m_AppRequestInfo;
 		}		
+		
+		private static string[] ToStringArray(object value)
+		{
+			IList list = value as IList;
+			if (list == null)
+			{
+				return new string[]{};
+			}
+			string[] result = new string[list.Count];
+			for (int i = 0; i < list.Count; i++)
+			{
+				result[i] = list[i] != null ? list[i].ToString() : string.Empty;
+			}
+			return result;
+		}
         
 		//API Method For Facebook ============================================= END 
 		//Listen Pack Method For API ============================================= START 

@@ -51,8 +51,7 @@ namespace Facebook.Unity
 		}
 
 		/// <summary>
-		/// Logs the local user in. The answer carries no permission lists (ElneRo.FBAPI casts them
-		/// straight to string[], which a decoded JSON array is not).
+		/// Logs the local user in. The answer carries no permission lists.
 		/// </summary>
 		public static void LogInWithPublishPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
 		{

@@ -12,8 +12,7 @@ using System.Text.Json;
 
 public static class MiniJSON
 {
-    // Objects come back as Hashtable. An array whose items are all strings comes back as string[]
-    // (callers cast permission and recipient lists to string[]), any other array as ArrayList.
+    // Objects come back as Hashtable, arrays as ArrayList.
     public static object jsonDecode(string json)
     {
         return Reader.Parse(json, false);
@@ -73,8 +72,6 @@ public static class MiniJSON
                         items.Add(Value(item, generic));
                     if (generic)
                         return items;
-                    if (items.TrueForAll(i => i is string))
-                        return items.ConvertAll(i => (string)i).ToArray();
                     return new ArrayList(items);
                 case JsonValueKind.String:
                     return element.GetString();
