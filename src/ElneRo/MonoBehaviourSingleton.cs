@@ -26,7 +26,7 @@ namespace ElneRo
 
         private void Awake()
         {
-            if (_instance != null)
+            if (_instance != null && _instance != this)
             {
                 // Removes the entire GameObject immediately, including any other components on it.
                 DestroyImmediate(gameObject);
