@@ -142,7 +142,7 @@ public class Equip_Main : GamePanel
         // character actually changes. The Spine branch below reloads on every call.
         string oldID = nowCharId;
         nowCharId = charId;
-        Go_Obj.SetActive(MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Party().party_data.ContainsKey(charId));
+        Go_Obj.SetActive(IsInParty(charId));
         if (isRawImage)
         {
             if (oldID != nowCharId)
@@ -182,6 +182,21 @@ public class Equip_Main : GamePanel
         // into Equip_obj (six entries).
         equipUpgrade.SetEquipInfo(new CLASS.EquipInfo(charId, (ENUM.EquipType)focusEquipIndex));
         Equip_obj[focusEquipIndex].GetComponent<EquipControl>().SetSelect();
+    }
+
+    private bool IsInParty(string charId)
+    {
+        foreach (string key in MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Party().party_data.Keys)
+        {
+            foreach (int id in MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Party().party_data[key])
+            {
+                if (id != 0 && id.ToString() == charId)
+                {
+                    return true;
+                }
+            }
+        }
+        return false;
     }
 
     void PopulateEquipInfo(string charID)
