@@ -967,8 +967,8 @@ public class EventManager : MonoBehaviourSingleton<EventManager> {
                 }
             );
 
-        // The end movement plays once typing finishes, and then FinishCheck shows the next arrow.
-        StartCoroutine(CheckCharacterMovement(false, FinishCheck));
+        // Once typing finishes, FinishCheck shows the next arrow. The end movement plays in DialogFinish's second phase.
+        FinishCheck();
     }
 
     void ResetEmote()
@@ -986,7 +986,7 @@ public class EventManager : MonoBehaviourSingleton<EventManager> {
     /// </summary>
     void DialogFinish()
     {
-        // The prefab may already be gone, for example after a skip, so it only advances.
+        // The prefab may already be gone, so it only advances.
         if (m_CurrentObj == null)
         {
             StartCoroutine(TransitionCheck());
@@ -1215,7 +1215,7 @@ public class EventManager : MonoBehaviourSingleton<EventManager> {
             {
                 m_TargetLockObj.GetComponent<EventListener>().onClick(m_TargetLockObj);
             }
-            else if (m_TargetLockObj.GetComponent<EventListenerScroll>().onClick != null && m_TargetLockObj.GetComponent<EventListenerScroll>().onClick != null)
+            else if (m_TargetLockObj.GetComponent<EventListenerScroll>() != null && m_TargetLockObj.GetComponent<EventListenerScroll>().onClick != null)
             {
                 m_TargetLockObj.GetComponent<EventListenerScroll>().onClick(m_TargetLockObj);
             }
@@ -1328,6 +1328,8 @@ public class EventManager : MonoBehaviourSingleton<EventManager> {
 
                 SetQueue(ids[i], ()=> { StartCoroutine(tempAction); });
             }
+
+            m_IsPlaying = true;
 
             CheckResource();
         }
@@ -1550,13 +1552,24 @@ public class EventManager : MonoBehaviourSingleton<EventManager> {
 
     /// <summary>
     /// Runs only while a prefab exists, so a second call does nothing. It drops any remaining
-    /// steps, stops the current coroutine, and then runs the caller's callback.
+    /// steps, kills the pending tween (hiding a transition fade it cut short), stops the current
+    /// coroutine, and then runs the caller's callback.
     /// </summary>
     void Finish()
     {
         if (m_CurrentObj != null)
         {
             m_QueueInfo.Clear();
+
+            if (m_CurrentSequence != null && m_CurrentSequence.IsActive())
+            {
+                m_CurrentSequence.Kill();
+            }
+
+            if (m_TransitionObj != null)
+            {
+                Utility.GetGameObject(m_TransitionObj, "Background_Image").SetActive(false);
+            }
 
             // This stops the step only because it was started by name.
             StopCoroutine(m_ScriptType.ToString());
