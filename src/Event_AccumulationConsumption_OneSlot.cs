@@ -57,6 +57,9 @@ public class Event_AccumulationConsumption_OneSlot : MonoBehaviour, IReset {
 				// Everything below runs only when the receive callback fires. The status flip, red
 				// point, re-sort and reward popup all wait for the server reply.
 				MonoBehaviourSingleton<GameAPI>.Instance.Event_Grand_Total_Comsume_Receive(eventId, activityKey, (_isSuccess, _errorCode, _userData) => {
+					if (!_isSuccess) {
+						return;
+					}
 					// The array is sized from the receive response already stored in GameAPI, so
 					// it matches the loop below one to one.
 					CLASS.ItemInfo[] itemInfoArray = new CLASS.ItemInfo[MonoBehaviourSingleton<GameAPI>.Instance.GetEvent_Grand_Total_Comsume_Receive().receive_list.Length];
