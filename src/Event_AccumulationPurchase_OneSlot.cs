@@ -55,6 +55,9 @@ public class Event_AccumulationPurchase_OneSlot : MonoBehaviour, IReset {
 				// arrives, the status stays WAIT_FOR_RECEIVE and a repeat tap sends another
 				// request.
 				MonoBehaviourSingleton<GameAPI>.Instance.Event_Grand_Total_Cost_Receive(eventId, activityKey, (_isSuccess, _errorCode, _userData) => {
+					if (!_isSuccess) {
+						return;
+					}
 					CLASS.ItemInfo[] itemInfoArray = new CLASS.ItemInfo[MonoBehaviourSingleton<GameAPI>.Instance.GetEvent_Grand_Total_Cost_Receive().receive_list.Length];
 					// 接收獎品成功將此行為改成已被接收
 					accumulationPurchaseRewardData.receiving_status = (int)BUTTON_RECEVIE_STATUS.RECEIVED;
