@@ -64,8 +64,9 @@ public partial class Event_ContinuousPurchase_OneSlot : MonoBehaviour
                     // switch and the click only plays a sound.
                     GameAPI.Instance.Event_Continuous_Trade_Receive(eventId, purchaseGradeKey, activityKey, (bool isSuccess, int errorCode, object userData) =>
                     {
-                        // The callback doesn't check isSuccess, so these steps run whatever the
-                        // request returns.
+                        // The callback checks isSuccess, so these steps run only when the
+                        // request succeeds.
+                        if (!isSuccess) return;
                         CLASS.ItemInfo[] itemAry = new CLASS.ItemInfo[GameAPI.Instance.GetEvent_Continuous_Trade_Receive().receive_list.Length];
                         // The local cache is marked received before the red dots are recounted, so
                         // this day no longer counts as claimable.
