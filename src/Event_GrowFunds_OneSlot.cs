@@ -81,10 +81,11 @@ public class Event_GrowFunds_OneSlot : MonoBehaviour,IReset
                 switch (status)
                 {
                     case BUTTON_RECEVIE_STATUS.WAIT_FOR_RECEIVE:
-                        // The callback does not check isSuccess, so it marks the level received
-                        // and reads receive_list in every case.
+                        // The callback marks the level received and reads receive_list only
+                        // when the request succeeds.
                         GameAPI.GetInstance.Event_Activity_Vip_Lv_Receive(eventId, activityKey, (isSuccess, errorCode, userData) =>
                         {
+                            if (!isSuccess) return;
                             ItemInfo[] receiveItemArray = new ItemInfo[GameAPI.GetInstance.GetEvent_Activity_Vip_Lv_Receive().receive_list.Length];
 
                             // The status is set to 3 locally so that the red point clears and
