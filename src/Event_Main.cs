@@ -176,7 +176,7 @@ public class Event_Main : GamePanel {
     /// click again.
     /// </summary>
     private void HandleCallBack(bool isSuccess, int errorCode, object userData) {
-        if (isSuccess) {
+        if (isSuccess && waitingServerResponse) {
             postCompleteAction();
         }
 
@@ -504,8 +504,12 @@ public class Event_Main : GamePanel {
             var activityData = GameAPI.Instance.GetEvent_Get_Activity_List().activity_data.GetData(activityKey);
             if (activityData.activity_id.Contains(eventIdRemoved)) {
                 var activityList = GameAPI.Instance.GetEvent_Get_Activity_List().activity_data.GetData(activityKey).activity_id.ToList();
-                activityList.Remove(eventIdRemoved);
+                int removedIndex = activityList.IndexOf(eventIdRemoved);
+                activityList.RemoveAt(removedIndex);
                 GameAPI.Instance.GetEvent_Get_Activity_List().activity_data.GetData(activityKey).activity_id = activityList.ToArray();
+                var nameList = activityData.activity_name.ToList();
+                nameList.RemoveAt(removedIndex);
+                activityData.activity_name = nameList.ToArray();
             }
         }
     }
