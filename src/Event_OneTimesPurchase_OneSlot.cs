@@ -58,10 +58,12 @@ public class Event_OneTimesPurchase_OneSlot : MonoBehaviour, IReset
 			switch((BUTTON_RECEVIE_STATUS)oneTimesPurchaseRewardData.receiving_status)
 			{
 				case BUTTON_RECEVIE_STATUS.WAIT_FOR_RECEIVE:
-					// The callback ignores isSuccess. It marks the row received and shows the
-					// obtain popup whatever the server answered.
+					// The callback does nothing unless the server reports success. Only then does it
+					// mark the row received and show the obtain popup.
 					GameAPI.Instance.Event_Single_Cost_Receive(eventId, activityKey, delegate(bool isSuccess, int errorCode, object userData)
 					{
+						if (!isSuccess)
+							return;
 						CLASS.ItemInfo[] itemInfoArray = new CLASS.ItemInfo[GameAPI.Instance.GetEvent_Single_Cost_Receive().receive_list.Length];
 						// The cached status is set to RECEIVED before the refresh below, so the
 						// red point, button sprite and sort order all read the new state.
