@@ -191,6 +191,7 @@ public class Forging_Main : GamePanel
     /// </summary>
     public override void In()
     {
+        isRawImage = true;
         SetPageType(pageType.UpGrade);
         nowPage = pageType.UpGrade;
         char_rawImage.gameObject.SetActive(isRawImage);
