@@ -256,9 +256,11 @@ public class Forging_UpGrade : MonoBehaviour {
                         
                         Unit_Strengthen(i);
                         UpgradeShow();
-                        // Each tap sends its own request with the item_list that has built up so
-                        // far. The list is cleared only when the request succeeds.
-                        MonoBehaviourSingleton<GameAPI>.Instance.Player_Unit_Strengthen(Utility.LoadInt(main.char_id), item_list, OnPlayer_Unit_Strengthen);
+                        // Each tap sends its own request with the items used since the last
+                        // request. The list is cleared as soon as it is sent.
+                        var sendList = new Dictionary<string, int>(item_list);
+                        item_list.Clear();
+                        MonoBehaviourSingleton<GameAPI>.Instance.Player_Unit_Strengthen(Utility.LoadInt(main.char_id), sendList, OnPlayer_Unit_Strengthen);
                     }
                     pressIndex = i;
                 }
@@ -283,7 +285,9 @@ public class Forging_UpGrade : MonoBehaviour {
             // press_startTime. Taps have already sent their own request in OnClickFunction.
             if (press_time > press_startTime && item_list.Count != 0)
             {
-                MonoBehaviourSingleton<GameAPI>.Instance.Player_Unit_Strengthen(Utility.LoadInt(main.char_id), item_list, OnPlayer_Unit_Strengthen);
+                var sendList = new Dictionary<string, int>(item_list);
+                item_list.Clear();
+                MonoBehaviourSingleton<GameAPI>.Instance.Player_Unit_Strengthen(Utility.LoadInt(main.char_id), sendList, OnPlayer_Unit_Strengthen);
             }
 
             for (int i = 0; i < item_Btn.Length; i++)
@@ -308,9 +312,8 @@ public class Forging_UpGrade : MonoBehaviour {
         if (isSuccess)
         {
             SetInfo();
-            // SetInfo runs before the clear, so the refresh happens while item_list still holds
-            // the batch that was just sent.
-            item_list.Clear();
+            // item_list was already cleared when the batch was sent, so it now holds only items
+            // used since then, which must be kept for the next request.
         }
     }
 
