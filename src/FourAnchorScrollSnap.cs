@@ -150,15 +150,15 @@ public class FourAnchorScrollSnap : MonoBehaviour
 
 	public void NextPage()
 	{
-		// Moves the content by one right_1 step; PreviousPage subtracts left_1.pos.x, which moves
-		// the other way only if left_1.pos.x is negative.
+		// Moves the content by one right_1 step; PreviousPage adds left_1.pos.x, which moves
+		// the other way when left_1.pos.x is negative.
 		targetPos = list_Transform.localPosition.x + right_1.pos.x;
 		LerpToPosition();
 	}
 
 	public void PreviousPage()
 	{
-		targetPos = list_Transform.localPosition.x - left_1.pos.x;
+		targetPos = list_Transform.localPosition.x + left_1.pos.x;
 		LerpToPosition();
 	}
 
