@@ -61,6 +61,7 @@ public class GachaButton_Slot : MonoBehaviour
             }
             else
             {
+                gacha_btn.SetActive(true);
                 string chunkStr = (int)data.gachas[series].frequency > 10 ? "10 + 1" : ElneRo.Utility.LoadString(data.gachas[series].frequency);
                 Utility.GetComponent<Text>(gacha_btn, "Btn_Text").text = Localization.GetString("023000012", chunkStr);
             }
