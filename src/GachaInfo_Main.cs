@@ -133,7 +133,7 @@ public class GachaInfo_Main : GamePanel
                 m_MachineID = MonoBehaviourSingleton<GameAPI>.Instance.GetGacha_List().gacha_list[0].gacha_series_id;
             else
             {
-                if(currentIndex != -1)
+                if(currentIndex != -1 && !m_gacha_list.Any(g => g.gacha_series_id == m_MachineID))
                     m_MachineID = MonoBehaviourSingleton<GameAPI>.Instance.GetGacha_List().gacha_list[currentIndex].gacha_series_id;
             }
 
