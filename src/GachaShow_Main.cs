@@ -636,6 +636,7 @@ public class GachaShow_Main : GamePanel
 		{
 			// The first group's jump loop stops here and is started again in PortentThree.
 			RemoveSequence("Jump1Sequence");
+			mark_obj.gameObject.SetActive(value: true);
 		}).Append(DOTween.To(() => alpha, delegate(float x)
 		{
 			alpha = x;
