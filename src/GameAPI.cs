@@ -333,6 +333,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>
         if (m_Start)
         {
             m_RequestCount++;
+            timestamp += "_" + m_RequestCount;
             SetQueue(action + "_" + timestamp);
             SetActionQueue(() => StartCoroutine(OnHttpRequestReceive(url, msg, type, pack, action, timestamp, true)));
             finalurl = url;
