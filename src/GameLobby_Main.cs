@@ -486,15 +486,15 @@ public class GameLobby_Main : GamePanel
 		// cycle instead of stacking bubbles.
 		m_DialogSequence.Kill(true);
 
-        // One cycle takes about 13.5 seconds: a 0.25 s pop-in, 5 s before the line is set and the
-        // voice plays, a 0.25 s shrink, then 8 s of silence before the next idle line.
+        // One cycle takes about 13.5 seconds: a 0.25 s pop-in, then the line is set and the voice
+        // plays, 5 s of showing the line, a 0.25 s shrink, then 8 s of silence before the next idle line.
         m_DialogSequence = DOTween.Sequence()
             .PrependCallback(() =>
             {
                 Utility.GetComponent<Text>(talk_obj, "Talk_Text").text = string.Empty ;
             })
             .Append(talk_obj.GetComponent<RectTransform>().DOScale(new Vector3(1, 1, 1), .25f).SetEase(Ease.OutBack))
-            .AppendInterval(5).AppendCallback(() =>
+            .AppendCallback(() =>
             {
                 string word = string.Empty;
                 string voice = string.Empty;
@@ -526,6 +526,7 @@ public class GameLobby_Main : GamePanel
                 Utility.GetComponent<Text>(talk_obj, "Talk_Text").text  = Localization.GetString(word);
                 MonoBehaviourSingleton<AudioManager>.Instance.PlayVoice(voice);
             })
+            .AppendInterval(5)
             .Append(talk_obj.GetComponent<RectTransform>().DOScale(new Vector3(0, 0, 0), .25f).SetEase(Ease.InBack))
             .AppendInterval(8)
             .AppendCallback(() =>
