@@ -1239,7 +1239,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
                             string.Format(Localization.GetString("001000046"), timeSpan.Minutes) + 
                             NONE;
         }
-        else if (timeSpan.Seconds > 0)
+        else if (timeSpan.Minutes > 0 || timeSpan.Seconds > 0)
         {
             displayString = RED + string.Format(Localization.GetString("001000046"), timeSpan.Minutes) + " " +
                             string.Format(Localization.GetString("001000047"), timeSpan.Seconds) + 
