@@ -209,6 +209,7 @@ public class Guardian_Main : GamePanel
     {
         if (findUsingGuardian)
         {
+            name_RawImage.gameObject.SetActive(true);
             guardian_Skeleton.gameObject.SetActive(true);
             empty_Text.gameObject.SetActive(false);
         }
