@@ -100,8 +100,8 @@ public class Guardian_OneSlot : MonoBehaviour, ElneRo.IReset
 	private void Update()
 	{
 		// Hides the unlockable particle once the card scrolls left past -0.3 in world x; otherwise
-		// it follows guardian_can_unlock again on the next frame.
-		if (base.gameObject.transform.position.x < -0.3f && mParticle_Obj.activeSelf)
+		// it follows guardian_can_unlock.
+		if (base.gameObject.transform.position.x < -0.3f)
 		{
 			mParticle_Obj.SetActive(false);
 		}
