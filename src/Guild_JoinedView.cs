@@ -217,10 +217,10 @@ public class Guild_JoinedView : MonoBehaviour
         switch (setting)
         {
             case ENUM.GuildSetting.CanJoin:
-                return ElneRo.Localization.GetString(keyList["LimitLevel"], "<color=#ff30000>" + limitlevel + "</color>");
+                return ElneRo.Localization.GetString(keyList["LimitLevel"], "<color=#ff3000>" + limitlevel + "</color>");
 
             case ENUM.GuildSetting.CanNotJoin:
-                return "<color=#ff30000>" + ElneRo.Localization.GetString(keyList["CanNotJoin"]) + "</color>";
+                return "<color=#ff3000>" + ElneRo.Localization.GetString(keyList["CanNotJoin"]) + "</color>";
 
             case ENUM.GuildSetting.Free:
                 return "<color=#60fdfb>" + ElneRo.Localization.GetString(keyList["Free"]) + "</color>";
@@ -607,11 +607,12 @@ public class Guild_JoinedView : MonoBehaviour
 
     private void OnClickMember(GameObject btn)
     {
-        if(btn == memberList[int.Parse(btn.name)])
+        int index = int.Parse(btn.name);
+        if((index < memberList.Count && btn == memberList[index]) || (index < waitingList.Count && btn == waitingList[index]))
         {
             MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_con02");
             selectEffect_obj.SetActive(true);
-            memberList[int.Parse(btn.name)].GetComponent<Member_OneSlot>().SetSelect(selectEffect_obj);
+            btn.GetComponent<Member_OneSlot>().SetSelect(selectEffect_obj);
         }
     }
     #endregion
