@@ -32,7 +32,7 @@ public class Guild_Main : GamePanel
         MonoBehaviourSingleton<AssetBundleManager>.Instance.LoadBackground("lobby_bg", background_rawImage);
 
         // The loading overlay stays visible until a Preload callback hides it; if the user-info
-        // request fails, OnPlayer_User_Info does nothing further and the overlay remains.
+        // request fails, OnPlayer_User_Info falls back to the full list as not joined.
         loading_obj.SetActive(true);
         MonoBehaviourSingleton<GameAPI>.Instance.Player_User_Info(MonoBehaviourSingleton<GameAPI>.Instance.GetLogin().uid, OnPlayer_User_Info);
     }
@@ -214,6 +214,10 @@ public class Guild_Main : GamePanel
                 // query before the joined view is shown.
                 MonoBehaviourSingleton<GameAPI>.Instance.System_Corps_Query(SearchType.SELF.ToString(), SearchType.SELF.ToString(), OnSystem_Corps_Query);
             }
+        }
+        else {
+            isJoined = false;
+            SetALLGuildList();
         }
     }
     #endregion
