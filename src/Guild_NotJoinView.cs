@@ -48,6 +48,8 @@ public class Guild_NotJoinView : MonoBehaviour
     private ENUM.PageType nowPage;
     private Sequence effectSequence, tipSequence;
     private bool isCanCreate; //最低建立輔助等級限制
+    private Color createBtnImageColor, createBtnTextColor;
+    private bool createBtnColorSaved;
     //緩存
     private readonly string LIST_ITEM_TAG = "GUILDLIST_OBJ";
     private List<GameObject> guild_list = new List<GameObject>(); //EX 輔助清單
@@ -108,7 +110,7 @@ public class Guild_NotJoinView : MonoBehaviour
         else if (nowPage == ENUM.PageType.Waiting)
         {
             SearchInit();
-            MonoBehaviourSingleton<GameAPI>.Instance.System_Corps_Query(ENUM.SearchType.APPLICATION.ToString(), ENUM.SearchType.APPLICATION.ToString(), OnSystemCorpsQueryWaiting);
+            MonoBehaviourSingleton<GameAPI>.Instance.System_Corps_Query(ENUM.SearchType.APPLICATION.ToString(), ENUM.SearchType.APPLICATION.ToString(), OnSystemCorpsQueryWaiting, false, ENUM.SearchType.APPLICATION.ToString());
         }
     }    
     public void SelectIcon()
@@ -149,6 +151,12 @@ public class Guild_NotJoinView : MonoBehaviour
     {
         // Below the create level the input is disabled and the button greyed. The click handler
         // still runs, but it only sends the check request when isCanCreate is true.
+        if (!createBtnColorSaved)
+        {
+            createBtnImageColor = Utility.GetComponent<Image>(create_btn, "Image").color;
+            createBtnTextColor = Utility.GetComponent<Text>(create_btn, "Text").color;
+            createBtnColorSaved = true;
+        }
         if (!isCanCreate)
         {
             Utility.GetComponent<Text>(createLockTip_obj, "Text").text = Localization.GetString(keyList["CreateLockTip"]);
@@ -157,6 +165,14 @@ public class Guild_NotJoinView : MonoBehaviour
             Utility.GetComponent<Text>(create_btn, "Text").color = Color.gray;
             create_input.readOnly = true;
             create_input.enabled = false;
+        }
+        else
+        {
+            createLockTip_obj.SetActive(false);
+            Utility.GetComponent<Image>(create_btn, "Image").color = createBtnImageColor;
+            Utility.GetComponent<Text>(create_btn, "Text").color = createBtnTextColor;
+            create_input.readOnly = false;
+            create_input.enabled = true;
         }
         Utility.GetComponent<Text>(create_input.gameObject, "Placeholder").text = Localization.GetString(keyList["CreateInputTip"]);
 
@@ -216,7 +232,8 @@ public class Guild_NotJoinView : MonoBehaviour
     private void SearchWaitingList()
     {
         searchMsg_text.gameObject.SetActive(false);
-        MonoBehaviourSingleton<GameAPI>.Instance.System_Corps_Query(ENUM.SearchType.NAME.ToString(), search_input.text, OnSystemCorpsQueryName);
+        MonoBehaviourSingleton<GameAPI>.Instance.System_Corps_Query(
+            ENUM.SearchType.APPLICATION.ToString(), ENUM.SearchType.APPLICATION.ToString(), OnSystemCorpsQueryWaiting, false, ENUM.SearchType.APPLICATION.ToString());
     }
     //選到特殊文字時會導致輸入欄位不一致的問題 ex 注 導致中文字截止格式怪異
     //故改為反饋給輸入欄位
@@ -241,7 +258,7 @@ public class Guild_NotJoinView : MonoBehaviour
             create_input.text = text.text;
         }
         //搜尋清單沒有任何字時 要重置搜尋結果
-        if (search_input.text == string.Empty)
+        if (searchView_obj.activeSelf && search_input.text == string.Empty)
         {
             if (nowPage == ENUM.PageType.Search)
             {
