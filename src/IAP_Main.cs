@@ -191,8 +191,8 @@ public class IAP_Main : GamePanel
 					if (expFill_Image.fillAmount >= 1.0f)
 					{
 						// Reaching a full bar raises the cached vip_level by one locally, then
-						// restarts the count-up against the next level's next_exp, starting from
-						// the current value. Each level crossed adds one recursive SetExp call.
+						// restarts the count-up toward the same target against the next level's
+						// next_exp. Each level crossed adds one recursive SetExp call.
 						int level = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.vip_level += 1;
 						CharTalk(State.VipLevelUp);
 						m_Sequence.Kill();
@@ -200,7 +200,7 @@ public class IAP_Main : GamePanel
 						// newest one. The killed sequence's closing callback never runs, so only
 						// the last sequence shows the VipUp popup and invokes the action passed to
 						// it.
-						SetExp(delta,MonoBehaviourSingleton<DataManager>.Instance.GetVip_Data(level).next_exp);
+						SetExp(current,MonoBehaviourSingleton<DataManager>.Instance.GetVip_Data(level).next_exp, action);
 					}
 				})
 		).AppendCallback(() =>
