@@ -151,7 +151,7 @@ public class LootManager : MonoBehaviourSingleton<LootManager>
                 }
                 break;
             case StageType.Cave:
-                if(GameAPI.Instance.GetCave_Special_Fight_Start() != null)
+                if(GameAPI.Instance.GetCave_Special_Fight_Start() != null || GameAPI.Instance.GetCave_Fight_Start() != null)
                 {
                     string stageId = DataManager.Instance.GetLastEnteredStageInfo().stageId;
                     // The stage number is read from the id with its "cave_" prefix removed.
@@ -159,7 +159,7 @@ public class LootManager : MonoBehaviourSingleton<LootManager>
                     int stageStep = Utility.LoadInt(stageId.Replace("cave_", string.Empty));
                     if (stageStep > 1000)
                     {
-                        APIClass.Cave_Special_Fight_Start.Reward_Data[] loot = GameAPI.Instance.GetCave_Special_Fight_Start().cave_loot;
+                        APIClass.Cave_Special_Fight_Start.Reward_Data[] loot = GameAPI.Instance.GetCave_Special_Fight_Start()?.cave_loot;
                         if (loot != null && loot.Length > 0)
                         {
                             for (int i = 0; i < loot.Length; i++)
@@ -174,9 +174,8 @@ public class LootManager : MonoBehaviourSingleton<LootManager>
                     }
                     else
                     {
-                        // Unlike the special branch, this response is not null-checked. Only the
-                        // special response was checked above.
-                        APIClass.Cave_Fight_Start.Reward_Data[] loot = GameAPI.Instance.GetCave_Fight_Start().cave_loot;
+                        // Like the special branch, a missing response leaves the loot list empty.
+                        APIClass.Cave_Fight_Start.Reward_Data[] loot = GameAPI.Instance.GetCave_Fight_Start()?.cave_loot;
                         if (loot != null && loot.Length > 0)
                         {
                             for (int i = 0; i < loot.Length; i++)
