@@ -292,9 +292,9 @@ public class Mail_Main : GamePanel
                     if (isSuccess)
                     {
                         // If fewer requests were accepted than were pending, the friend list hit
-                        // its cap and a warning appears. The recommend count used here is read
-                        // before it is pruned below.
-                        if (MonoBehaviourSingleton<GameAPI>.Instance.GetFriend_List().friend_list_data.data_Dict.Count + MonoBehaviourSingleton<GameAPI>.Instance.GetFriend_Recommend_List().friend_list_data.Count != MonoBehaviourSingleton<GameAPI>.Instance.GetFriend_Agree_All().friend_list_data.data_Dict.Count)
+                        // its cap and a warning appears. The pending count used here is read
+                        // before that list is cleared below.
+                        if (MonoBehaviourSingleton<GameAPI>.Instance.GetFriend_Agree_List().friend_list_data.data_Dict.Count != MonoBehaviourSingleton<GameAPI>.Instance.GetFriend_Agree_All().friend_list_data.data_Dict.Count)
                         {
                             PopupSystemInfo(Localization.GetString("005000015") );//Notice, full of friend list.
                         }
