@@ -164,6 +164,8 @@ public class Marquee : MonoBehaviour
             MonoBehaviourSingleton<PoolManager>.Instance.Despawn(MARQUEE_ONE_SLOT_TAG, tmp, true);
         }
 
+        marqueeTextObjList.Clear();
+
         couldShowNextMarquee = false;
     }
 
