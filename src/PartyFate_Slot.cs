@@ -57,6 +57,7 @@ public class PartyFate_Slot : MonoBehaviour
             if (MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Query_Fate() == null)
             {
                 MonoBehaviourSingleton<GameAPI>.Instance.Player_Query_Fate(int.Parse(unitID), OnPlayer_Query_Fate, true, index);
+                return;
             }
             else
             {
@@ -153,8 +154,9 @@ public class PartyFate_Slot : MonoBehaviour
         bool isFateActive = true;
         string color = string.Empty;
         string str = "<color=#{0}>{1}</color>";
-        // The array is sized to the linked count, so each linked entry gets one formatted name.
-        string[] fateArray = new string[data.fate_list.Count];
+        // At least three slots, the description's format arguments; each linked entry gets one
+        // formatted name.
+        string[] fateArray = new string[Mathf.Max(data.fate_list.Count, 3)];
         int fateIndex = 0;
 
         if (data.type == "1")
@@ -240,6 +242,7 @@ public class PartyFate_Slot : MonoBehaviour
             // The slot index travelled as userData with the query, so the reply fills the same
             // slot that asked.
             SetFateData(Utility.LoadInt(userData));
+            CheckFate();
         }
     }
 
