@@ -79,6 +79,10 @@ public class PartyUnitInfo_Info : MonoBehaviour
             // owned units.
             SetStar();
         }
+        else
+        {
+            MonoBehaviourSingleton<PoolManager>.Instance.DespawnList(STAR_ITEM_TAG, starList);
+        }
 
         name_text.text = MonoBehaviourSingleton<DataManager>.Instance.GetCharacterName(unitID);
         lv_text.text = Localization.GetString("033000004") + lv;
