@@ -46,6 +46,10 @@ public class PoolManager : ElneRo.MonoBehaviourSingleton<PoolManager>
             {
                 go = Instantiate(obj) as GameObject;
             }
+            else
+            {
+                go.SetActive(true);
+            }
         }
         else
         {
@@ -86,6 +90,10 @@ public class PoolManager : ElneRo.MonoBehaviourSingleton<PoolManager>
             {
                 var prefab = Resources.Load(path) as GameObject;
                 go = Instantiate(prefab);
+            }
+            else
+            {
+                go.SetActive(true);
             }
         }
         else
