@@ -186,11 +186,11 @@ public class Popup_ArenaBattleResult : GamePanel
 
             // Only GOLD and BRONZE_GOLD get a two-colour gradient; other currencies use white at
             // the top over their bottom colour.
-            Color topColor = (reward.reward_id == ((int)ENUM.Currency.GOLD).ToString() || reward.reward_id == ((int)ENUM.Currency.BRONZE_GOLD).ToString()) ? CONST.currencyGradientColorMapDic[(ENUM.Currency)reward.reward_type] : Color.white;
+            Color topColor = (reward.reward_id == ((int)ENUM.Currency.GOLD).ToString() || reward.reward_id == ((int)ENUM.Currency.BRONZE_GOLD).ToString()) ? CONST.currencyGradientColorMapDic[(ENUM.Currency)Utility.LoadInt(reward.reward_id)] : Color.white;
 
-            // The colour is looked up by reward_type while the sprite uses reward_id, so both must
-            // be valid Currency keys in their maps.
-            obj.GetComponent<TextGradient>("Text").bottomColor = CONST.currencyGradientColorMapDic[(ENUM.Currency)reward.reward_type];
+            // The colour is looked up by reward_id like the sprite, so it must be a valid Currency
+            // key in both maps.
+            obj.GetComponent<TextGradient>("Text").bottomColor = CONST.currencyGradientColorMapDic[(ENUM.Currency)Utility.LoadInt(reward.reward_id)];
             obj.GetComponent<TextGradient>("Text").topColor = topColor;
 
             obj.SetActive(true);
