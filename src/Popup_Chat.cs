@@ -200,11 +200,12 @@ public class Popup_Chat : GamePanel
 
     void SetTab(ChatManager.Channel channel)
     {
-        // If the manager is already on this channel, only the local field is synced. Returning
-        // here avoids resetting and repopulating the bubbles.
+        // If the manager is already on this channel, only the local field is synced and any
+        // missing bubbles are populated. Returning here avoids resetting the bubbles.
         if (MonoBehaviourSingleton<ChatManager>.Instance.CurrentChannel == MonoBehaviourSingleton<ChatManager>.Instance.ChannelDict[channel])
         {
             m_CurrentChannel = channel;
+            PopulateMessage();
             return;
         }
 
@@ -399,7 +400,7 @@ public class Popup_Chat : GamePanel
     void OnUser(ChatManager.Message message, Vector2 position)
     {
         // Tapping your own bubble opens no actions.
-        if (message.uid.Equals(m_UID))
+        if (message.uid.Equals(MonoBehaviourSingleton<ChatManager>.Instance.UID))
         {
             return;
         }
