@@ -388,9 +388,8 @@ public class Popup_CommonObtain : GamePanel
                 item_grid_layout_obj.SetActive(true);
             }
 
-            // Only the first seven slots are parented here. Later ones keep the parent the pool
-            // gives them.
-            if (index <= 6)
+            // Every slot is parented to the grid, so later ones also appear in the scroll row.
+            if (res.transform.parent != item_grid_layout_obj.transform)
             {
                 res.transform.SetParent(item_grid_layout_obj.transform);
             }
