@@ -65,7 +65,7 @@ public class Popup_EquipStarUp : GamePanel
     {
         PoolManager.Instance.DespawnList(STAR_ITEM_TAG, starList);
 
-        base.Out();
+        base.Out(action);
     }
 
     void Start()
@@ -112,22 +112,27 @@ public class Popup_EquipStarUp : GamePanel
         SetName();
     }
 
+    private Sequence lightSq;
+    private Sequence lightSq2;
+
     /// <summary>
-    /// Both light loops run forever (SetLoops(-1)) and nothing here kills them; CloseLight only
-    /// hides the objects they animate.
+    /// Both light loops run forever (SetLoops(-1)); the previous run's loops are killed before new
+    /// ones are built. CloseLight only hides the objects they animate.
     /// </summary>
     void StarUpAnimation()
     {
         float tempStarAlpha = 0;
         float boardAlpha = 0;
 
-        Sequence lightSq = DOTween.Sequence();
+        lightSq.Kill();
+        lightSq = DOTween.Sequence();
         lightSq.Append(lightEffect1_image.transform.DORotate(new Vector3(0, 0, 180), lightEffectRotSpeed, RotateMode.FastBeyond360).SetEase(Ease.Linear))
                .Join(lightEffect1_image.transform.DOScale(new Vector3(1.6f, 1.6f, 1), lightEffectScaleSpeed))
                .Append(lightEffect1_image.transform.DORotate(new Vector3(0, 0, 360), lightEffectRotSpeed, RotateMode.FastBeyond360).SetEase(Ease.Linear))
                .Join(lightEffect1_image.transform.DOScale(new Vector3(1.8f, 1.8f, 1), lightEffectScaleSpeed)).SetLoops(-1);
 
-        Sequence lightSq2 = DOTween.Sequence();
+        lightSq2.Kill();
+        lightSq2 = DOTween.Sequence();
         lightSq2.Append(lightEffect2_image.transform.DORotate(new Vector3(0, 0, 720), lightEffect2RotSpeed, RotateMode.FastBeyond360).SetEase(Ease.Linear)).SetLoops(-1);
 
         // Killing with complete=true finishes any earlier run's callbacks before a fresh sequence
