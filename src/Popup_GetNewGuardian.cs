@@ -43,6 +43,8 @@ public class Popup_GetNewGuardian : GamePanel
 
 	private string voiceKey;
 
+	private Sequence blink_Sequence;
+
 	private void Start()
 	{
 		EventListener.Get(confirm_Btn).onClick = OnClickFunction;
@@ -93,7 +95,12 @@ public class Popup_GetNewGuardian : GamePanel
 			guardian_Spine.Initialize(true);
 			guardian_Spine.AnimationState.SetAnimation(0, "idle", true);
 		});
+		if (blink_Sequence != null)
+		{
+			blink_Sequence.Kill();
+		}
 		Sequence sequence = DOTween.Sequence();
+		blink_Sequence = sequence;
 		// Blinks on track 1 over the looping idle on track 0; the delay is picked once, so every
 		// loop waits the same time.
 		sequence.AppendInterval(UnityEngine.Random.Range(3f, 6f)).AppendCallback(delegate
@@ -152,6 +159,11 @@ public class Popup_GetNewGuardian : GamePanel
 		if (btn == confirm_Btn)
 		{
 			ElneRo.MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_con01");
+			if (blink_Sequence != null)
+			{
+				blink_Sequence.Kill();
+				blink_Sequence = null;
+			}
 			ElneRo.MonoBehaviourSingleton<PanelManager>.Instance.ClosePopPanel(ENUM.PopPanelType.GetNewGuardian);
 			// Only this guardian id triggers the star-rating request after the popup closes.
 			if (guardian_ID == "10147")
