@@ -205,11 +205,8 @@ public class Popup_GetNewUnit : GamePanel
             .Join(lights_rawImage[1].DOColor(lightAlphaMax,light_duration))
             .SetLoops(-1, LoopType.Yoyo);
 
-        // Only the first sequence is stored; on later openings the new loop is not registered, so
-        // the kill above and OnOut stop only the first one.
-        if( !loopAnimationList.ContainsKey("lightEffectSequence") ){
-            loopAnimationList.Add("lightEffectSequence", seq);
-        }
+        // The latest sequence is stored on every opening, so the kill above and OnOut stop it.
+        loopAnimationList["lightEffectSequence"] = seq;
     }
 
     private void Init(){
