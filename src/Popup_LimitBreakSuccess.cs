@@ -357,7 +357,7 @@ public class Popup_LimitBreakSuccess : GamePanel
         // from its icon to the root.
         fireEffect_particle[index].transform.SetParent(fireRoot_obj[index].transform);
 
-        Sequence rotSequence = DOTween.Sequence();
+        Sequence rotSequence = DOTween.Sequence().SetId(this);
 
         AudioManager.Instance.PlayEffect("bat_ma_fi05");
 
@@ -403,6 +403,7 @@ public class Popup_LimitBreakSuccess : GamePanel
         limitBreakSequence.Complete(true);
 
         StopAllCoroutines();
+        DOTween.Kill(this);
 
         for (int i = 0; i < fireEffect_particle.Length; i++)
         {
