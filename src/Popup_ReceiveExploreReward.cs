@@ -108,7 +108,13 @@ public class Popup_ReceiveExploreReward : GamePanel
         if (clickedObj == confirmBtnObj)
         {
             MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_con02");
-            // The slot is refreshed only on confirm; closing by other means leaves it as it was.
+            // The reward is already received, so both confirm and close refresh the slot.
+            targetOneSlotScript.RefreshUI();
+            MonoBehaviourSingleton<PanelManager>.Instance.ClosePopPanel(ENUM.PopPanelType.ReceiveExploreReward);
+        }
+        else if (clickedObj == closeBtnObj)
+        {
+            MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_clo");
             targetOneSlotScript.RefreshUI();
             MonoBehaviourSingleton<PanelManager>.Instance.ClosePopPanel(ENUM.PopPanelType.ReceiveExploreReward);
         }
