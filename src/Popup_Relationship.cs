@@ -1227,13 +1227,12 @@ public class Popup_Relationship: GamePanel
                 // continued_GiveGift_Max_Quantity (50) or the items left.
                 batch_Continued_GiveGift_Quantity = initial_Continued_GiveGift_Quantity + ((continued_GiveGift_Add_Quantity) * total_GiveGift_Time);
 
-                // The two caps are exclusive; once the batch reaches the maximum, the stock cap in
-                // the else branch is not applied.
+                // Both caps apply in turn: first the maximum, then the items left in stock.
                 if (batch_Continued_GiveGift_Quantity >= continued_GiveGift_Max_Quantity)
                 {
                     batch_Continued_GiveGift_Quantity = continued_GiveGift_Max_Quantity;
                 }
-                else if (batch_Continued_GiveGift_Quantity > m_Item_Obj_List[no_Gift].GetComponent<Item_OneSlot2>().count)
+                if (batch_Continued_GiveGift_Quantity > m_Item_Obj_List[no_Gift].GetComponent<Item_OneSlot2>().count)
                 {
                     batch_Continued_GiveGift_Quantity = m_Item_Obj_List[no_Gift].GetComponent<Item_OneSlot2>().count;
                 }
