@@ -255,9 +255,9 @@ public class Popup_Relationship2 : GamePanel {
 			// 判斷是否升階
 			CheckLevel();
 			// DataManager 紀錄該種材料數量 -1
-			MonoBehaviourSingleton<DataManager>.Instance.DeductPlayerItem(gift_name, 1);
+			MonoBehaviourSingleton<DataManager>.Instance.DeductPlayerItem(materialList.material_list[t_gift_index], 1);
 			// 更新該種贈禮UI數量
-			relationship_obj[t_gift_index].GetComponent<Item_OneSlot2>().SetInfo(gift_name, MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(gift_name), ItemOneSlotType.Item);
+			relationship_obj[t_gift_index].GetComponent<Item_OneSlot2>().SetInfo(materialList.material_list[t_gift_index], MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(materialList.material_list[t_gift_index]), ItemOneSlotType.Item);
 			// 更新顯示該角色資訊(等級、階級、經驗值).等等按照角色資料更新
 			SetRelationshipPanel();
 			// 更新挑戰者親密度EXPBar
@@ -267,6 +267,9 @@ public class Popup_Relationship2 : GamePanel {
 
 	void OnPressFunction(GameObject giftObj, bool is_Pressed) {
 		// The same handler receives both press-down and release for every gift slot.
+		if (is_Pressed) {
+			press_time = 0f;
+		}
 		isPressed = is_Pressed;
 
 		for (int t_feel_index = 0; t_feel_index < relationship_obj.Length; t_feel_index++) {
@@ -341,7 +344,7 @@ public class Popup_Relationship2 : GamePanel {
 		int[] gift_Nums = new int[3];
 		yield return new WaitForSeconds(1);
 		// Goes on only if the button was held for the whole first second. press_time is reset to 0
-		// only in the batch callback below.
+		// on each press-down and in the batch callback below.
 		if (press_time >= 1) {
 			for (int t_gift_Index = 1; t_gift_Index <= giftNum; t_gift_Index++) {
 				// CheckLevel runs once more before leaving, so a grade-up reached on the last gift
@@ -510,6 +513,7 @@ public class Popup_Relationship2 : GamePanel {
 		})
 		.Append(talking_obj.transform.DOScale(new Vector3(1, 1, 1), 0.3f).SetEase(Ease.InOutQuart));
 		yield return new WaitForSeconds(5);
+		talk_sequence = DOTween.Sequence();
 		talk_sequence.Append(talking_obj.transform.DOScale(new Vector3(0, 0, 0), 0.3f).SetEase(Ease.InOutQuart))
 		.AppendCallback(delegate { 
 				talking_obj.SetActive(false); 
