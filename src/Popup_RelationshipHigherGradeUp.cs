@@ -228,6 +228,10 @@ public class Popup_RelationshipHigherGradeUp : GamePanel
     private void AfterClickPlay()
     {
         float heart_alpha = 1;
+        SetBackgroundAlpha(1f);
+        unit_rawImage.transform.localScale = Vector3.one;
+        transition_mask.gameObject.SetActive(false);
+        talking_mask.gameObject.SetActive(false);
         // The old sequence is already killed by the caller, so this replaces it without completing
         // it.
         gradeUpSequence = DOTween.Sequence();
