@@ -224,7 +224,7 @@ public class Popup_SelectUnit : GamePanel
         // update UI
         for (int index_1 = 0; index_1 < m_unitObjList.Count; index_1++)
         {
-            string id = GameAPI.Instance.GetPlayer_Unit().unit_data.GetKeyByIndex(index_1);
+            string id = m_unitObjList[index_1].name;
 
             m_unitObjList[index_1].GetComponent<Unit_OneSlot>().SetUse(int.Parse(id));
         }
