@@ -47,6 +47,7 @@ public class Popup_StarUp : GamePanel
     private Sequence starUpSequence;
     private Sequence lightSequence;
     private Sequence light_Sequence;
+    private Sequence star_sequence;
 
     //////////////////////
     [Space(20)]
@@ -157,8 +158,9 @@ public class Popup_StarUp : GamePanel
         lightSequence = DOTween.Sequence();
         LightAnimation();//旋轉
 
-        //Doesn't need kill
-        Sequence star_sequence = DOTween.Sequence().Append(lightEffect2_image.transform.DORotate(new Vector3(0, 0, 720), lightEffect2RotSpeed, RotateMode.FastBeyond360).SetEase(Ease.Linear)).SetLoops(-1);
+        //The previous endless rotation is killed so only one drives the light
+        star_sequence.Kill();
+        star_sequence = DOTween.Sequence().Append(lightEffect2_image.transform.DORotate(new Vector3(0, 0, 720), lightEffect2RotSpeed, RotateMode.FastBeyond360).SetEase(Ease.Linear)).SetLoops(-1);
 
         // Completing the old sequence first applies its end values, so a reopen never leaves two
         // timelines driving the same objects.
