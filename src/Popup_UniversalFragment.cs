@@ -113,8 +113,8 @@ public class Popup_UniversalFragment : GamePanel
             PanelManager.Instance.ShowToastMessage(Localization.GetString("030000036"), 1);
         else
         {
-            // The local stock changes before the server request and is not rolled back, because
-            // the callback does nothing.
+            // The local stock changes before the server request and is rolled back by the
+            // callback if the request fails.
             GameAPI.Instance.GetPlayer_Item().item_data[universalFragment_name] -= count;
             GameAPI.Instance.GetPlayer_Item().item_data[charFragment_name] += count;
 
@@ -125,7 +125,7 @@ public class Popup_UniversalFragment : GamePanel
 
             Dictionary<string, int> tempDic = new Dictionary<string, int>();
             tempDic.Add(main.char_id.ToString(), count);
-            GameAPI.Instance.Player_Universal_Fragment(tempDic, OnPlayerUniversalFragment);
+            GameAPI.Instance.Player_Universal_Fragment(tempDic, OnPlayerUniversalFragment, true, count);
         }
     }
 
@@ -152,5 +152,17 @@ public class Popup_UniversalFragment : GamePanel
 
     private void OnPlayerUniversalFragment(bool isSuccess, int errorCode, object userData)
     {
+        int count = Utility.LoadInt(userData);
+        if (isSuccess || count == 0)
+            return;
+
+        GameAPI.Instance.GetPlayer_Item().item_data[universalFragment_name] += count;
+        GameAPI.Instance.GetPlayer_Item().item_data[charFragment_name] -= count;
+
+        universalFragment_amount = GameAPI.Instance.GetPlayer_Item().item_data[universalFragment_name];
+        charFragment_amount = GameAPI.Instance.GetPlayer_Item().item_data[charFragment_name];
+
+        SetInfo();
+        main.charStarUp.SetFragmentInfo();
     }
 }
