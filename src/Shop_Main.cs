@@ -276,6 +276,7 @@ public class Shop_Main : GamePanel
                 // Once used, the preferred tab falls back to Normal for later loads unless
                 // something sets it again.
                 defaultTabObj = normalStoreTabObj;
+                startCheckRefreshTime = true;
             }
             else
             {
@@ -283,7 +284,6 @@ public class Shop_Main : GamePanel
                 // back, yet base.In still runs.
                 base.In();
             }
-            startCheckRefreshTime = true;
         }
     }
 
@@ -496,8 +496,8 @@ public class Shop_Main : GamePanel
             loopCount++;
         }
 
-        // loopCount reaches 4 only when the last tab tried was locked as well.
-        if (loopCount == SHOP_STORE_INFO_API_REPONSE_COUNT)
+        // The tab where the walk stopped is still locked only when every tab tried was locked.
+        if (TabIsLock(tabs[checkTabIndex]))
         {
             MonoBehaviourSingleton<PanelManager>.Instance.ShowCommonMessage(Localization.GetString("016000012"), Localization.GetString("015000051"), MessageType.Confirm);
             MonoBehaviourSingleton<PanelManager>.Instance.ShowPreviousPanel();
@@ -527,7 +527,7 @@ public class Shop_Main : GamePanel
         var showNew = ShopItemShouldShowNew(currentShopStoreType);
 
         // Only item_list is shown; event_item_list counts toward unlocking but is not listed here.
-        if (playerShopInfo.item_list.Length > 0)
+        if (playerShopInfo.item_list != null && playerShopInfo.item_list.Length > 0)
         {
             GameObject shopLayoutObj = null;
 
