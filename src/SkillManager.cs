@@ -1387,7 +1387,7 @@ public class SkillManager : MonoBehaviourSingleton<SkillManager>
                 MonoBehaviourSingleton<EffectManager>.Instance.CastParticleEffect(charSkillData.hit_particle, ai, targetAI);
             }
 
-            CheckOnHit(ai, targetAI, -99, skillID);
+            CheckOnHit(ai, targetAI, 0, skillID);
         }
     }
 
