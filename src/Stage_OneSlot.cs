@@ -420,7 +420,7 @@ public class Stage_OneSlot : MonoBehaviour, IReset
 		if ((int)stageData.boss_fram == 2)
 		{
 			charFrameImage.gameObject.SetActive(true);
-			charFrameImage.sprite = MonoBehaviourSingleton<SpriteManager>.Instance.LoadSprite("frame_chr1");
+			charFrameImage.sprite = MonoBehaviourSingleton<SpriteManager>.Instance.LoadSprite("frame_chr2");
 		}
 		else if ((int)stageData.boss_fram == 1)
 		{
