@@ -190,9 +190,8 @@ public class StatDisplay : MonoBehaviour
         crit_dmg_rate = MonoBehaviourSingleton<CharacterStatManager>.Instance.SkillRate(m_Data, MonoBehaviourSingleton<StatusManager>.Instance.GetBuffRate(m_Data.ai, ENUM.StatType.crit_dmg_rate, false), ENUM.StatType.crit_dmg_rate);
         crit_dmg_reduction_rate = MonoBehaviourSingleton<CharacterStatManager>.Instance.SkillRate(m_Data, MonoBehaviourSingleton<StatusManager>.Instance.GetBuffRate(m_Data.ai, ENUM.StatType.crit_dmg_reduction_rate, false), ENUM.StatType.crit_dmg_reduction_rate);
         shield_rate = MonoBehaviourSingleton<CharacterStatManager>.Instance.SkillRate(m_Data, MonoBehaviourSingleton<StatusManager>.Instance.GetBuffRate(m_Data.ai, ENUM.StatType.shield_rate, false), ENUM.StatType.shield_rate);
-        // The chained assignment puts the penetration value into all_dmg_reduction_rate as well;
-        // nothing else in this class sets that field.
-        penetration = all_dmg_reduction_rate = MonoBehaviourSingleton<CharacterStatManager>.Instance.SkillValue(m_Data, MonoBehaviourSingleton<StatusManager>.Instance.GetBuffValue(m_Data.ai, ENUM.StatType.penetration, false), ENUM.StatType.penetration);
+        all_dmg_reduction_rate = MonoBehaviourSingleton<CharacterStatManager>.Instance.SkillRate(m_Data, MonoBehaviourSingleton<StatusManager>.Instance.GetBuffRate(m_Data.ai, ENUM.StatType.all_dmg_reduction_rate, false), ENUM.StatType.all_dmg_reduction_rate);
+        penetration = MonoBehaviourSingleton<CharacterStatManager>.Instance.SkillValue(m_Data, MonoBehaviourSingleton<StatusManager>.Instance.GetBuffValue(m_Data.ai, ENUM.StatType.penetration, false), ENUM.StatType.penetration);
         cd_reduction_rate = MonoBehaviourSingleton<CharacterStatManager>.Instance.SkillRate(m_Data, MonoBehaviourSingleton<StatusManager>.Instance.GetBuffRate(m_Data.ai, ENUM.StatType.cd_reduction_rate, false), ENUM.StatType.cd_reduction_rate);
         hp_rate = MonoBehaviourSingleton<CharacterStatManager>.Instance.SkillRate(m_Data, MonoBehaviourSingleton<StatusManager>.Instance.GetBuffRate(m_Data.ai, ENUM.StatType.hp_rate, false), ENUM.StatType.hp_rate);
         energy_regen_rate = MonoBehaviourSingleton<CharacterStatManager>.Instance.SkillRate(m_Data, MonoBehaviourSingleton<StatusManager>.Instance.GetBuffRate(m_Data.ai, ENUM.StatType.energy_regen_rate, false), ENUM.StatType.energy_regen_rate);
