@@ -117,7 +117,7 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
 
         if (CONST.StatStatusDict.ContainsKey(type))
         {
-            return StatusBuffStat(CONST.StatStatusDict[type][0], targetAI, shouldCheck) - StatusRate(CONST.StatStatusDict[type][1], targetAI, shouldCheck);
+            return StatusBuffStat(CONST.StatStatusDict[type][0], targetAI, shouldCheck) - StatusBuffStat(CONST.StatStatusDict[type][1], targetAI, shouldCheck);
         }
 
         return 0;
@@ -231,8 +231,9 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
                     // value without using it up.
                     if (m_StatusList[targetAI][id][i].duration == -2 && shouldCheck)
                     {
-                        // Removing shrinks the list while i keeps rising, so the entry that moves
-                        // into slot i is not visited in this pass.
+                        // Removing shrinks the list, so i is stepped back when the entry goes and
+                        // the entry that moves into slot i is visited next.
+                        int countBefore = m_StatusList[targetAI][id].Count;
                         RemoveStatus(m_StatusList[targetAI][id][i], targetAI);
 
                         // RemoveStatus may drop the whole ID or the whole target when the last
@@ -240,6 +241,9 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
                         // gone.
                         if (!m_StatusList.ContainsKey(targetAI) || !m_StatusList[targetAI].ContainsKey(id))
                             break;
+
+                        if (m_StatusList[targetAI][id].Count < countBefore)
+                            i--;
                     }
                 }
             }
@@ -269,10 +273,14 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
                     // and is removed when shouldCheck is true.
                     if (m_StatusList[targetAI][id][i].duration == -2 && shouldCheck)
                     {
+                        int countBefore = m_StatusList[targetAI][id].Count;
                         RemoveStatus(m_StatusList[targetAI][id][i], targetAI);
 
                         if (!m_StatusList.ContainsKey(targetAI) || !m_StatusList[targetAI].ContainsKey(id))
                             break;
+
+                        if (m_StatusList[targetAI][id].Count < countBefore)
+                            i--;
                     }
                 }
             }
@@ -298,10 +306,19 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
                 {
                     stat += m_StatusList[targetAI][id][i].statValue;
 
-                    // One-shot entries are used up here as well. Unlike the value and rate sums,
-                    // this loop does not stop if the ID's list is removed.
+                    // One-shot entries are used up here as well. As in the value and rate sums,
+                    // this loop stops if the ID's list is removed.
                     if (m_StatusList[targetAI][id][i].duration == -2 && shouldCheck)
+                    {
+                        int countBefore = m_StatusList[targetAI][id].Count;
                         RemoveStatus(m_StatusList[targetAI][id][i], targetAI);
+
+                        if (!m_StatusList.ContainsKey(targetAI) || !m_StatusList[targetAI].ContainsKey(id))
+                            break;
+
+                        if (m_StatusList[targetAI][id].Count < countBefore)
+                            i--;
+                    }
                 }
             }
 
@@ -510,13 +527,20 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
             // sequences that already exist when the speed changes.
             tempSequence.timeScale = GameplayManager.Instance.TimeScale;
             // The sequence is registered so OnSpeed can rescale it. It is taken out of the list
-            // only when the timer expires here.
+            // when the timer expires here or its entry is no longer stored.
             m_SequenceList.Add(tempSequence);
             // The interval runs five seconds past the effect's duration so the sequence is still
             // updating when the timer reaches the duration; the removal and Kill happen inside
             // OnUpdate, not at the end of the interval.
             tempSequence.AppendInterval(effectData.duration + 5).OnUpdate(() =>
             {
+                if (!m_StatusList.ContainsKey(targetAI) || !m_StatusList[targetAI].ContainsKey(statusID) || !m_StatusList[targetAI][statusID].Contains(effectData))
+                {
+                    m_SequenceList.Remove(tempSequence);
+                    tempSequence.Kill();
+                    return;
+                }
+
                 if (effectData.tick > 0)
                 {
                     if (tick >= effectData.tick)
@@ -836,8 +860,8 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
     }
 
     /// <summary>
-    /// Drops every status entry for the target. Tracked visuals and timers that are still running
-    /// are left as they are; a timer's later RemoveStatus finds no target and does nothing.
+    /// Drops every status entry for the target. Tracked visuals are left as they are; a timer that
+    /// is still running finds no entry on its next update and stops.
     /// </summary>
     public void RemoveAI(BasicAI targetAI)
     {
@@ -851,6 +875,7 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
     /// </summary>
     private void RemovePositiveStatus(BasicAI targetAI)
     {
+        List<ObscuredString> emptyKeys = new List<ObscuredString>();
         if (m_StatusList.ContainsKey(targetAI))
         {
             try
@@ -870,16 +895,17 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
                     }
                     MaxHPCheck(targetAI);
                     if (m_StatusList[targetAI][key].Count <= 0)
-                    {
-                        RemoveEffect(key, targetAI);
+                        emptyKeys.Add(key);
+                }
+                foreach (var key in emptyKeys)
+                {
+                    RemoveEffect(key, targetAI);
 
-                        m_StatusList[targetAI].Remove(key);
-                        if (targetAI.onStatus != null)
-                            targetAI.onStatus(key, true);
+                    m_StatusList[targetAI].Remove(key);
+                    if (targetAI.onStatus != null)
+                        targetAI.onStatus(key, true);
 
-                        targetAI.ResetState();
-                        break;
-                    }
+                    targetAI.ResetState();
                 }
             }
             catch
@@ -895,6 +921,7 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
     /// </summary>
     private void RemoveNegativeStatus(BasicAI targetAI)
     {
+        List<ObscuredString> emptyKeys = new List<ObscuredString>();
 
         if (m_StatusList.ContainsKey(targetAI))
         {
@@ -917,16 +944,17 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
                     }
                     MaxHPCheck(targetAI);
                     if (m_StatusList[targetAI][key].Count <= 0)
-                    {
-                        RemoveEffect(key, targetAI);
+                        emptyKeys.Add(key);
+                }
+                foreach (var key in emptyKeys)
+                {
+                    RemoveEffect(key, targetAI);
 
-                        m_StatusList[targetAI].Remove(key);
-                        if (targetAI.onStatus != null)
-                            targetAI.onStatus(key, true);
+                    m_StatusList[targetAI].Remove(key);
+                    if (targetAI.onStatus != null)
+                        targetAI.onStatus(key, true);
 
-                        targetAI.ResetState();
-                        break;
-                    }
+                    targetAI.ResetState();
                 }
             }
             catch
@@ -942,6 +970,7 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
     /// </summary>
     private void RemoveAllStatus(BasicAI targetAI)
     {
+        List<ObscuredString> emptyKeys = new List<ObscuredString>();
         if (m_StatusList.ContainsKey(targetAI))
         {
             try
@@ -956,20 +985,23 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
                                || (StatusType)(int)m_StatusList[targetAI][key][i].type == StatusType.DOTRemoveStatusP || (StatusType)(int)m_StatusList[targetAI][key][i].type == StatusType.DOTRemoveStatusN)
                             {
                                 m_StatusList[targetAI][key].Remove(m_StatusList[targetAI][key][i]);
+                                i--;
                                 MaxHPCheck(targetAI);
                                 if (m_StatusList[targetAI][key].Count <= 0)
-                                {
-                                    RemoveEffect(key, targetAI);
-
-                                    m_StatusList[targetAI].Remove(key);
-                                    if (targetAI.onStatus != null)
-                                        targetAI.onStatus(key, true);
-
-                                    targetAI.ResetState();
-                                }
+                                    emptyKeys.Add(key);
                             }
                         }
                     }
+                }
+                foreach (var key in emptyKeys)
+                {
+                    RemoveEffect(key, targetAI);
+
+                    m_StatusList[targetAI].Remove(key);
+                    if (targetAI.onStatus != null)
+                        targetAI.onStatus(key, true);
+
+                    targetAI.ResetState();
                 }
             }
             catch
@@ -984,6 +1016,7 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
     /// </summary>
     private void RemovePositiveDOT(BasicAI targetAI)
     {
+        List<ObscuredString> emptyKeys = new List<ObscuredString>();
         if (m_StatusList.ContainsKey(targetAI))
         {
             try
@@ -997,19 +1030,22 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
                             if ((StatusType)(int)m_StatusList[targetAI][key][i].type == StatusType.DOTHeal)
                             {
                                 m_StatusList[targetAI][key].Remove(m_StatusList[targetAI][key][i]);
+                                i--;
                                 if (m_StatusList[targetAI][key].Count <= 0)
-                                {
-                                    RemoveEffect(key, targetAI);
-
-                                    m_StatusList[targetAI].Remove(key);
-                                    if (targetAI.onStatus != null)
-                                        targetAI.onStatus(key, true);
-
-                                    targetAI.ResetState();
-                                }
+                                    emptyKeys.Add(key);
                             }
                         }
                     }
+                }
+                foreach (var key in emptyKeys)
+                {
+                    RemoveEffect(key, targetAI);
+
+                    m_StatusList[targetAI].Remove(key);
+                    if (targetAI.onStatus != null)
+                        targetAI.onStatus(key, true);
+
+                    targetAI.ResetState();
                 }
             }
             catch
@@ -1024,6 +1060,7 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
     /// </summary>
     private void RemoveNegativeDOT(BasicAI targetAI)
     {
+        List<ObscuredString> emptyKeys = new List<ObscuredString>();
         if (m_StatusList.ContainsKey(targetAI))
         {
             try
@@ -1037,19 +1074,22 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
                             if ((StatusType)(int)m_StatusList[targetAI][key][i].type == StatusType.DOTDmg)
                             {
                                 m_StatusList[targetAI][key].Remove(m_StatusList[targetAI][key][i]);
+                                i--;
                                 if (m_StatusList[targetAI][key].Count <= 0)
-                                {
-                                    RemoveEffect(key, targetAI);
-
-                                    m_StatusList[targetAI].Remove(key);
-                                    if (targetAI.onStatus != null)
-                                        targetAI.onStatus(key, true);
-
-                                    targetAI.ResetState();
-                                }
+                                    emptyKeys.Add(key);
                             }
                         }
                     }
+                }
+                foreach (var key in emptyKeys)
+                {
+                    RemoveEffect(key, targetAI);
+
+                    m_StatusList[targetAI].Remove(key);
+                    if (targetAI.onStatus != null)
+                        targetAI.onStatus(key, true);
+
+                    targetAI.ResetState();
                 }
             }
             catch
