@@ -29,6 +29,7 @@ public class Unit_OneSlot : MonoBehaviour, IReset
     private Action<int> buttonAction;                                               //開啟popSelect時傳來的結果事件    
     private int unitId;                                                             //此格的unit_id
     Sequence useSequence; //使用角色的動態表演
+    Sequence bounsSequence;
 
     public void Reset()
     {
@@ -39,6 +40,7 @@ public class Unit_OneSlot : MonoBehaviour, IReset
     {
         // Puts every visual back to its default so a pooled slot reused for another unit shows no
         // leftover highlight, button style or used mark.
+        bounsSequence?.Kill();
         bounsEffect_image.gameObject.SetActive(false);
         select_btn.GetComponent<Text>("Btn_Text").color = Color.white;
         select_btn.GetComponent<Image>("Bg_Image").color = Color.white;
@@ -103,13 +105,14 @@ public class Unit_OneSlot : MonoBehaviour, IReset
         // Challenge mode. Every other case leaves it as it already is.
         if (selectMode == SelectType.SPParty && PanelManager.Instance.GetPanelScript<SPStage_Main>(GamePanelType.SPStage, PanelType.Main).GetStageType() == StageType.Challenge)
         {
-            // Every stage is checked against this unit, so the last stage checked decides the
-            // result. A match found earlier is hidden again if a later stage does not match.
+            // Every stage is checked against this unit until one matches. If none matches, the
+            // highlight is hidden.
             for (int i = 0; i < GameAPI.Instance.GetDungeon_List().stage_list.Count; i++)
             {
                 if (GameAPI.Instance.GetDungeon_List().stage_list.GetDataByIndex(i).boss_tag_img == unitId.ToString())
                 {
                     ShowBounsEffect();
+                    break;
                 }
                 else
                 {
@@ -167,10 +170,12 @@ public class Unit_OneSlot : MonoBehaviour, IReset
     private void ShowBounsEffect()
     {
         bounsEffect_image.gameObject.SetActive(true);
-        // The sequence loops forever with a yoyo between full alpha and half alpha. It is not
-        // stored or killed here. A new one is made on every call, and OnDisable only hides the
-        // image.
+        // The sequence loops forever with a yoyo between full alpha and half alpha. It is stored,
+        // and any earlier one is killed here and in OnDisable.
+        bounsSequence?.Kill();
+        bounsEffect_image.color = Color.white;
         Sequence bounsEffect = DOTween.Sequence();
+        bounsSequence = bounsEffect;
         bounsEffect
         .Append(bounsEffect_image.DOColor(new Color(1f, 1f, 1f, 0.5f), 0.5f))
         .SetLoops(-1, LoopType.Yoyo);
