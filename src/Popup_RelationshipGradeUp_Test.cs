@@ -362,6 +362,7 @@ public class Popup_RelationshipGradeUp_Test : GamePanel
 	
 	        // StopAllCoroutines on a tap cancels this wait, so the hide step below is never added.
 	        yield return new WaitForSeconds(5.0f);
+	        talk_sequence = DOTween.Sequence();
 	        talk_sequence.Append(
 	            talk_obj.transform.DOScale(new Vector3(0f, 0f, 0f), 0.3f).SetEase(Ease.InOutQuart)).AppendCallback(delegate ()
 	            {
