@@ -80,7 +80,10 @@ public class Jobs_Battle
 	public void Cave_floor_won_shows_the_floor_loot_and_back_in_the_cave_a_box_holds_the_buff_won()
 	{
 		using var game = InChallenge("cave_btn");
-		game.Do("tap " + Main + "Cave_Main/start_Btn", "wait 40");
+		game.Do("tap " + Main + "Cave_Main/start_Btn", "wait 6");
+		// the floor's coins are counted against what its loot holds
+		Assert.Contains("coin_Text  \"0 / 5,000\"", game.Show(Main + "Gameplay_Main/coin_Text"));
+		game.Do("wait 34");
 		Assert.Contains("GET /api/cave/fight_start 200 status 200 fight_start.json", game.Output.ToString());
 		Assert.Contains("POST /api/cave/fight_end 200 status 200 fight_end.json {\"is_win\":1}", game.Output.ToString());
 		game.Do("tap " + Popup + "Popup_BattleWin/continueObj", "wait 5");

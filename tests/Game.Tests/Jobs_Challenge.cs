@@ -366,6 +366,12 @@ public class Jobs_Challenge
 		string area = game.Show(Area + "3");
 		Assert.Contains(Area + "3/enterHintTextObj", area);
 		Assert.DoesNotContain("exploreObj", area);
+
+		// closed instead, the popup goes and the area is idle as well
+		using var closed = InChallenge("explore_btn");
+		closed.Do("tap " + Area + "3/confirmBtnObj", "wait 2", "tap " + Popup + "Popup_ReceiveExploreReward/closeBtnObj", "wait 1");
+		Assert.DoesNotContain("Popup_ReceiveExploreReward", closed.Show(Popup));
+		Assert.Contains(Area + "3/enterHintTextObj", closed.Show(Area + "3"));
 	}
 
 	[Fact] // J59

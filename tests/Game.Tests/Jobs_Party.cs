@@ -273,6 +273,10 @@ public class Jobs_Party
 
 		using var capped = ToForging(1);
 		Assert.Contains("角色等級不可超過玩家等級", ToastAfter(capped, Forging + "charUpGrade/exp_water_03"));
+
+		// left in the Spine view, the screen opens again on the still image
+		capped.Do("tap " + Forging + "change_Btn", "wait 2", Back, "wait 3", "tap " + Roster + "enchance_Btn", "wait 3");
+		Assert.Contains("char_rawImage  rawimage=101", capped.Show(Forging + "char_rawImage"));
 		Assert.DoesNotContain("player/unit_strengthen", capped.Output.ToString());
 	}
 
@@ -409,6 +413,8 @@ public class Jobs_Party
 	{
 		using var game = ToEquip(3, 0);
 		Assert.Contains("EquipLevel_Text  \"10 / 15\"", game.Show(Board + "enhanceEquipLv_Obj"));
+		// Yuki is in the party
+		Assert.Contains("Equip_Main/Go_Obj", game.Show(Main + "Equip_Main/Go_Obj"));
 		game.Do("tap " + Board + "enhance_Btn", "wait 2");
 		Assert.Contains("POST /api/player/equip_strengthen 200 status 200 equip_strengthen.json {\"strengthen_list\":{\"108\":[1,0,0,0]}}", game.Output.ToString());
 		Assert.Contains("EquipLevel_Text  \"11 / 15\"", game.Show(Board + "enhanceEquipLv_Obj"));

@@ -534,6 +534,11 @@ public class Jobs_Social
 		using var watched = InLobby("level-story");
 		watched.Do("tap " + Story + "Touch_Obj", "wait 2", "tap " + Story + "Touch_Obj", "wait 2", "tap " + Story + "Touch_Obj", "wait 2");
 		Assert.Contains("POST /api/story/receive_reward 200 status 200 receive_reward.json {\"story_id\":\"level_30\"}", watched.Output.ToString());
+
+		// skipped while auto play waits to go on, the reward is claimed once
+		using var auto = InLobby("level-story");
+		auto.Do("tap " + Story + "Button/Auto_Button", "wait 1.5", "tap " + Story + "Button/Skip_Button", "wait 3");
+		Assert.Equal(1, auto.Count("POST /api/story/"));
 	}
 
 	// J140

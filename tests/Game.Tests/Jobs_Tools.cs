@@ -95,6 +95,12 @@ public class Jobs_Tools
 		game.Do("tap gui:Release", "wait 1");
 		Assert.False(Manager.GetData(Textures + "a.png").IsLoaded);
 		Assert.Equal(Data.State.Exists, Manager.GetData(Textures + "c.png").state);
+
+		// the server's list has another version: one fresh download, then the error
+		using var other = Sample("Sample1");
+		other.Do("wait 3");
+		Assert.Contains("gui: label \"AlmeFen.Exception [code:Parse] \"", other.Show());
+		Assert.Equal(2, other.Count("GET /contents/dev/devuser/AssetBundleList.txt.gz"));
 	}
 
 	[Fact] // D: Sample2
