@@ -8,7 +8,7 @@ namespace GameServer
 {
     public static class Crypto
     {
-        // The texts GameAPI (src/GameAPI.8.cs) holds as KEY and IV.
+        // The texts GameAPI (src/GameAPI.Packs.cs) holds as KEY and IV.
         private const string KEY = "KEY_PLACEHOLDER_";
         private const string IV = "IV_PLACEHOLDER__";
 
