@@ -455,7 +455,7 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
     public int GetEquipLevel(string charId, EquipType type)
     {
         APIClass.Player_Unit.Unit_Data data = HasCharacter(charId) ? GetUnitData(charId) : null;
-        return (int)data.equip_info[(int)type][(int)UnitEquipIndex.quality_lv];
+        return (int)data.equip_info[(int)type][(int)UnitEquipIndex.lv];
     }
     public string GetPicName(string EquipDataKey)
     {
@@ -465,7 +465,7 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
     public int GetEquipQualityLevel(string charId, EquipType type)
     {
         APIClass.Player_Unit.Unit_Data data = HasCharacter(charId) ? GetUnitData(charId) : null;
-        return (int)data.equip_info[(int)type][(int)UnitEquipIndex.lv];
+        return (int)data.equip_info[(int)type][(int)UnitEquipIndex.quality_lv];
     }
     public int GetEquipExp(string charId, EquipType type)
     {

@@ -22,13 +22,12 @@ namespace ENUM
     }
 
     /// <summary>
-    /// Column of one equip_info row: [0] enhance level, [1] quality, [2] star, [3] exp. The names
-    /// follow DataManager, whose GetEquipLevel reads quality_lv and GetEquipQualityLevel reads lv.
+    /// Column of one equip_info row: [0] enhance level, [1] quality, [2] star, [3] exp.
     /// </summary>
     public enum UnitEquipIndex
     {
-        quality_lv = 0,
-        lv = 1,
+        lv = 0,
+        quality_lv = 1,
         star_lv = 2,
         exp = 3,
     }
