@@ -897,16 +897,7 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
                     if (m_StatusList[targetAI][key].Count <= 0)
                         emptyKeys.Add(key);
                 }
-                foreach (var key in emptyKeys)
-                {
-                    RemoveEffect(key, targetAI);
-
-                    m_StatusList[targetAI].Remove(key);
-                    if (targetAI.onStatus != null)
-                        targetAI.onStatus(key, true);
-
-                    targetAI.ResetState();
-                }
+                RemoveEmptyKeys(emptyKeys, targetAI);
             }
             catch
             {
@@ -946,16 +937,7 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
                     if (m_StatusList[targetAI][key].Count <= 0)
                         emptyKeys.Add(key);
                 }
-                foreach (var key in emptyKeys)
-                {
-                    RemoveEffect(key, targetAI);
-
-                    m_StatusList[targetAI].Remove(key);
-                    if (targetAI.onStatus != null)
-                        targetAI.onStatus(key, true);
-
-                    targetAI.ResetState();
-                }
+                RemoveEmptyKeys(emptyKeys, targetAI);
             }
             catch
             {
@@ -993,16 +975,7 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
                         }
                     }
                 }
-                foreach (var key in emptyKeys)
-                {
-                    RemoveEffect(key, targetAI);
-
-                    m_StatusList[targetAI].Remove(key);
-                    if (targetAI.onStatus != null)
-                        targetAI.onStatus(key, true);
-
-                    targetAI.ResetState();
-                }
+                RemoveEmptyKeys(emptyKeys, targetAI);
             }
             catch
             {
@@ -1037,16 +1010,7 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
                         }
                     }
                 }
-                foreach (var key in emptyKeys)
-                {
-                    RemoveEffect(key, targetAI);
-
-                    m_StatusList[targetAI].Remove(key);
-                    if (targetAI.onStatus != null)
-                        targetAI.onStatus(key, true);
-
-                    targetAI.ResetState();
-                }
+                RemoveEmptyKeys(emptyKeys, targetAI);
             }
             catch
             {
@@ -1081,21 +1045,29 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
                         }
                     }
                 }
-                foreach (var key in emptyKeys)
-                {
-                    RemoveEffect(key, targetAI);
-
-                    m_StatusList[targetAI].Remove(key);
-                    if (targetAI.onStatus != null)
-                        targetAI.onStatus(key, true);
-
-                    targetAI.ResetState();
-                }
+                RemoveEmptyKeys(emptyKeys, targetAI);
             }
             catch
             {
                 Utility.DebugLog("Status does not exist");
             }
+        }
+    }
+
+    /// <summary>
+    /// Drops the IDs a removal pass emptied, after the pass, so its Keys enumeration stays valid.
+    /// </summary>
+    private void RemoveEmptyKeys(List<ObscuredString> emptyKeys, BasicAI targetAI)
+    {
+        foreach (var key in emptyKeys)
+        {
+            RemoveEffect(key, targetAI);
+
+            m_StatusList[targetAI].Remove(key);
+            if (targetAI.onStatus != null)
+                targetAI.onStatus(key, true);
+
+            targetAI.ResetState();
         }
     }
 
