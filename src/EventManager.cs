@@ -1561,10 +1561,7 @@ public class EventManager : MonoBehaviourSingleton<EventManager> {
         {
             m_QueueInfo.Clear();
 
-            if (m_CurrentSequence != null && m_CurrentSequence.IsActive())
-            {
-                m_CurrentSequence.Kill();
-            }
+            m_CurrentSequence.Kill();
 
             if (m_TransitionObj != null)
             {

@@ -95,10 +95,7 @@ public class Popup_GetNewGuardian : GamePanel
 			guardian_Spine.Initialize(true);
 			guardian_Spine.AnimationState.SetAnimation(0, "idle", true);
 		});
-		if (blink_Sequence != null)
-		{
-			blink_Sequence.Kill();
-		}
+		blink_Sequence.Kill();
 		Sequence sequence = DOTween.Sequence();
 		blink_Sequence = sequence;
 		// Blinks on track 1 over the looping idle on track 0; the delay is picked once, so every
@@ -159,11 +156,7 @@ public class Popup_GetNewGuardian : GamePanel
 		if (btn == confirm_Btn)
 		{
 			ElneRo.MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_con01");
-			if (blink_Sequence != null)
-			{
-				blink_Sequence.Kill();
-				blink_Sequence = null;
-			}
+			blink_Sequence.Kill();
 			ElneRo.MonoBehaviourSingleton<PanelManager>.Instance.ClosePopPanel(ENUM.PopPanelType.GetNewGuardian);
 			// Only this guardian id triggers the star-rating request after the popup closes.
 			if (guardian_ID == "10147")

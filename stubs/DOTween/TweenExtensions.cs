@@ -1,5 +1,5 @@
 // Stand-in for DOTween's DG.Tweening.TweenSettingsExtensions (SetEase, SetLoops, OnUpdate, SetOptions,
-// SetTarget, SetId, Sequence building) and TweenExtensions (Kill, Complete, IsActive, IsPlaying). As in DOTween they are
+// SetTarget, SetId, Sequence building) and TweenExtensions (Kill, Complete, IsPlaying). As in DOTween they are
 // extension methods, so a call on a null tween does nothing.
 namespace DG.Tweening
 {
@@ -108,12 +108,6 @@ namespace DG.Tweening
 		public static void Complete(this Tween t, bool withCallbacks = false)
 		{
 			if (t != null) t.DoComplete(withCallbacks);
-		}
-
-		// True until the tween is killed or completes.
-		public static bool IsActive(this Tween t)
-		{
-			return t != null && t.active;
 		}
 
 		public static bool IsPlaying(this Tween t)
