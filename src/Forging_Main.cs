@@ -222,11 +222,10 @@ public class Forging_Main : GamePanel
             base.In();
         }, true, false);
 
-        // Both character views end hidden here and isRawImage is reset. Every later entry
-        // therefore starts in still-image mode, whatever mode was active when the panel closed.
+        // Both character views end hidden here. isRawImage was reset at the start, so every entry
+        // starts in still-image mode, whatever mode was active when the panel closed.
         spine_Skeleton.gameObject.SetActive(false);
         char_rawImage.gameObject.SetActive(false);
-        isRawImage = true;
     }
 
     /// <summary>
