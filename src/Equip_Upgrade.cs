@@ -763,6 +763,13 @@ public class Equip_Upgrade : MonoBehaviourExtend
         isPressing = state;
         onPressMaterialName = go.name;
 
+        if (!state)
+        {
+            //曲線開始時間回歸緩慢
+            press_time = 0;
+            press_startTime = 1f;
+        }
+
         // On release, everything eaten during the press is sent as one request from
         // tempLoopEatMaterialDict. The items were already deducted locally one at a time. A press
         // that never reached a tick leaves no key, so nothing is sent.
@@ -776,9 +783,6 @@ public class Equip_Upgrade : MonoBehaviourExtend
                 MonoBehaviourSingleton<PanelManager>.Instance.GetPanelScript<Equip_Main>(ENUM.GamePanelType.Equip, ENUM.PanelType.Main).ShowCharEquipInfo(m_EquipInfo.charID);
             }
 
-            //曲線開始時間回歸緩慢
-            press_time = 0;
-            press_startTime = 1f;
             // The accumulated counts are cleared only after the request has been built from them.
             tempLoopEatMaterialDict.Clear();
         }
@@ -1066,10 +1070,10 @@ public class Equip_Upgrade : MonoBehaviourExtend
                 int requiredMaterial = HasSpecialMaterial(materialName) ? GetRarityUpCost(m_EquipInfo.type, m_EquipInfo.star_level) : 0;
 
                 // Star down only opens a confirmation here. The request is sent from
-                // AcceptDownGrade, and the quartz shown comes from the row one star lower.
+                // AcceptDownGrade, which checks the quartz shown, from the current star row.
                 MonoBehaviourSingleton<PanelManager>.Instance.ShowPopPanel(ENUM.PopPanelType.EquipDowngradeConfirm);
                 MonoBehaviourSingleton<PanelManager>.Instance.SetPopPanelInfo(ENUM.PopPanelType.EquipDowngradeConfirm, new object[] {
-                    m_EquipRarityData.GetData((m_EquipInfo.star_level-1).ToString()).quartz_cost,
+                    m_EquipRarityData.GetData(m_EquipInfo.star_level.ToString()).quartz_cost,
                     RARITY_STONE,
                     stoneCost,
                     materialName,

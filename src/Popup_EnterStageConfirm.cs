@@ -379,17 +379,16 @@ public class Popup_EnterStageConfirm : GamePanel
         areaType = MonoBehaviourSingleton<DataManager>.Instance.GetStageAreaType(this.stageKey);
         playerSweepRefreshMaxTimes = MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Data_Seldom().vip_data.GetData(playerVipLv.ToString()).elite_refresh_count;
 
-        // Both limits stay at -1 until a VIP entry with stage_sweep_10 is found, and the first
-        // such key in dictionary order wins. Both checks use the same flag, so the two limits
-        // always end up equal. A key that LoadInt cannot parse stores -1, and the next matching
-        // key may overwrite it.
+        // Each limit stays at -1 until a VIP entry with its flag is found (stage_sweep_10 for ten
+        // sweeps, elite_sweep_3 for three), and the first such key in dictionary order wins. A key
+        // that LoadInt cannot parse stores -1, and the next matching key may overwrite it.
         foreach (string tempKey in MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Data_Seldom().vip_data.data_Dict.Keys)
         {
             if (MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Data_Seldom().vip_data.GetData(tempKey).stage_sweep_10 && openSweepTenTimesVipLimit == -1)
             {   
                 openSweepTenTimesVipLimit = Utility.LoadInt(tempKey, -1);
             }
-            if (MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Data_Seldom().vip_data.GetData(tempKey).stage_sweep_10 && openSweepThreeTimesVipLimit == -1)
+            if (MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Data_Seldom().vip_data.GetData(tempKey).elite_sweep_3 && openSweepThreeTimesVipLimit == -1)
             {   
                 openSweepThreeTimesVipLimit = Utility.LoadInt(tempKey, -1);
             }

@@ -72,7 +72,7 @@ public class Popup_EquipDowngradeConfirm : GamePanel
     }
 
     /// <summary>
-    /// SetInfo expects six entries: name, first material id and count, second material id and
+    /// SetInfo expects six entries: quartz cost, first material id and count, second material id and
     /// count, and the star level after downgrade. A missing index throws before any field is set.
     /// </summary>
     public override void SetInfo(params object[] _data)

@@ -224,6 +224,9 @@ public class Popup_RelationshipGradeUp_Test : GamePanel
 	    void AfterClickPlay()
 	    {
 	        float heart_alpha = 1f;
+	        // A tap during the fade-in stops it part way, so the background and character are shown
+	        // in full here.
+	        SetBackgroundAlpha(1f);
 	        // The caller has already killed the previous sequence. Reassigning the field means a
 	        // later tap tests IsPlaying on this short sequence.
 	        gradeUpSequence = DOTween.Sequence();

@@ -1115,13 +1115,12 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
 
                     if (Utility.StringCheck(tempStatus.status_effect_ere))
                     {
-                        // With an entry visual, the lasting visual starts only from the callback.
-                        // tempEffect is still null when it is stored below, so the tracked value
-                        // stays null and RemoveEffect cannot destroy a visual created that way.
+                        // With an entry visual, the lasting visual starts only from the callback,
+                        // which tracks it for RemoveEffect; none starts once the status is removed.
                         EffectManager.Instance.CastParticleEffect(tempStatus.status_effect_ere, fromAI, targetAI, string.Empty, false, () =>
                         {
-                            if (Utility.StringCheck(tempStatus.status_effect))
-                                tempEffect = EffectManager.Instance.CastParticleEffect(tempStatus.status_effect, fromAI, targetAI);
+                            if (Utility.StringCheck(tempStatus.status_effect) && m_EffectList[targetAI].ContainsKey(statusID))
+                                m_EffectList[targetAI][statusID] = EffectManager.Instance.CastParticleEffect(tempStatus.status_effect, fromAI, targetAI);
                         });
                     }
                     else if (Utility.StringCheck(tempStatus.status_effect))

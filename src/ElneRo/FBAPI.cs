@@ -321,9 +321,9 @@ namespace ElneRo
 			
             if (IsLoggedIn)
 			{						   
-				// Both URLs go through the System.Uri constructor, which throws on an empty or
-				// malformed string before the SDK is called.
-				Facebook.Unity.FB.ShareLink(new System.Uri(contentURL), title, description, new System.Uri(photoURL), OnShare);
+				// Both URLs go through the System.Uri constructor, which throws on a malformed
+				// string before the SDK is called. An empty photo URL shares without a photo.
+				Facebook.Unity.FB.ShareLink(new System.Uri(contentURL), title, description, Utility.StringCheck(photoURL) ? new System.Uri(photoURL) : null, OnShare);
 	    	}else{
 				Utility.DebugLog("User is not logged in");
 				CallAction(pack, false, userData);

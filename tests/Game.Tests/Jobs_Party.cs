@@ -447,6 +447,10 @@ public class Jobs_Party
 		game.Do("hold " + Board + "token_exp_01 2.2", "wait 2");
 		Assert.Contains("\"item_list\":{\"token_exp_01\":2}}", game.Output.ToString());
 		Assert.Contains("token_exp_01/countText  \"<color=white>17</color>\"", game.Show(Board + "token_exp_01"));
+		// a hold released before the first tick feeds one, as a tap; the next hold's first tick comes a full second in
+		game.Do("hold " + Board + "token_exp_01 0.8", "wait 1", "hold " + Board + "token_exp_01 1.5", "wait 2");
+		Assert.Equal(1, game.Count("special_equip_strengthen.json {\"unit_id\":108,\"equip_type\":4,\"item_list\":{\"token_exp_01\":2}}"));
+		Assert.Contains("token_exp_01/countText  \"<color=white>15</color>\"", game.Show(Board + "token_exp_01"));
 	}
 
 	[Fact] // J78
@@ -492,6 +496,7 @@ public class Jobs_Party
 		string confirm = game.Show(Popup + "Popup_EquipDowngradeConfirm");
 		Assert.Contains("rarity_stone/countText  \"10\"", confirm);
 		Assert.Contains("mat_weapon_1/countText  \"5\"", confirm);
+		Assert.Contains("cost_Text  \"降至 0 星需花費 20 鑽石", confirm); // the cost the confirm checks
 		game.Do("tap " + Popup + "Popup_EquipDowngradeConfirm/confirmBtn", "wait 2");
 		Assert.Contains("POST /api/player/equip_star_down 200 status 200 equip_star_down.json {\"unit_id\":108,\"equip_type\":0}", game.Output.ToString());
 		Assert.DoesNotContain("Star_Control/0", game.Show(Main + "Equip_Main/Equip_obj[0]"));

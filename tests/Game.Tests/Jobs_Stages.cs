@@ -183,6 +183,11 @@ public class Jobs_Stages
 		Assert.Contains("Value_Text  \"3\"", game.Show(Confirm + "sweepRemainingTimesObj"));
 		Assert.Contains("sweepMultipleBtnObj/Text  \"掃蕩 3 次\"", game.Show(Confirm + "sweepMultipleBtnObj"));
 		Assert.Contains("GemAmount_Text  \"1,470\"", game.Show("MainCamera/Canvas/Top"));
+		// an elite sweep x3 opens at the first VIP level with elite_sweep_3 (5), above the player's 3
+		game.Do("tap " + Confirm + "sweepMultipleBtnObj", "wait 0.3");
+		Assert.Contains("message_Text  \"VIP 5 開放掃蕩 3 次\"", game.Show(Toast));
+		Assert.Equal(0, game.Count("POST /api/player/stage_sweep"));
+		game.Do("wait 1");
 		game.Do("tap " + Confirm + "closeBtnObj", "wait 1");
 
 		game.Do("tap " + Map + "e1001", "wait 2", "tap " + Confirm + "refreshSweepTimesBtnObj", "wait 0.3");
