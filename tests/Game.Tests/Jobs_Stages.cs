@@ -187,8 +187,7 @@ public class Jobs_Stages
 		game.Do("tap " + Confirm + "sweepMultipleBtnObj", "wait 0.3");
 		Assert.Contains("message_Text  \"VIP 5 開放掃蕩 3 次\"", game.Show(Toast));
 		Assert.Equal(0, game.Count("POST /api/player/stage_sweep"));
-		game.Do("wait 1");
-		game.Do("tap " + Confirm + "closeBtnObj", "wait 1");
+		game.Do("wait 1", "tap " + Confirm + "closeBtnObj", "wait 1");
 
 		game.Do("tap " + Map + "e1001", "wait 2", "tap " + Confirm + "refreshSweepTimesBtnObj", "wait 0.3");
 		Assert.Contains("message_Text  \"今日重置次數已用完\"", game.Show(Toast));
